@@ -1,0 +1,93 @@
+using UnityEngine;
+using System.Collections;
+
+public class AutodestructibleParticleSystemWithSoundForCollectible : PoolableObject
+{
+	public AudioSource	audioSource ;
+	
+	protected	ParticleSystem _particleSystem ;
+
+	private		static float 	lastTimeSoundHasBeenPlayed 	= - 100 ;
+	private		static float	currentPitch				= 1 ;
+	private 	static readonly float pitchAtStart 				= 1 ; 
+	private 	static readonly float pitchIncreaseStep 		= 0.02f ;
+	private 	static readonly float pitchMax 					= 1.5f ; 
+	private 	static readonly float maxTimeBetweenTwoConsecutiveSounds 	= 0.6f ; 
+
+
+	#region PoolableObject implementation
+	
+	public override void Init( string __gameObjectReferencedName )
+	{
+		base.Init(__gameObjectReferencedName);
+		
+		_particleSystem = particleSystem ;
+	}
+	
+	public override void Activate()
+	{
+		base.Activate();
+		
+		StartCoroutine("PlayParticleSystemAndWaitForItsDeath");
+
+		if(OptionsManager.manager != null && OptionsManager.manager.isSoundsOn)
+		{
+			audioSource.clip = SoundLibraryForMainGame.manager.collectibleCollected.GetRandomClip();
+
+			if((Time.time - lastTimeSoundHasBeenPlayed) > maxTimeBetweenTwoConsecutiveSounds)
+			{
+				currentPitch = pitchAtStart ;
+			}
+			else
+			{
+				currentPitch = Mathf.Min((currentPitch + pitchIncreaseStep), pitchMax);
+			}
+
+			audioSource.pitch = currentPitch ;
+			lastTimeSoundHasBeenPlayed = Time.time ;
+
+			audioSource.Play();
+		}
+		
+	}
+	
+	public override void Desactivate()
+	{
+		StopCoroutine("PlayParticleSystemAndWaitForItsDeath");
+		_particleSystem.Stop(true);
+
+		audioSource.Stop();
+		
+		
+		base.Desactivate();
+	}
+	
+	#endregion
+	
+	#region Particle System
+	
+	protected	IEnumerator	PlayParticleSystemAndWaitForItsDeath()
+	{
+		_particleSystem.Stop(true);
+		_particleSystem.Clear(true);
+		
+		yield return null;	yield return null;
+		
+		_particleSystem.Simulate(0.005f, true, true);
+		_particleSystem.Play(true);
+		
+		while(_particleSystem.IsAlive(true))
+		{
+			yield return null;
+		}
+				
+		while(audioSource.isPlaying)
+		{
+			yield return null;
+		}
+
+		GameObjectPoolManager.manager.DestroyGameObject(_gameObject);
+	}
+
+	#endregion
+}

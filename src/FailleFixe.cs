@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FailleFixe : PatternElementWithAmbiantSound
+{
+    protected override AudioClip GetSound()
+    {
+        return SoundLibraryForMainGame.manager.failleFixe.GetRandomClip();
+    }
+}
