@@ -337,7 +337,7 @@ public class AdManager : MonoBehaviour
 
     private void PassIntersticielIfTimeOut()
     {
-        if ( adIntersticiel.currAdInfo.step == InterstitielStep.Interstitiel ) {
+        if ( adIntersticiel.currAdInfo.step == Ad.AdInfo.STEP.loadXML ) {
             ErasePictureFileIfOldEnough( nDaysPixFileIsObsolete );
             LoadAds();
             // LAUNCH AUTOMATIC SPLASHSCREEN

@@ -3,3 +3,51 @@ using UnityEngine;
 public class DALTELIX_MD5 {
 
 }
+
+namespace MD5
+{
+	/*
+	 * Streaming MD5 digest: init, update with characters (hashed as their UTF-8 bytes) as many
+	 * times as needed, md5final, then toHexString gives the 32 lower-case hexadecimal digits.
+	 */
+	public class MD5
+	{
+		private System.Security.Cryptography.IncrementalHash hash;
+		private byte[] digest;
+
+		public void init()
+		{
+			if (hash != null)
+				hash.Dispose();
+			hash = System.Security.Cryptography.IncrementalHash.CreateHash(System.Security.Cryptography.HashAlgorithmName.MD5);
+			digest = null;
+		}
+
+		public void update(char[] data, ulong length)
+		{
+			if (hash == null)
+				init();
+			byte[] bytes = System.Text.Encoding.UTF8.GetBytes(data, 0, (int)length);
+			hash.AppendData(bytes);
+		}
+
+		public void md5final()
+		{
+			if (hash == null)
+				init();
+			digest = hash.GetHashAndReset();
+			hash.Dispose();
+			hash = null;
+		}
+
+		public string toHexString()
+		{
+			if (digest == null)
+				return string.Empty;
+			System.Text.StringBuilder sb = new System.Text.StringBuilder(digest.Length * 2);
+			foreach (byte b in digest)
+				sb.Append(b.ToString("x2"));
+			return sb.ToString();
+		}
+	}
+}

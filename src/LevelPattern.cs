@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using P31RestKit;
-using TinyJSON;
 using System;
 
 public class LevelPattern : PoolableObject

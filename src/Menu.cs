@@ -509,15 +509,15 @@ public class Menu : MonoBehaviour
 
 	void MusicButtonHasBeenHit()
 	{
-		OptionsManager.manager.SwitchOption("AMBIENT_SOUND");
+		OptionsManager.manager.SwitchMusic();
 
 		if (SoundsManager.manager)
-			SoundsManager.manager.RefreshSoundSourceState("AMBIENT_SOUND");
+			SoundsManager.manager.RefreshSoundSourceState("MUSIC");
 	}
 
 	void SoundButtonHasBeenHit()
 	{
-		OptionsManager.manager.SwitchOption("SOUNDS");
+		OptionsManager.manager.SwitchSounds();
 
 		if (SoundsManager.manager)
 			SoundsManager.manager.RefreshSoundSourceState("SOUNDS");

@@ -68,7 +68,7 @@ public class SpeciesTreeSetup : MonoBehaviour
 			{
 				switch(LANG.manager.lang)
 				{
-					case LANG.LANGUAGE.FR:
+					case LANG.LANGUAGE.French:
 						return friendlyNameFR;
 					default:
 					return friendlyNameEN;
@@ -84,7 +84,7 @@ public class SpeciesTreeSetup : MonoBehaviour
 			{
 				switch(LANG.manager.lang)
 				{
-					case LANG.LANGUAGE.FR:
+					case LANG.LANGUAGE.French:
 						return descrFR;
 					default:
 					return descrEN;

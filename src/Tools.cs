@@ -116,7 +116,7 @@ public class Tools {
 
 	#region display button management
 	// display button and all its child ui sprites
-	public static void DisplayButton ( GameObject buttonGO, bool display, float alphaVanish ) {
+	public static void DisplayButton ( GameObject buttonGO, bool display, float alphaVanish = 0.0f ) {
 		if (buttonGO) {
 			UIButton uiButton = buttonGO.GetComponentInChildren<UIButton>();
 			if (buttonGO.collider) buttonGO.collider.enabled = display;

@@ -1,0 +1,121 @@
+// The typed commands of the start program, as a player uses them: frames, seconds, tap, hold, swipe, click, key, show.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+public class Player
+{
+	public static Player Boot(string dataPath, string firstScene = null)
+	{
+		Directory.CreateDirectory(dataPath);
+		Engine.Reset();
+		Engine.SetDataPath(dataPath, Path.Combine(dataPath, "cache"));
+		Engine.Seed(1);
+		Scenes.Register();
+		Engine.LoadFirstScene(firstScene);
+		return new Player();
+	}
+
+	Vector2 center { get { return new Vector2(Screen.width / 2, Screen.height / 2); } }
+
+	public void Frames(int n) { Engine.Run(n); }
+
+	public void Seconds(float s) { Engine.Run(Mathf.CeilToInt(s / Engine.frameStep)); }
+
+	void Touch(Vector2 pos, TouchPhase phase) { Input.SetTouch(pos, phase); Engine.Step(); }
+
+	public void Tap()
+	{
+		Touch(center, TouchPhase.Began);
+		Touch(center, TouchPhase.Ended);
+		Input.ClearTouches();
+	}
+
+	public void Hold(float s)
+	{
+		Touch(center, TouchPhase.Began);
+		for (int i = Mathf.CeilToInt(s / Engine.frameStep); i > 0; i--)
+			Touch(center, TouchPhase.Stationary);
+		Touch(center, TouchPhase.Ended);
+		Input.ClearTouches();
+	}
+
+	public void Swipe(bool up)
+	{
+		Vector2 end = center + new Vector2(0, up ? 150 : -150);
+		Touch(center, TouchPhase.Began);
+		Touch((center + end) / 2, TouchPhase.Moved);
+		Touch(end, TouchPhase.Moved);
+		Touch(end, TouchPhase.Ended);
+		Input.ClearTouches();
+	}
+
+	public bool Click(string name)
+	{
+		GameObject go = Engine.AllLiveObjects().LastOrDefault(o => o.activeInHierarchy && o.name == name && o.GetComponent<UIButton>() != null);
+		if (go != null)
+		{
+			go.GetComponent<UIButton>().SimulateClick();
+			Engine.Step();
+			return true;
+		}
+		if (GUI.drawn.Any(d => d.kind == "button" && d.text == name))
+		{
+			GUI.Click(name);
+			Engine.Step();
+			Engine.Step();
+			return true;
+		}
+		Console.WriteLine("! no button " + name);
+		return false;
+	}
+
+	public void Key(string name)
+	{
+		Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
+		Engine.Step();
+	}
+
+	public string Show()
+	{
+		StringBuilder sb = new StringBuilder();
+		sb.AppendLine("scene: " + Application.loadedLevelName);
+		foreach (GameObject go in Engine.AllLiveObjects().Where(o => o.activeInHierarchy))
+		{
+			SpriteText text = go.GetComponent<SpriteText>();
+			if (text != null && !string.IsNullOrEmpty(text.Text) && (go.renderer == null || go.renderer.enabled))
+				sb.AppendLine("  text   " + go.name + ": " + text.Text.Replace("\n", " | "));
+			UIButton button = go.GetComponent<UIButton>();
+			if (button != null && button.controlIsEnabled && button.enabled)
+				sb.AppendLine("  button " + go.name);
+		}
+		foreach (GUI.DrawnItem d in GUI.drawn)
+			if (!string.IsNullOrEmpty(d.text))
+				sb.AppendLine("  gui " + d.kind + ": " + d.text);
+		return sb.ToString();
+	}
+
+	public void Command(string line)
+	{
+		string[] w = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0)
+			return;
+		string arg = w.Length > 1 ? w[1].Trim() : "";
+		switch (w[0])
+		{
+			case "frames": Frames(int.Parse(arg)); break;
+			case "seconds": Seconds(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+			case "tap": Tap(); break;
+			case "hold": Hold(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+			case "swipe": Swipe(arg == "up"); break;
+			case "click": Click(arg); break;
+			case "key": Key(arg); break;
+			case "show": Console.Write(Show()); break;
+			default: Console.WriteLine("! commands: frames N, seconds S, tap, hold S, swipe up|down, click NAME, key NAME, show, quit"); break;
+		}
+	}
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/*
+ * A visual effect that is shown and hidden through its renderers only (its own and its children's),
+ * so its GameObject stays active and keeps its place in the hierarchy.
+ */
+public class GraphicalOnlyGameObject : MonoBehaviour
+{
+	private Transform __transform;
+	public Transform _transform
+	{
+		get
+		{
+			if (__transform == null)
+			{
+				__transform = transform;
+			}
+			return __transform;
+		}
+	}
+
+	public void Show()
+	{
+		SetRenderersEnabled(true);
+	}
+
+	public void Hide()
+	{
+		SetRenderersEnabled(false);
+	}
+
+	private void SetRenderersEnabled(bool value)
+	{
+		Renderer[] renderers = GetComponentsInChildren<Renderer>(true);
+		for (int i = 0; i < renderers.Length; i++)
+		{
+			renderers[i].enabled = value;
+		}
+	}
+}

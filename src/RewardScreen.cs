@@ -1,0 +1,33 @@
+/*
+ * The screen that shows one reward (prefab REWARD_SCREEN, instantiated by RewardManager). Its OK
+ * button destroys it, and manager is null again once it is gone.
+ */
+using UnityEngine;
+
+public class RewardScreen : MonoBehaviour
+{
+	public static RewardScreen manager;
+
+	public SpriteText sprTxtReward;
+
+	void Awake()
+	{
+		manager = this;
+	}
+
+	public void SetText(string text)
+	{
+		sprTxtReward.Text = text;
+	}
+
+	void OkButtonHasBeenHit()
+	{
+		Destroy(gameObject);
+	}
+
+	void OnDestroy()
+	{
+		if (manager == this)
+			manager = null;
+	}
+}

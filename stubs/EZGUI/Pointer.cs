@@ -1,0 +1,24 @@
+// Stand-in for EZ GUI (Above and Beyond Software): POINTER_INFO (what a control's input delegates receive),
+// the input delegate type and the control interfaces IUIObject / IUIListObject.
+using UnityEngine;
+
+public struct POINTER_INFO
+{
+	public enum INPUT_EVENT { NO_CHANGE, PRESS, RELEASE, TAP, MOVE, MOVE_OFF, RELEASE_OFF, DRAG }
+
+	public INPUT_EVENT evt;
+	public IUIObject targetObj;
+}
+
+public delegate void EZInputDelegate(ref POINTER_INFO ptr);
+
+public interface IUIObject
+{
+	GameObject gameObject { get; }
+	Transform transform { get; }
+	string name { get; set; }
+}
+
+public interface IUIListObject : IUIObject
+{
+}

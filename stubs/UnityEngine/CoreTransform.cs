@@ -1,0 +1,114 @@
+// Stand-in for UnityEngine.Transform and Space: parent/children hierarchy with local position/rotation/scale and the
+// world values derived from the parent chain; setting parent keeps the world position, rotation and scale (Unity 4).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum Space { World = 0, Self = 1 }
+
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform m_Parent;
+		internal List<Transform> m_Children = new List<Transform>();
+		Vector3 m_LocalPosition = Vector3.zero;
+		Quaternion m_LocalRotation = Quaternion.identity;
+		Vector3 m_LocalScale = Vector3.one;
+
+		internal Transform() { }
+
+		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
+		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
+		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
+
+		public Vector3 position
+		{
+			get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+			set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+		}
+		public Quaternion rotation
+		{
+			get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+			set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+		}
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
+		public Vector3 lossyScale
+		{
+			get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
+		}
+
+		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			Vector3 v = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
+			return m_Parent == null ? v : m_Parent.TransformPoint(v);
+		}
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			Vector3 v = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
+			v = Quaternion.Inverse(m_LocalRotation) * (v - m_LocalPosition);
+			return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
+		}
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
+
+		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
+		public void Translate(Vector3 translation, Space relativeTo)
+		{
+			if (relativeTo == Space.World) position += translation;
+			else position += TransformDirection(translation);
+		}
+		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
+		internal void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (p == m_Parent) return;
+			for (Transform t = p; t != null; t = t.m_Parent) if (t == this) { Debug.LogError("Cannot parent a transform to its own child"); return; }
+			Vector3 pos = position, scale = lossyScale;
+			Quaternion rot = rotation;
+			GameObject go = gameObject;
+			bool wasActive = go.activeInHierarchy, wasLive = go.isLive;
+			if (m_Parent != null) m_Parent.m_Children.Remove(this);
+			m_Parent = p;
+			if (p != null) p.m_Children.Add(this);
+			if (worldPositionStays)
+			{
+				position = pos;
+				rotation = rot;
+				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+				m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+			}
+			if (wasLive == go.isLive) Engine.ActivityChanged(go, wasActive);
+			else if (wasLive && wasActive) Engine.Deactivate(go);
+			else if (go.isLive && go.activeInHierarchy) Engine.ActivateTree(go);
+		}
+
+		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
+		public int childCount { get { return m_Children.Count; } }
+		public int GetChildCount() { return m_Children.Count; }
+		public Transform GetChild(int index) { return m_Children[index]; }
+		public bool IsChildOf(Transform p)
+		{
+			for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true;
+			return false;
+		}
+		public Transform Find(string name)
+		{
+			Transform t = this;
+			foreach (string part in name.Split('/'))
+			{
+				Transform next = null;
+				foreach (Transform c in t.m_Children) if (c.name == part) { next = c; break; }
+				if (next == null) return null;
+				t = next;
+			}
+			return t;
+		}
+		public Transform FindChild(string name) { return Find(name); }
+		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
+	}
+}

@@ -1,0 +1,129 @@
+// Stand-in for UnityEngine.WWW, AssetBundle, Resources and TextAsset: file:// URLs read from disk, http(s):// URLs
+// fetched with a real HTTP request in the background; asset bundles are the objects the host serves by file name;
+// Resources.Load reads AppContext.BaseDirectory/Resources/ or objects registered by the host.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public sealed class WWW
+	{
+		static readonly HttpClient s_Http = new HttpClient();
+		readonly Task<byte[]> m_Task;
+		string m_Error;
+		AssetBundle m_Bundle;
+
+		public WWW(string url)
+		{
+			this.url = url;
+			Object served = AssetBundle.Served(FileName(url));
+			if (served != null)
+			{
+				m_Bundle = new AssetBundle { mainAsset = served };
+				m_Task = Task.FromResult(served is TextAsset ? ((TextAsset)served).bytes : new byte[0]);
+			}
+			else if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+			{
+				byte[] data = null;
+				try { data = File.ReadAllBytes(Uri.UnescapeDataString(url.Substring(7))); }
+				catch (Exception e) { m_Error = "Couldn't open file " + url.Substring(7) + " (" + e.GetType().Name + ")"; }
+				m_Task = Task.FromResult(data ?? new byte[0]);
+			}
+			else m_Task = Fetch(url);
+		}
+
+		async Task<byte[]> Fetch(string url)
+		{
+			try
+			{
+				HttpResponseMessage r = await s_Http.GetAsync(url).ConfigureAwait(false);
+				byte[] body = await r.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+				if (!r.IsSuccessStatusCode) m_Error = (int)r.StatusCode + " " + r.ReasonPhrase;
+				return body;
+			}
+			catch (Exception e)
+			{
+				m_Error = e.InnerException != null ? e.InnerException.Message : e.Message;
+				return new byte[0];
+			}
+		}
+		static string FileName(string url)
+		{
+			string path = url;
+			int q = path.IndexOfAny(new[] { '?', '#' });
+			if (q >= 0) path = path.Substring(0, q);
+			return path.Substring(path.LastIndexOf('/') + 1);
+		}
+		byte[] Result()
+		{
+			if (!m_Task.IsCompleted) throw new UnityException("WWW is not ready downloading yet");
+			return m_Task.Result;
+		}
+
+		public string url { get; private set; }
+		public bool isDone { get { return m_Task.IsCompleted; } }
+		public float progress { get { return isDone ? 1f : 0f; } }
+		public ThreadPriority threadPriority { get; set; }
+		public string error { get { Result(); return m_Error; } }
+		public string text { get { return Encoding.UTF8.GetString(Result()); } }
+		public Texture2D texture
+		{
+			get { Texture2D t = new Texture2D(2, 2); t.LoadImage(Result()); return t; }
+		}
+		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(Result()); }
+		public AssetBundle assetBundle { get { Result(); return m_Bundle; } }
+	}
+
+	public class UnityException : Exception { public UnityException(string message) : base(message) { } }
+
+	public sealed class AssetBundle : Object
+	{
+		static Dictionary<string, Object> s_Served = new Dictionary<string, Object>();
+		public Object mainAsset { get; internal set; }
+		public static void Serve(string fileName, Object mainAsset) { s_Served[fileName] = mainAsset; }
+		internal static Object Served(string fileName) { Object o; return s_Served.TryGetValue(fileName, out o) ? o : null; }
+		internal static void Reset() { s_Served.Clear(); }
+	}
+
+	public class TextAsset : Object
+	{
+		readonly byte[] m_Bytes;
+		public TextAsset(string text) : this("", text) { }
+		public TextAsset(string name, string text) { this.name = name; m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+		internal TextAsset(string name, byte[] bytes) { this.name = name; m_Bytes = bytes; }
+		public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
+		public byte[] bytes { get { return m_Bytes; } }
+		public override string ToString() { return text; }
+	}
+
+	public static class Resources
+	{
+		static Dictionary<string, Object> s_Registered = new Dictionary<string, Object>();
+		static readonly string[] s_TextExt = { ".txt", ".xml", ".json", ".csv", ".bytes" };
+
+		public static void Register(string path, Object obj) { s_Registered[path] = obj; }
+		internal static void Reset() { s_Registered.Clear(); }
+		public static Object Load(string path)
+		{
+			Object o;
+			if (s_Registered.TryGetValue(path, out o) && o) return o;
+			string baseName = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+			string name = Path.GetFileName(path);
+			foreach (string ext in s_TextExt)
+				if (File.Exists(baseName + ext)) return new TextAsset(name, File.ReadAllBytes(baseName + ext));
+			if (File.Exists(baseName + ".png"))
+			{
+				Texture2D t = new Texture2D(2, 2);
+				t.LoadImage(File.ReadAllBytes(baseName + ".png"));
+				t.name = name;
+				return t;
+			}
+			return null;
+		}
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_Done = true }; }
+	}
+}

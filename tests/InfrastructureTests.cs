@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class InfrastructureTests
+{
+	class Recorder : PoolableObject
+	{
+		public List<string> calls = new List<string>();
+		public override void Init(string id) { base.Init(id); calls.Add("Init " + id + " " + (_transform != null)); }
+		public override void Activate() { base.Activate(); calls.Add("Activate " + gameObject.activeSelf); }
+		public override void Desactivate() { base.Desactivate(); calls.Add("Desactivate"); }
+	}
+
+	[Fact]
+	public void PoolInitsOnceActivatesEachHandOutAndReusesReturnedInstances()
+	{
+		World.Fresh();
+		GameObject template = Engine.CreatePrefab("ROCK");
+		template.AddComponent<Recorder>();
+		GameObjectPoolManager pool = World.Add<GameObjectPoolManager>();
+		pool.templates.Add(new GameObjectPoolManager.PoolTemplate { id = "ROCK", prefab = template });
+		pool.SendMessage("Awake");
+
+		GameObject first = pool.CreateNewInstanceOf("ROCK", new Vector3(3, 0, 0));
+		Assert.Equal(3f, first.transform.position.x);
+		pool.DestroyGameObject(first);
+		GameObject second = pool.CreateNewInstanceOf("ROCK");
+
+		Assert.Same(first, second);
+		Assert.Equal(new[] { "Init ROCK True", "Activate True", "Desactivate", "Activate True" }, second.GetComponent<Recorder>().calls);
+		Assert.NotSame(second, pool.CreateNewInstanceOf("ROCK"));
+	}
+
+	[Fact]
+	public void Md5SignatureOfAKnownString()
+	{
+		World.Fresh();
+		AppSettings settings = World.Add<AppSettings>();
+		settings.hmacMd5Key = "c";
+		// md5("ab_c")
+		Assert.Equal(System.Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes("ab_c"))).ToLowerInvariant(), settings.getMd5Hash("ab"));
+		Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Md5Of("abc"));
+	}
+
+	static string Md5Of(string s)
+	{
+		MD5.MD5 md5 = new MD5.MD5();
+		md5.init();
+		md5.update(s.ToCharArray(), (ulong)s.Length);
+		md5.md5final();
+		return md5.toHexString();
+	}
+
+	[Fact]
+	public void AFlagSurvivesARestart()
+	{
+		string dir = World.Fresh();
+		World.Add<FlagsManager>().SetFlag("OPEN_MENU_MARKET", true);
+		PlayerPrefs.Save();
+
+		World.Restart(dir);
+		FlagsManager flags = World.Add<FlagsManager>();
+		Assert.True(flags.IsFlagUp("OPEN_MENU_MARKET"));
+		Assert.False(flags.IsFlagUp("RESET_TUTORIAL"));
+	}
+
+	[Fact]
+	public void OnlyTheHighestHighscoreIsKept()
+	{
+		World.Fresh();
+		CreditsManager credits = World.Add<CreditsManager>();
+		credits.highscoreDistance = 120f;
+		credits.highscoreDistance = 80f;
+		Assert.Equal(120f, credits.highscoreDistance);
+		credits.highscoreDistance = 300f;
+		Assert.Equal(300f, credits.highscoreDistance);
+	}
+}
