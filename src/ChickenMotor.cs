@@ -10,7 +10,10 @@ using UnityEngine;
  * - a crouch lowers the controller and the trigger collider to crouchingHeightRatio of their height
  *   for crouchingDuration seconds from lastStartTime, and lasts while standUpCheckCollider detects
  *   something overhead;
- * - without useGravity the vertical velocity is kept as set (the portals fly the chicken straight).
+ * - without useGravity the vertical velocity is kept as set (the portals fly the chicken straight);
+ * - IsTouchingCeiling : the last move hit something above, or, standing, standUpCheckCollider (which
+ *   reaches a little ahead of the chicken) meets an obstacle at head height : ChickenController then
+ *   forces a crouch to pass under it.
  * movement.velocity is the velocity the chicken really had during the last move.
  */
 [RequireComponent(typeof(CharacterController))]
@@ -56,7 +59,7 @@ public class ChickenMotor : MonoBehaviour
 		public float crouchingDuration = 0.8f;
 		[Range(0.1f, 1f)]
 		public float crouchingHeightRatio = 0.5f;
-		// trigger over the crouched chicken, covering the standing height
+		// trigger over the crouched chicken, up to its standing height and reaching a little ahead of it
 		public LayerMaskCollidingDetector standUpCheckCollider;
 
 		[System.NonSerialized]
@@ -87,6 +90,7 @@ public class ChickenMotor : MonoBehaviour
 	private Transform _transform;
 	private CollisionFlags collisionFlags;
 	private bool grounded;
+	private bool touchingCeiling;
 
 	private float standingHeight;
 	private Vector3 standingCenter;
@@ -128,6 +132,7 @@ public class ChickenMotor : MonoBehaviour
 		movement.velocity = Vector3.zero;
 		collisionFlags = CollisionFlags.None;
 		grounded = false;
+		touchingCeiling = false;
 	}
 
 	void Update()
@@ -195,7 +200,12 @@ public class ChickenMotor : MonoBehaviour
 		}
 
 		Vector3 positionBefore = _transform.position;
+		touchingCeiling = false;
 		collisionFlags = controller.Move(displacement);
+		if ((collisionFlags & CollisionFlags.Above) != 0)
+		{
+			touchingCeiling = true;
+		}
 		Vector3 realDisplacement = _transform.position - positionBefore;
 
 		grounded = (collisionFlags & CollisionFlags.Below) != 0 || controller.isGrounded;
@@ -247,9 +257,11 @@ public class ChickenMotor : MonoBehaviour
 		return crouching.crouching;
 	}
 
+	// the last move hit something above, or (standing) something is in the zone that the head sweeps
+	// and the crouched chicken leaves free : ChickenController then forces a crouch
 	public bool IsTouchingCeiling()
 	{
-		return (collisionFlags & CollisionFlags.Above) != 0;
+		return touchingCeiling || (!crouching.crouching && crouching.standUpCheckCollider.isDetecting);
 	}
 
 	private void StartCrouching()
@@ -271,21 +283,24 @@ public class ChickenMotor : MonoBehaviour
 		ApplyHeightRatio(1f);
 	}
 
-	// shrinks or restores the controller and the trigger, their bottom staying in place
+	// shrinks or restores the controller and the trigger, their bottom staying in place (a capsule is
+	// never lower than its diameter)
 	private void ApplyHeightRatio(float ratio)
 	{
 		if (!standingShapeStored)
 			return;
 
-		controller.height = standingHeight * ratio;
-		controller.center = standingCenter - Vector3.up * (standingHeight * (1f - ratio) * 0.5f);
+		float height = Mathf.Max(standingHeight * ratio, controller.radius * 2f);
+		controller.height = height;
+		controller.center = standingCenter - Vector3.up * ((Mathf.Max(standingHeight, controller.radius * 2f) - height) * 0.5f);
 
 		CapsuleCollider capsule = colliderForTrigger as CapsuleCollider;
 		BoxCollider box = colliderForTrigger as BoxCollider;
 		if (capsule != null)
 		{
-			capsule.height = triggerStandingHeight * ratio;
-			capsule.center = triggerStandingCenter - Vector3.up * (triggerStandingHeight * (1f - ratio) * 0.5f);
+			float triggerHeight = Mathf.Max(triggerStandingHeight * ratio, capsule.radius * 2f);
+			capsule.height = triggerHeight;
+			capsule.center = triggerStandingCenter - Vector3.up * ((Mathf.Max(triggerStandingHeight, capsule.radius * 2f) - triggerHeight) * 0.5f);
 		}
 		else if (box != null)
 		{

@@ -32,7 +32,7 @@ public class EventVariables: MonoBehaviour
 		get{ return showSetup; }
 	}
 	
-	internal void awake()
+	internal void Awake()
 	{
 		if ( !(bool)manager )
 		{

@@ -19,7 +19,7 @@ public class FriendScoreOnDistanceLine : PoolableObject
 		shouldDestroyMaterial = true;
 	}
 	
-	protected void OnDetroy()
+	protected void OnDestroy()
 	{
 		if (shouldDestroyMaterial)
 		{

@@ -159,7 +159,7 @@ public class PterodactileSuiveur : PoolableObject
 		//
 		StopCoroutine("AnnonceMovement");
 		StopCoroutine("PterodactileAttack");
-		StopCoroutine("PterodactileLastAttack");
+		StopCoroutine("PterodactileFlyAway");
 		//
 		pterodactileGameObject.SetActive(false);
 		//

@@ -207,8 +207,8 @@ public class StatisticsManager : MonoBehaviour
         qrUpdate.Release();
 
         GetAllStatCodes();
-		ResetMenuTimeStamps();
         isReady = true;
+		ResetMenuTimeStamps();
     }
 
 

@@ -87,12 +87,7 @@ namespace UnityEngine
 		string m_Tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
-		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
-		internal GameObject(string name, bool register)
+		public GameObject(string name)
 		{
 			this.name = name;
 			m_Transform = new Transform();
@@ -102,7 +97,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_Transform; } }
-		public GameObject gameObject { get { return this; } }
 		public string tag { get { return m_Tag; } set { m_Tag = value; } }
 		public int layer { get; set; }
 		public bool activeSelf { get { return m_ActiveSelf; } }
@@ -175,14 +169,10 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(this, true, includeInactive, false); }
 		static T[] Collect<T>(GameObject go, bool children, bool includeInactive, bool first)
 		{
-			return (T[])(object)CollectArray(go, typeof(T), children, includeInactive, first, typeof(T));
-		}
-		static Array CollectArray(GameObject go, Type type, bool children, bool includeInactive, bool first, Type elementType)
-		{
 			List<Component> list = new List<Component>();
-			Gather(go, type, children, includeInactive || !children, first, list);
-			Array arr = Array.CreateInstance(elementType, list.Count);
-			for (int i = 0; i < list.Count; i++) arr.SetValue(list[i], i);
+			Gather(go, typeof(T), children, includeInactive || !children, first, list);
+			T[] arr = new T[list.Count];
+			for (int i = 0; i < list.Count; i++) arr[i] = (T)(object)list[i];
 			return arr;
 		}
 		static void Gather(GameObject go, Type type, bool children, bool includeInactive, bool first, List<Component> list)
@@ -244,7 +234,6 @@ namespace UnityEngine
 		internal virtual bool isEnabled { get { return true; } }
 
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }

@@ -68,6 +68,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in s_Objects.ToArray()) if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
+			foreach (GameObject go in s_Objects) { go.m_Destroyed = true; foreach (Component c in go.m_Components) c.m_Destroyed = true; }
 			foreach (Object o in s_Others) o.m_Destroyed = true;
 			s_Objects.Clear(); s_Others.Clear(); s_Scripts.Clear(); s_Pending.Clear(); s_DestroyQueue.Clear(); s_Dying.Clear();
 			s_Coroutines.Clear(); s_Invokes.Clear(); s_SceneNames.Clear(); s_SceneBuilds.Clear();
@@ -595,18 +596,30 @@ namespace UnityEngine
 		{
 			return t == typeof(object) || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(ScriptableObject);
 		}
-		static void CopyFields(object src, object dst, Dictionary<object, object> map)
+		static Dictionary<Type, KeyValuePair<FieldInfo, bool>[]> s_FieldCache = new Dictionary<Type, KeyValuePair<FieldInfo, bool>[]>();
+		static KeyValuePair<FieldInfo, bool>[] FieldsToCopy(Type type)
 		{
-			for (Type t = src.GetType(); t != null && !IsBase(t); t = t.BaseType)
+			KeyValuePair<FieldInfo, bool>[] r;
+			if (s_FieldCache.TryGetValue(type, out r)) return r;
+			List<KeyValuePair<FieldInfo, bool>> list = new List<KeyValuePair<FieldInfo, bool>>();
+			for (Type t = type; t != null && !IsBase(t); t = t.BaseType)
 			{
 				bool stub = IsStub(t);
 				foreach (FieldInfo f in t.GetFields(Declared))
 				{
 					if (f.IsLiteral || NotSer(f)) continue;
 					if (!stub && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serializable(f.FieldType))) continue;
-					f.SetValue(dst, CopyValue(f.GetValue(src), map, stub ? 0 : 1));
+					list.Add(new KeyValuePair<FieldInfo, bool>(f, stub));
 				}
 			}
+			r = list.ToArray();
+			s_FieldCache[type] = r;
+			return r;
+		}
+		static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth = 0)
+		{
+			foreach (KeyValuePair<FieldInfo, bool> p in FieldsToCopy(src.GetType()))
+				p.Key.SetValue(dst, CopyValue(p.Key.GetValue(src), map, p.Value ? depth : Math.Max(depth, 1)));
 		}
 		static bool Serializable(Type t)
 		{
@@ -659,23 +672,9 @@ namespace UnityEngine
 			if (t.Assembly == typeof(object).Assembly || t.Namespace != null && t.Namespace.StartsWith("System")) return v;
 			object copy = !IsStub(t) && !t.IsValueType && t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : s_MemberwiseClone.Invoke(v, null);
 			if (depth == 0 && !t.IsValueType) map[v] = copy;
-			CopyFields(v, copy, map, next, t);
+			CopyFields(v, copy, map, next);
 			return copy;
 		}
 		static MethodInfo s_MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
-		static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth, Type type)
-		{
-			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
-			{
-				bool stub = IsStub(t);
-				foreach (FieldInfo f in t.GetFields(Declared))
-				{
-					if (f.IsLiteral || f.IsInitOnly && !stub) continue;
-					bool copy = stub ? !NotSer(f)
-						: !NotSer(f) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType);
-					if (copy) f.SetValue(dst, CopyValue(f.GetValue(src), map, stub ? depth : Math.Max(depth, 1)));
-				}
-			}
-		}
 	}
 }
