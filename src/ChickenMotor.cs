@@ -48,8 +48,6 @@ public class ChickenMotor : MonoBehaviour
 
 		[System.NonSerialized]
 		public bool jumping;
-		[System.NonSerialized]
-		public float lastStartTime = -1f;
 	}
 
 	[System.Serializable]
@@ -185,7 +183,6 @@ public class ChickenMotor : MonoBehaviour
 			{
 				StopCrouching();
 				jumping.jumping = true;
-				jumping.lastStartTime = Time.time;
 				velocity.y = Mathf.Sqrt(2f * movement.gravity * jumping.baseHeight);
 				grounded = false;
 			}
@@ -208,7 +205,7 @@ public class ChickenMotor : MonoBehaviour
 		}
 		Vector3 realDisplacement = _transform.position - positionBefore;
 
-		grounded = (collisionFlags & CollisionFlags.Below) != 0 || controller.isGrounded;
+		grounded = controller.isGrounded;
 
 		if (grounded && velocity.y <= 0)
 		{
