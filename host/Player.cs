@@ -15,6 +15,7 @@ public class Player
 		Engine.Reset();
 		Engine.SetDataPath(dataPath, Path.Combine(dataPath, "cache"));
 		Engine.Seed(1);
+		Scenes.StartServices(dataPath);
 		Scenes.Register();
 		Engine.LoadFirstScene(firstScene);
 		return new Player();

@@ -18,5 +18,6 @@ public static partial class Scenes
 
 	public static void StopServices()
 	{
+		GameServers.Stop();
 	}
 }

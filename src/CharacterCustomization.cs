@@ -358,7 +358,7 @@ public class CharacterCustomization : MonoBehaviour
 	// Use this for initialization
 	IEnumerator Start ()
 	{
-		while (!SpeciesTree.manager.isReady && !Menu.manager)yield return null;
+		while (!SpeciesTree.manager.isReady)yield return null;
 
 		// Deleting the current key makes the next strCurrentConfig read rebuild the default.
 		if (resetCurrentConfig || AppSettings.manager.resetData)

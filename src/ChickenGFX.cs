@@ -205,7 +205,8 @@ public class ChickenGFX : MonoBehaviour
 	public void InstantiateGeneseParticles(Camera cameraToFace)
 	{
 		GameObject particles = Instantiate(geneseParticlesPrefab) as GameObject;
-		Vector3 towardCamera = (cameraToFace.transform.position - character.transform.position).normalized;
+		// No camera (Camera.main while the egg-crack cinematic has turned the others off): on the character.
+		Vector3 towardCamera = cameraToFace ? (cameraToFace.transform.position - character.transform.position).normalized : Vector3.zero;
 		particles.transform.position = character.transform.position + towardCamera * geneseParticlesDistanceToCharacter;
 		Tools.SetLayerRecursive(particles.transform, character.layer);
 

@@ -149,6 +149,7 @@ public class PowerUpConsommableScreenManager : MonoBehaviour
 		for (int i = 0; i < bonuses.Count; i++)
 		{
 			GameObject buttonGameObject = GameObjectPoolManager.manager.CreateNewInstanceOf(bonusInGameButton_NameInGameObjectPoolManager, spaceBetweenButtons * i, Vector3.zero, Vector3.one, parent);
+			buttonGameObject.name = bonuses[i].name;
 			BonusInGameButton button = buttonGameObject.GetComponent<BonusInGameButton>();
 			button.SetupWith(OnBonusUsed, bonuses[i]);
 			buttons.Add(button);

@@ -65,7 +65,8 @@ namespace UnityEngine
 		}
 
 		public string url { get; private set; }
-		public bool isDone { get { return m_Task.IsCompleted; } }
+		// Frames run faster than real time: a request is given up to 10 s of real time to answer, so runs repeat.
+		public bool isDone { get { if (!m_Task.IsCompleted) m_Task.Wait(TimeSpan.FromSeconds(10)); return m_Task.IsCompleted; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public ThreadPriority threadPriority { get; set; }
 		public string error { get { Result(); return m_Error; } }

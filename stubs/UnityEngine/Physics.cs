@@ -138,6 +138,12 @@ namespace UnityEngine
 				solids.Add(c.bounds);
 			}
 			CollisionFlags flags = CollisionFlags.None;
+			// a solid that has moved into the controller from above (a moving collider) presses on it from above
+			Bounds b0 = bounds;
+			foreach (Bounds s in solids)
+				if (s.center.y > b0.center.y && s.min.y < b0.max.y - Skin && s.max.y > b0.min.y + Skin
+					&& s.min.x < b0.max.x - Skin && s.max.x > b0.min.x + Skin && s.min.z < b0.max.z - Skin && s.max.z > b0.min.z + Skin)
+					flags |= CollisionFlags.Above;
 			int[] order = { 1, 0, 2 };
 			foreach (int axis in order)
 			{

@@ -1,0 +1,261 @@
+// The run's screens under the GUI camera (HUDManager's parent, far above the run so that the buttons' colliders
+// are never in the chicken's way): the HUD (distance, coins, DNA and their x2/x4 marks, new record, pause
+// button), the pause screen (resume, restart, quit, sound and music switches, the missions' place), the 3-2-1
+// countdown, the end screen (distance, best, coins and DNA of the run and in total, missions, and its buttons
+// home / market / species tree / replay / missions), the tutorial screens, the power-up announcements; the
+// start / death bonus buttons (PowerUpConsommableScreenManager) and the friends' scores on the distance line.
+using System.Collections.Generic;
+using UnityEngine;
+using K = MainKit;
+
+public static class MainHud
+{
+	public static Camera GuiCamera()
+	{
+		GameObject go = Build.Obj("CameraGUI", (Transform)null, new Vector3(0, 1000, 0));
+		go.layer = K.LayerGui;
+		Camera camera = go.AddComponent<Camera>();
+		camera.orthographic = true;
+		camera.orthographicSize = 10;
+		return camera;
+	}
+
+	static LeftIconWithText Counter(GameObject parent, string name, Vector3 position)
+	{
+		GameObject go = Build.Obj(name, parent, position);
+		K.Art(go, "icon");
+		LeftIconWithText counter = K.Add<LeftIconWithText>(go);
+		counter.sprTxtLabel = Build.Text(go, name + "Count", "0");
+		counter.sprTxtLabel.transform.localPosition = new Vector3(1, 0, 0);
+		return counter;
+	}
+
+	static GameObject Mark(GameObject parent, string name, string text, Vector3 position)
+	{
+		GameObject go = Build.Obj(name, parent, position);
+		Build.Text(go, name + "Text", text);
+		return go;
+	}
+
+	static GameObject Screen(GameObject parent, string name)
+	{
+		GameObject go = Build.Obj(name, parent, new Vector3(0, 0, -1));
+		K.Art(go, "panel");
+		return go;
+	}
+
+	public static HUDManager Hud(Camera guiCamera)
+	{
+		GameObject root = Build.Obj("HUDManager", guiCamera.gameObject, new Vector3(0, 0, 10));
+		HUDManager hud = K.Add<HUDManager>(root);
+		hud.endGameScreen_ApparitionDelay = 1;
+
+		// HUD
+		GameObject hudParent = Build.Obj("HUD", root);
+		hud.hudParent_GameObject = hudParent;
+		hud.hud_distanceValue = Build.Text(hudParent, "DistanceValue", "0 m");
+		hud.hud_distanceValue.transform.localPosition = new Vector3(0, 9, 0);
+		hud.hud_collectibles = Counter(hudParent, "Coins", new Vector3(-12, 9, 0));
+		hud.hud_collectiblesMultiplier_x2 = Mark(hudParent, "CoinsX2", "x2", new Vector3(-9, 9, 0));
+		hud.hud_collectiblesMultiplier_x4 = Mark(hudParent, "CoinsX4", "x4", new Vector3(-9, 9, 0));
+		hud.hud_dnaStrand_GameObject = Build.Obj("DnaStrand", hudParent, new Vector3(-12, 8, 0));
+		hud.hud_dnaStrand = Counter(hud.hud_dnaStrand_GameObject, "Dna", Vector3.zero);
+		hud.hud_dnaStrandMultiplier_x2 = Mark(hudParent, "DnaX2", "x2", new Vector3(-9, 8, 0));
+		hud.hud_dnaStrandMultiplier_x4 = Mark(hudParent, "DnaX4", "x4", new Vector3(-9, 8, 0));
+		hud.hud_NewHighscoreHighlight = Mark(hudParent, "HudNewHighscore", "New record!", new Vector3(0, 8, 0));
+		hud.hud_NewHighscoreHighlight.SetActive(false);
+		hud.pauseGameButton_GameObject = Build.Button(root, "Pause", hud, "PauseGameButtonPressed", "II").gameObject;
+		hud.pauseGameButton_GameObject.transform.localPosition = new Vector3(12, 9, 0);
+
+		// pause screen
+		GameObject pause = Screen(root, "PauseScreen");
+		hud.pauseScreen = pause;
+		Build.Text(pause, "PauseTitle", "PAUSE");
+		Build.Button(pause, "Resume", hud, "ResumeGameButtonPressed", "Resume");
+		Build.Button(pause, "Restart", hud, "RestartGameButtonPressed", "Restart");
+		Build.Button(pause, "Quit", hud, "QuitGameButtonPressed", "Quit");
+		hud.muteSoundButton_Active = Build.Button(pause, "SoundOn", hud, "MuteSoundButtonPressed", "Sound: on");
+		hud.muteSoundButton_Inactive = Build.Button(pause, "SoundOff", hud, "MuteSoundButtonPressed", "Sound: off");
+		hud.muteMusicButton_Active = Build.Button(pause, "MusicOn", hud, "MuteMusicButtonPressed", "Music: on");
+		hud.muteMusicButton_Inactive = Build.Button(pause, "MusicOff", hud, "MuteMusicButtonPressed", "Music: off");
+		hud.prefabCodeForMissionsPaperBlock = "MISSIONS_PAPERBLOCK";
+		hud.missionsPaperBlock_Placeholder = Build.Obj("MissionsPlaceholder", pause, new Vector3(6, 0, 0)).transform;
+		pause.SetActive(false);
+
+		// countdown
+		hud.countdownScreen = Build.Obj("Countdown", root);
+		hud.countdownLabel = Build.Text(hud.countdownScreen, "CountdownLabel");
+
+		// end screen
+		GameObject end = Screen(root, "EndGameScreen");
+		hud.endGameScreen = end;
+		Build.Text(end, "GameOverTitle", "GAME OVER");
+		hud.endGameScreen_currentGameScoreValue = Build.Text(end, "Distance");
+		hud.endGameScreen_highscoreValue = Build.Text(end, "BestDistance");
+		hud.endGameScreen_MissionsProgress = Build.Text(end, "MissionsProgress");
+		hud.endGameScreen_currentGameCollectibles = Counter(end, "GameCoins", new Vector3(-6, 2, 0));
+		hud.endGameScreen_currentGameDnaStrand = Counter(end, "GameDna", new Vector3(-6, 1, 0));
+		hud.endGameScreen_totalCollectibles = Counter(end, "TotalCoins", new Vector3(6, 2, 0));
+		hud.endGameScreen_totalDnaStrand = Counter(end, "TotalDna", new Vector3(6, 1, 0));
+		hud.endGameScreen_highlightSpeciesTree = Build.Obj("SpeciesTreeHighlight", end);
+		hud.endGameScreen_highlightSpeciesTree_NumberOfMutantsLabel = Build.Text(hud.endGameScreen_highlightSpeciesTree, "MutantsToUnlock");
+		hud.endGameScreen_NewHighscoreHighlight = Mark(end, "NewHighscore", "New record!", new Vector3(0, 4, 0));
+		hud.endGameScreen_poulet_Placeholder = Build.Obj("ChickenPlaceholder", end, new Vector3(0, -2, 0)).transform;
+		hud.endGameScreen_poulet_AnimationClipName = "idle";
+		Build.Button(end, "Home", hud, "HomeButtonPressed", "Home");
+		Build.Button(end, "Market", hud, "MarketButtonPressed", "Market");
+		Build.Button(end, "SpeciesTree", hud, "SpeciesTreeButtonPressed", "Species tree");
+		Build.Button(end, "Replay", hud, "ReplayButtonPressed", "Replay");
+		Build.Button(end, "Missions", hud, "ShowMissionsAfterGameOverButtonPressed", "Missions");
+		end.SetActive(false);
+
+		// tutorial screens: slide in, the OK button lets the run go on
+		foreach (KeyValuePair<TutorialManager.TutorialID, string> step in MainLevels.tutorialPatterns)
+		{
+			HUDManager.TutorialScreen screen = new HUDManager.TutorialScreen();
+			screen.tutorialId = step.Key;
+			screen.tutorialScreen = TutorialScreen(root, hud, "Tutorial_" + step.Key, TutorialText(step.Key));
+			hud.tutorialScreens.Add(screen);
+		}
+		hud.bonusesAtStart_TutorialScreen = TutorialScreen(root, hud, "Tutorial_BONUSES_AT_START", "Use your bonuses: tap them now!").transform;
+
+		// power-up announcements: big stretched title and the woman coming from the bottom right
+		hud.powerUpBigText_Annonce = K.Ash(root);
+		hud.powerUpBigText_Woman_BottomRightPlaceholder = Build.Obj("WomanPlaceholder", root, new Vector3(10, -7, 0)).transform;
+		hud.powerUpBigText_StinkingMud = BigText(root, "BigText_StinkingMud", out hud.powerUpBigText_StinkingMud_SpriteTextStretchManager, out hud.powerUpBigText_StinkingMud_Woman);
+		hud.powerUpBigText_Chickenator = BigText(root, "BigText_Chickenator", out hud.powerUpBigText_Chickenator_SpriteTextStretchManager, out hud.powerUpBigText_Chickenator_Woman);
+		hud.powerUpBigText_MoonGravity = BigText(root, "BigText_MoonGravity", out hud.powerUpBigText_MoonGravity_SpriteTextStretchManager, out hud.powerUpBigText_MoonGravity_Woman);
+		hud.powerUpBigText_MagneticChicken = BigText(root, "BigText_MagneticChicken", out hud.powerUpBigText_MagneticChicken_SpriteTextStretchManager, out hud.powerUpBigText_MagneticChicken_Woman);
+		return hud;
+	}
+
+	static string TutorialText(TutorialManager.TutorialID id)
+	{
+		switch (id)
+		{
+		case TutorialManager.TutorialID.JUMP: return "Swipe up to jump!";
+		case TutorialManager.TutorialID.CROUCH: return "Swipe down to crouch!";
+		case TutorialManager.TutorialID.SPEED_UP: return "Hold to run faster!";
+		default: return "Run through the hens to breed chicks!";
+		}
+	}
+
+	static GameObject TutorialScreen(GameObject root, HUDManager hud, string name, string text)
+	{
+		GameObject screen = Screen(root, name);
+		Build.Text(screen, name + "Text", text);
+		Build.Button(screen, "TutorialOk", hud, "OkTutorialButtonPressed", "OK");
+		screen.SetActive(false);
+		return screen;
+	}
+
+	static Transform BigText(GameObject root, string name, out SpriteTextStretchManager stretch, out Transform woman)
+	{
+		GameObject go = Build.Obj(name, root, new Vector3(0, 3, 0));
+		stretch = K.Add<SpriteTextStretchManager>(go);
+		stretch.characterGOPrefab = LetterPrefab();
+		stretch.startSize = 1;
+		stretch.endSize = 1.5f;
+		stretch.layerName = "gui";
+		stretch.startAlone = false;
+		woman = K.ArtObj(name + "_Woman", root, new Vector3(10, -7, 0)).transform;
+		return go.transform;
+	}
+
+	static GameObject letterPrefab;
+
+	static GameObject LetterPrefab()
+	{
+		if (letterPrefab != null)
+			return letterPrefab;
+		letterPrefab = Build.Prefab("BigTextLetter");
+		SpriteTextStretch letter = K.Add<SpriteTextStretch>(letterPrefab);
+		letter.spriteText = Build.Text(letterPrefab, "Letter");
+		return letterPrefab;
+	}
+
+	// ---------------------------------------------------------------- bonus buttons, friends' scores
+
+	public static PowerUpConsommableScreenManager Bonuses(Camera guiCamera)
+	{
+		GameObject root = Build.Obj("PowerUpConsommableScreen", guiCamera.gameObject, new Vector3(0, 0, 9));
+		PowerUpConsommableScreenManager bonuses = K.Add<PowerUpConsommableScreenManager>(root);
+		bonuses.bonusInGameButton_NameInGameObjectPoolManager = "BONUS_IN_GAME_BUTTON";
+		bonuses.startBonusesButtonsParent = Build.Obj("StartBonuses", root, new Vector3(-12, 5, 0)).transform;
+		bonuses.deathBonusesButtonsParent = Build.Obj("DeathBonuses", root, new Vector3(0, 3, 0)).transform;
+		bonuses.deathBonuses_DeclineButtonGameObject = Build.Button(root, "NoThanks", bonuses, "DeclineDeathBonuses", "No thanks").gameObject;
+		bonuses.deathBonuses_DeclineButtonGameObject.SetActive(false);
+		return bonuses;
+	}
+
+	public static FriendsScoresOnDistanceLineManager FriendsScores(Camera guiCamera)
+	{
+		GameObject root = Build.Obj("FriendsScoresOnDistanceLine", guiCamera.gameObject, new Vector3(0, 0, 9));
+		FriendsScoresOnDistanceLineManager friends = K.Add<FriendsScoresOnDistanceLineManager>(root);
+		friends.prefabCode = "FRIEND_SCORE_MARKER";
+		friends.particlesPrefabCode = "SCORE_BEATEN_PARTICLES";
+		friends.elementsParent = Build.Obj("DistanceLine", root, new Vector3(0, 7, 0)).transform;
+		friends.defaultPicture = Build.Picture();
+		friends.lengthOfFriendScoreTop = 3;
+		friends.zOffsetBetweenMarkers = 0.3f;
+		friends.minDistanceForShowingMarker = 10;
+		friends.appearanceMarkerSize = 0.5f;
+		friends.distanceWorld_Left_LimitToShowOthers = 20;
+		friends.distanceWorld_Right_LimitToShowOthers = 100;
+		friends.cameraGUI = guiCamera;
+		return friends;
+	}
+
+	// ---------------------------------------------------------------- prefabs the HUD asks PrefabsManager for
+
+	static GameObject missionsPopup, missionsPaperBlock;
+
+	public static List<PrefabsManager.PrefabEntry> Prefabs()
+	{
+		if (missionsPopup == null || missionsPaperBlock == null)
+		{
+			missionsPopup = MissionsPopupPrefab();
+			missionsPaperBlock = MissionsPaperBlockPrefab();
+		}
+		List<PrefabsManager.PrefabEntry> list = new List<PrefabsManager.PrefabEntry>();
+		foreach (KeyValuePair<string, GameObject> e in new[] { new KeyValuePair<string, GameObject>("MISSIONS_POPUP", missionsPopup), new KeyValuePair<string, GameObject>("MISSIONS_PAPERBLOCK", missionsPaperBlock) })
+		{
+			PrefabsManager.PrefabEntry entry = new PrefabsManager.PrefabEntry();
+			entry.code = e.Key;
+			entry.prefab = e.Value;
+			list.Add(entry);
+		}
+		return list;
+	}
+
+	// The missions popup shown on the end screen: the paper block of the current missions and an OK button.
+	static GameObject MissionsPopupPrefab()
+	{
+		GameObject p = Build.Prefab("MissionsPopup");
+		MissionsPopup popup = K.Add<MissionsPopup>(p);
+		popup.paperBlockPosition = Build.Obj("PaperBlockPosition", p).transform;
+		popup.paperBlockLayerName = "gui";
+		Build.Button(p, "MissionsOk", popup, "OkButtonHasBeenHit", "OK");
+		return p;
+	}
+
+	static GameObject MissionsPaperBlockPrefab()
+	{
+		GameObject p = Build.Prefab("MissionsPaperBlock");
+		MissionsPaperBlock block = K.Add<MissionsPaperBlock>(p);
+		block.sprTxtExperiments = Build.Text(p, "Experiments");
+		block.sprTxtExperimentsSet = Build.Text(p, "ExperimentsSet");
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject mission = Build.Obj("Mission" + (i + 1), p, new Vector3(0, -i, 0));
+			Build.Text(mission, "descr");
+			Build.Text(mission, "progress");
+			Mark(mission, "check", "done", Vector3.zero).SetActive(false);
+			K.ArtObj("logoCat1", mission, Vector3.zero);
+			K.ArtObj("logoCat2", mission, Vector3.zero);
+			K.ArtObj("logoCat3", mission, Vector3.zero);
+			block.listMissionsGO.Add(mission);
+		}
+		return p;
+	}
+}
