@@ -206,56 +206,15 @@ public static class MainHud
 		return friends;
 	}
 
-	// ---------------------------------------------------------------- prefabs the HUD asks PrefabsManager for
+	// ---------------------------------------------------------------- prefabs the scene asks PrefabsManager for
 
-	static GameObject missionsPopup, missionsPaperBlock;
-
+	// The missions paper block and popup (HUDManager, MissionsPopup), the achievement toast (MissionsManager), the
+	// reward and medals screens (RewardManager, MedalsManager after a game): the menu's own prefabs (HOST-MENU).
 	public static List<PrefabsManager.PrefabEntry> Prefabs()
 	{
-		if (missionsPopup == null || missionsPaperBlock == null)
-		{
-			missionsPopup = MissionsPopupPrefab();
-			missionsPaperBlock = MissionsPaperBlockPrefab();
-		}
 		List<PrefabsManager.PrefabEntry> list = new List<PrefabsManager.PrefabEntry>();
-		foreach (KeyValuePair<string, GameObject> e in new[] { new KeyValuePair<string, GameObject>("MISSIONS_POPUP", missionsPopup), new KeyValuePair<string, GameObject>("MISSIONS_PAPERBLOCK", missionsPaperBlock) })
-		{
-			PrefabsManager.PrefabEntry entry = new PrefabsManager.PrefabEntry();
-			entry.code = e.Key;
-			entry.prefab = e.Value;
-			list.Add(entry);
-		}
+		Scenes.AddMissionsPrefabs(list);
+		Scenes.AddEndOfGameScreenPrefabs(list);
 		return list;
-	}
-
-	// The missions popup shown on the end screen: the paper block of the current missions and an OK button.
-	static GameObject MissionsPopupPrefab()
-	{
-		GameObject p = Build.Prefab("MissionsPopup");
-		MissionsPopup popup = K.Add<MissionsPopup>(p);
-		popup.paperBlockPosition = Build.Obj("PaperBlockPosition", p).transform;
-		popup.paperBlockLayerName = "gui";
-		Build.Button(p, "MissionsOk", popup, "OkButtonHasBeenHit", "OK");
-		return p;
-	}
-
-	static GameObject MissionsPaperBlockPrefab()
-	{
-		GameObject p = Build.Prefab("MissionsPaperBlock");
-		MissionsPaperBlock block = K.Add<MissionsPaperBlock>(p);
-		block.sprTxtExperiments = Build.Text(p, "Experiments");
-		block.sprTxtExperimentsSet = Build.Text(p, "ExperimentsSet");
-		for (int i = 0; i < 3; i++)
-		{
-			GameObject mission = Build.Obj("Mission" + (i + 1), p, new Vector3(0, -i, 0));
-			Build.Text(mission, "descr");
-			Build.Text(mission, "progress");
-			Mark(mission, "check", "done", Vector3.zero).SetActive(false);
-			K.ArtObj("logoCat1", mission, Vector3.zero);
-			K.ArtObj("logoCat2", mission, Vector3.zero);
-			K.ArtObj("logoCat3", mission, Vector3.zero);
-			block.listMissionsGO.Add(mission);
-		}
-		return p;
 	}
 }

@@ -57,11 +57,14 @@ public class Player
 
 	public bool Click(string name)
 	{
-		GameObject go = Engine.AllLiveObjects().LastOrDefault(o => o.activeInHierarchy && o.name == name && o.GetComponent<UIButton>() != null);
+		GameObject go = Engine.AllLiveObjects().LastOrDefault(o => o.activeInHierarchy && o.name == name && o.GetComponent<AutoSpriteControlBase>() != null);
 		if (go != null)
 		{
-			go.GetComponent<UIButton>().SimulateClick();
+			// the finger is down on the screen while the control is pressed
+			Input.SetTouch(center, TouchPhase.Stationary);
+			go.GetComponent<AutoSpriteControlBase>().SimulateClick();
 			Engine.Step();
+			Input.ClearTouches();
 			return true;
 		}
 		if (GUI.drawn.Any(d => d.kind == "button" && d.text == name))
@@ -90,7 +93,7 @@ public class Player
 			SpriteText text = go.GetComponent<SpriteText>();
 			if (text != null && !string.IsNullOrEmpty(text.Text) && (go.renderer == null || go.renderer.enabled))
 				sb.AppendLine("  text   " + go.name + ": " + text.Text.Replace("\n", " | "));
-			UIButton button = go.GetComponent<UIButton>();
+			AutoSpriteControlBase button = go.GetComponent<AutoSpriteControlBase>();
 			if (button != null && button.controlIsEnabled && button.enabled)
 				sb.AppendLine("  button " + go.name);
 		}

@@ -31,8 +31,7 @@ public class CharacterGenerator
 		{
 			if (database == null)
 			{
-				if (databaseWWW == null)
-					databaseWWW = new WWW(AssetbundleBaseURL + DatabaseBundleName);
+				databaseWWW = GetBundle(DatabaseBundleName);
 
 				if (!databaseWWW.isDone)
 					return false;
@@ -102,10 +101,12 @@ public class CharacterGenerator
 
 	private static WWW GetBundle(string bundleName)
 	{
-		if (!bundles.ContainsKey(bundleName))
-			bundles.Add(bundleName, new WWW(AssetbundleBaseURL + bundleName));
+		string url = AssetbundleBaseURL + bundleName;
+		// a bundle whose asset has been unloaded is downloaded again
+		if (!bundles.ContainsKey(url) || (bundles[url].isDone && bundles[url].assetBundle != null && bundles[url].assetBundle.mainAsset == null))
+			bundles[url] = new WWW(url);
 
-		return bundles[bundleName];
+		return bundles[url];
 	}
 
 	public bool ConfigReady
