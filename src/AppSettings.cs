@@ -58,6 +58,12 @@ public class AppSettings : MonoBehaviour
 		UDID = PlayerPrefs.GetString(UDID_PREFS_KEY);
 	}
 
+	// the application has just been opened: the menu lowers this flag once it has started
+	void Start()
+	{
+		FlagsManager.manager.SetFlag("APP_HAS_JUST_BEEN_OPEN", true);
+	}
+
 	public string getMd5Hash(string input)
 	{
 		MD5.MD5 md5 = new MD5.MD5();

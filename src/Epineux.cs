@@ -88,6 +88,7 @@ public class Epineux : Destructible
 		isDestroyed = false;
 
 		CheckForChickenator(false);
+		GameManager.manager.chickenController.onChickenatorActivationStateChanged += CheckForChickenator;
 	}
 
 	public override void Activate()
