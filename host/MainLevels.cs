@@ -25,13 +25,6 @@ public static class MainLevels
 		new KeyValuePair<TutorialManager.TutorialID, string>(TutorialManager.TutorialID.REPRODUCTION, "TUTO_REPRODUCTION"),
 	};
 
-	// The T-Rex joins the levels once TRex.tRexGameObject is serialized (the first-commit mend in the report);
-	// before it, the pool's clone of the T-Rex has no body and its Init fails.
-	public static bool tRexCanRun
-	{
-		get { return !typeof(TRex).GetField("tRexGameObject").IsDefined(typeof(NonSerializedAttribute), false); }
-	}
-
 	public static void Fill(LevelPatternManager manager, string[] patternLoop)
 	{
 		patterns = Patterns();
@@ -51,9 +44,7 @@ public static class MainLevels
 
 		if (patternLoop != null && patternLoop.Length > 0)
 		{
-			if (!tRexCanRun && patternLoop.Contains("TREX"))
-				Debug.LogWarning("MainLevels : TREX is left out until TRex.tRexGameObject is serialized (see the report)");
-			int[] loop = patternLoop.Where(n => tRexCanRun || n != "TREX").Select(n => Index(n.Trim())).Where(i => i >= 0).ToArray();
+			int[] loop = patternLoop.Select(n => Index(n.Trim())).Where(i => i >= 0).ToArray();
 			if (loop.Length > 0)
 			{
 				manager.generationMethod = LPM.GenerationMethod.LOOP_ON_DEBUG_LIST;
@@ -94,10 +85,8 @@ public static class MainLevels
 			Ref("COINS", 2), Ref("HEN", 2), Ref("GAP"), Ref("KILL"), Ref("EPINEUX"), Ref("MUD"), Ref("COLLAPSE"),
 			Ref("FAILLE_FIXE"), Ref("FAILLE_SHOOTER"), Ref("FAILLE_SHOOTER_TIMED"), Ref("FAILLE_SCROLLING"),
 			Ref("DIPLO"), Ref("PTERO_ANNONCE"), Ref("PTERO_HORIZONTAL"), Ref("PTERO_SUIVEUR"),
-			Ref("POWERUP_MAGNET"), Ref("POWERUP_GLIDER"), Ref("POWERUP_ROBOT"),
+			Ref("POWERUP_MAGNET"), Ref("POWERUP_GLIDER"), Ref("POWERUP_ROBOT"), Ref("TREX"),
 		};
-		if (tRexCanRun)
-			last.Add(Ref("TREX"));
 
 		return new LPM.LevelConfig[]
 		{

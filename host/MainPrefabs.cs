@@ -253,8 +253,10 @@ public static class MainPrefabs
 		plant.audioSource_Destruction = K.Audio(p);
 		plant.nameOfParticleEffectInGameObjectPoolManager = "CARCASSE_PARTICLES";
 		plant.triggersKillZone.Add(K.Trigger(p, "KillZone", V(0, 0.5f), V(1.2f, 1, 1.5f)));
+		// the body the robot chicken bumps into (on while the robot is on): nothing in the run's physics stops the
+		// chicken on it (the stand-in has no layer collision matrix), so it is a trigger here
 		GameObject physical = Build.Obj("Physical", p);
-		plant.physicalColliders.Add(K.Box(physical, V(0, 0.5f), V(1, 1, 1)));
+		plant.physicalColliders.Add(K.Box(physical, V(0, 0.5f), V(1, 1, 1), true));
 		List<Renderer> renderers = new List<Renderer>();
 		foreach (float x in new float[] { -0.3f, 0.3f })
 		{
@@ -434,8 +436,7 @@ public static class MainPrefabs
 	}
 
 	// The T-Rex comes from behind, runs along and eats a chicken that is not fast enough (hold to outrun it
-	// until its end trigger); it crushes a chicken it runs under. Its body is tRexGameObject (see the report:
-	// TRex.tRexGameObject is [NonSerialized] and never set, so the clone the pool makes has it null).
+	// until its end trigger); it crushes a chicken it runs under. Its body is tRexGameObject.
 	static GameObject TRex()
 	{
 		GameObject p = Build.Prefab("TRex");

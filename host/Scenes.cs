@@ -14,6 +14,7 @@ public static partial class Scenes
 		Engine.RegisterScene("Menu", BuildMenu);
 		Engine.RegisterScene("LoadingScene", BuildLoadingScene);
 		Engine.RegisterScene("Main", BuildMain);
+		RegisterDebugScenes();
 	}
 
 	public static void StopServices()

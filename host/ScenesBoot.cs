@@ -3,6 +3,7 @@
 // and creates only the managers that are absent, so the game can be started from any scene. The asset bundles that
 // the managers download (chicken body and parts, species tree setup, accessories) are served by file name.
 // Every server address starts with serverUrl, in this one place.
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -59,6 +60,17 @@ public static partial class Scenes
 		if (!MissionsManager.manager) BootMissions();
 		if (!RewardManager.manager) Build.Obj<RewardManager>("RewardManager");
 		if (!MedalsManager.manager) BootMedals();
+	}
+
+	// A scene that the game reaches through the splash scenes expects the managers ready, as these leave them (Menu.Start
+	// reads the species tree at once). Started from such a scene, the managers are built and the scene is loaded again
+	// once the species tree (and so the bundles and accessories) is ready.
+	static bool ManagersReadyOrLoadWhenReady(string sceneName)
+	{
+		if (SpeciesTree.manager && SpeciesTree.manager.isReady)
+			return true;
+		Build.Obj<LoadWhenManagersReady>("LoadWhenManagersReady").sceneName = sceneName;
+		return false;
 	}
 
 	// The project's layer names of the menus (Unity's project settings); "gui" is shared with the game scene
@@ -472,5 +484,18 @@ public static partial class Scenes
 		m.medalGUIMaterial = Build.Material("medalGUI");
 		m.medalMapTileSize = new Vector2(4f, 4f);
 		m.medalSpriteUV = new Rect(0f, 0.75f, 0.25f, 0.25f);
+	}
+}
+
+// Loads sceneName once the persistent managers are ready (see Scenes.ManagersReadyOrLoadWhenReady).
+public class LoadWhenManagersReady : MonoBehaviour
+{
+	public string sceneName;
+
+	IEnumerator Start()
+	{
+		while (!SpeciesTree.manager || !SpeciesTree.manager.isReady)
+			yield return null;
+		Application.LoadLevel(sceneName);
 	}
 }

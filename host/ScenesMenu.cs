@@ -33,6 +33,7 @@ public static partial class Scenes
 			manager.supportCategory = AdManager.SUPPORTCATEGORY.App;
 			manager.adFormat = "xml";
 			manager.guistyleDebugInfo = new GUIStyle();
+			manager.displayDebugInfo = adManagerDisplayDebugInfo;
 			manager.nDaysPixFileIsObsolete = 7;
 			manager.timeNextAttemptWhenError = 30f;
 			manager.limitTimeForIntersticielXMLRetrieval = 5f;
@@ -88,6 +89,8 @@ public static partial class Scenes
 	static void BuildMenu()
 	{
 		PersistentManagers();
+		if (!ManagersReadyOrLoadWhenReady("Menu"))
+			return;
 
 		// scene managers
 		PrefabsManager prefabs = Build.Obj<PrefabsManager>("PrefabsManager");

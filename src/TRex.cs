@@ -50,7 +50,6 @@ public class TRex : PoolableObject
         get { if (_triggerFinPoursuiteTransform == null){ _triggerFinPoursuiteTransform = triggerFinPoursuite.transform; } return _triggerFinPoursuiteTransform; }
     }
 
-    [NonSerialized]
     public GameObject tRexGameObject;
     [NonSerialized]
     private Transform _tRexTransform = null;
