@@ -16,7 +16,12 @@ public static class Program
 		while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
 		{
 			if (line.Trim() == "quit")
+			{
+				// the player closes the application: the scripts get OnApplicationQuit
+				Application.Quit();
+				Engine.Step();
 				break;
+			}
 			try { player.Command(line); }
 			catch (Exception e) { Console.WriteLine("! " + e.Message); }
 		}

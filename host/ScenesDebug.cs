@@ -223,7 +223,6 @@ public static partial class Scenes
 			CharacterGenerator.AssetbundleBaseURL = serverUrl + "bundles/";
 			BootChickenBundles();
 		}
-		DebugCamera();
 		GenerateChicken generate = Build.Obj<GenerateChicken>("GenerateChicken");
 		generate.mutantName = "punk";
 	}
@@ -262,7 +261,6 @@ public static partial class Scenes
 	// A bolt from the emitter to a target 10 units to its right.
 	static void BuildLightningBoltShurikeLabo()
 	{
-		DebugCamera();
 		GameObject bolt = Build.Obj("LightningBolt");
 		bolt.AddComponent<ParticleSystem>();
 		bolt.AddComponent<Renderer>();
@@ -276,7 +274,6 @@ public static partial class Scenes
 
 	static void BuildLightningBoltShuriken()
 	{
-		DebugCamera();
 		GameObject bolt = Build.Obj("LightningBolt");
 		bolt.AddComponent<ParticleSystem>();
 		bolt.AddComponent<Renderer>();
@@ -291,7 +288,6 @@ public static partial class Scenes
 		PersistentManagers();
 		foreach (MedalsManager medals in Object.FindObjectsOfType(typeof(MedalsManager)))
 			medals.enableOnGui = true;
-		MenuSceneCamera("MedalsCamera");
 		PrefabsManager prefabs = Build.Obj<PrefabsManager>("PrefabsManager");
 		AddEndOfGameScreenPrefabs(prefabs.prefabs);
 	}

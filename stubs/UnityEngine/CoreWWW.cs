@@ -69,7 +69,8 @@ namespace UnityEngine
 		public bool isDone { get { if (!m_Task.IsCompleted) m_Task.Wait(TimeSpan.FromSeconds(10)); return m_Task.IsCompleted; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public ThreadPriority threadPriority { get; set; }
-		public string error { get { Result(); return m_Error; } }
+		// null while the download runs, as in Unity (only the content getters throw before it is done)
+		public string error { get { return m_Task.IsCompleted ? m_Error : null; } }
 		public string text { get { return Encoding.UTF8.GetString(Result()); } }
 		public Texture2D texture
 		{

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	internal sealed class MessageTable
 	{
-		public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnGUI, OnDisable, OnDestroy;
+		public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnGUI, OnDisable, OnDestroy, OnPostRender;
 	}
 
 	public static class Engine
@@ -105,6 +105,7 @@ namespace UnityEngine
 			AudioSource.Internal_StepAll(dt);
 			ParticleSystem.Internal_StepAll(dt);
 			CallAll(t => t.LateUpdate);
+			PostRender();
 			GUI.Internal_BeginFrame();
 			CallAll(t => t.OnGUI);
 			GUI.Internal_EndFrame();
@@ -129,6 +130,18 @@ namespace UnityEngine
 				if (!c.m_Started || !c.m_EnabledState || c.m_Destroyed) continue;
 				MethodInfo m = pick(c.m_Msgs);
 				if (m != null) Call(c, m, null, false);
+			}
+		}
+		// the cameras render after LateUpdate (nothing is drawn): the scripts on an enabled camera's object get OnPostRender
+		static void PostRender()
+		{
+			int n = s_Scripts.Count;
+			for (int i = 0; i < n; i++)
+			{
+				Component c = s_Scripts[i];
+				if (c.m_Msgs.OnPostRender == null || !c.m_Started || !c.m_EnabledState || c.m_Destroyed) continue;
+				Camera camera = c.m_GameObject.GetComponent<Camera>();
+				if (camera != null && camera.enabled) Call(c, c.m_Msgs.OnPostRender, null, false);
 			}
 		}
 		internal static void SendToAll(string message, object value)
@@ -199,7 +212,7 @@ namespace UnityEngine
 				{
 					Awake = Plain(ty, "Awake"), OnEnable = Plain(ty, "OnEnable"), Start = Plain(ty, "Start"), Update = Plain(ty, "Update"),
 					LateUpdate = Plain(ty, "LateUpdate"), FixedUpdate = Plain(ty, "FixedUpdate"), OnGUI = Plain(ty, "OnGUI"),
-					OnDisable = Plain(ty, "OnDisable"), OnDestroy = Plain(ty, "OnDestroy")
+					OnDisable = Plain(ty, "OnDisable"), OnDestroy = Plain(ty, "OnDestroy"), OnPostRender = Plain(ty, "OnPostRender")
 				};
 				s_Tables[ty] = t;
 			}
