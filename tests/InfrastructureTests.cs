@@ -76,4 +76,23 @@ public class InfrastructureTests
 		credits.highscoreDistance = 300f;
 		Assert.Equal(300f, credits.highscoreDistance);
 	}
+
+	// The game works on a copy of its database: what the end of a game saved is read back at the next start,
+	// what came after it is not.
+	[Fact]
+	public void AStatisticSavedAtTheEndOfAGameIsReadBackAfterARestart()
+	{
+		string dir = World.Fresh();
+		Player player = World.Home(dir);
+		StatisticsManager.manager.DistanceHasBeenRun(42f);
+		player.Frames(3);
+		SQLiteDBManager.manager.SaveDatabaseToFile();
+		StatisticsManager.manager.DistanceHasBeenRun(8f);
+		player.Frames(3);
+		Assert.Equal(50f, StatisticsManager.manager.GetStatistics("STAT_DIST_RUN_GLOBAL"));
+
+		Player.Boot(dir);
+		World.Until(() => StatisticsManager.manager.isReady);
+		Assert.Equal(42f, StatisticsManager.manager.GetStatistics("STAT_DIST_RUN_GLOBAL"));
+	}
 }
