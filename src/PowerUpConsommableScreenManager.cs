@@ -235,6 +235,9 @@ public class PowerUpConsommableScreenManager : MonoBehaviour
 			if (StatisticsManager.manager != null)
 				StatisticsManager.manager.UseStartBonus_COINS_X2();
 		}
+		// the HUD shows the doubling marks of the new state
+		if (bonusName == bonusName_ADNx2 || bonusName == bonusName_COINSx2)
+			HUDManager.manager.Refresh();
 		else if (bonusName == bonusName_CHICKSx2)
 		{
 			GameManager.manager.bonus_CHICKSx2 = true;
