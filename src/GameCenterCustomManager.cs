@@ -23,10 +23,11 @@ public class GameCenterCustomManager : MonoBehaviour {
 	#region GameCenterCallbacks
 	
 	public void GameCenterSetBestScore(int score) {
+		GameCenter.ReportScore(leaderboardID, score);
 	}
 	
 	void GameCenterPlayerHasBeenAuthenticated() {
-        GameCenterSetBestScore((int)CreditsManager.manager.highscoreCredit);
+        GameCenterSetBestScore((int)CreditsManager.manager.highscoreDistance);
 	}
 	#endregion
     

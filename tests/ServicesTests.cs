@@ -77,5 +77,8 @@ public class ServicesTests
 
 		player.Press("marketButton", "HEADSTART_action");
 		World.Until(() => GameServers.tracked.Contains("spend BONUSMARKETITEMSTART_BONUSESHEADSTART 500 " + udid), 5f);
+
+		CreditsManager.manager.highscoreDistance = 1234f;
+		Assert.Equal(1234, GameCenter.bestScores[GameCenterCustomManager.manager.leaderboardID]);
 	}
 }
