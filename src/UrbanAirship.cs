@@ -55,6 +55,7 @@ public class UrbanAirship : MonoBehaviour {
 	}
 	
 	private void OnEnable () {
+		PushNotifications.Register(gameObject);
 	}
 	
 	private void OnDisable() {

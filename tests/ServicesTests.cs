@@ -72,6 +72,7 @@ public class ServicesTests
 		StringWriter log = World.Log();
 		Player player = World.Home(World.Fresh());
 		Assert.Contains("[Flurry] session started", log.ToString());
+		Assert.Contains("/push/register -> 200 token registered", log.ToString());
 		string udid = AppSettings.manager.UDID;
 		Assert.Contains("win PACKAGEMARKETITEMREWARDSREWARD_SMALL 1 " + udid, GameServers.tracked);
 
