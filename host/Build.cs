@@ -1,6 +1,8 @@
 // Small helpers with which the host builds scene objects and prefabs in code, as Unity's scene and prefab files
-// would hold them: named objects, EZ GUI texts and buttons, TextAssets from src/Resources, blank placeholder art.
+// would hold them: named objects, EZ GUI texts, sprites and controls, TextAssets from src/Resources, blank
+// placeholder art.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -33,6 +35,17 @@ public static class Build
 		return Engine.CreatePrefab(name);
 	}
 
+	static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+
+	// A prefab built once and kept across scene loads; built again after Engine.Reset destroyed it.
+	public static GameObject Cached(string code, Func<GameObject> build)
+	{
+		GameObject prefab;
+		if (!prefabs.TryGetValue(code, out prefab) || prefab == null)
+			prefabs[code] = prefab = build();
+		return prefab;
+	}
+
 	public static SpriteText Text(GameObject parent, string name, string text = "")
 	{
 		SpriteText t = Obj<SpriteText>(name, parent);
@@ -41,18 +54,42 @@ public static class Build
 		return t;
 	}
 
-	// An EZ GUI button calling method on target, with a collider and a label.
-	public static UIButton Button(GameObject parent, string name, MonoBehaviour target, string method, string label = null)
+	// Blank art: a renderer with a blank material.
+	public static MeshRenderer Art(GameObject go)
 	{
-		GameObject go = Obj(name, parent);
-		go.AddComponent<BoxCollider>();
-		go.AddComponent<MeshRenderer>();
-		UIButton button = go.AddComponent<UIButton>();
-		button.scriptWithMethodToInvoke = target;
-		button.methodToInvoke = method;
-		if (label != null)
-			Text(go, "label", label);
-		return button;
+		MeshRenderer r = go.AddComponent<MeshRenderer>();
+		r.sharedMaterial = Material(go.name);
+		return r;
+	}
+
+	public static GameObject ArtObj(string name, GameObject parent, Vector3 localPosition = default(Vector3))
+	{
+		GameObject go = Obj(name, parent, localPosition);
+		Art(go);
+		return go;
+	}
+
+	// An EZ GUI sprite with blank art.
+	public static PackedSprite Sprite(GameObject parent, string name, Vector3 localPosition = default(Vector3))
+	{
+		GameObject go = ArtObj(name, parent, localPosition);
+		return go.AddComponent<PackedSprite>();
+	}
+
+	// An EZ GUI control on go calling method on target, with the collider that a tap meets.
+	public static T Control<T>(GameObject go, MonoBehaviour target, string method) where T : AutoSpriteControlBase
+	{
+		if (go.GetComponent<BoxCollider>() == null)
+			go.AddComponent<BoxCollider>();
+		T control = go.AddComponent<T>();
+		control.scriptWithMethodToInvoke = target;
+		control.methodToInvoke = method;
+		return control;
+	}
+
+	public static UIButton Button(GameObject parent, string name, MonoBehaviour target, string method)
+	{
+		return Control<UIButton>(Obj(name, parent), target, method);
 	}
 
 	// A data file of src/Resources, as the TextAsset the inspector would hold.

@@ -1,6 +1,6 @@
 // The chicken of the run and its camera rig, as the "Main" scene holds them: the chicken (CharacterController,
 // ChickenMotor, ChickenController, ChickenAnimationManager) with its trigger collider, its mud and stand-up
-// detectors, its magnet trigger, its placeholder graphics with the bones its effects hang on, and the effects,
+// detectors, its magnet trigger, its placeholder graphics with the bone its effects hang on, and the effects,
 // sounds and robot parts of its power-ups; the camera rig with its neutral position placeholder.
 // The chicken is one unit tall, its feet at its origin; the camera looks along +z from 15 units in front.
 using UnityEngine;
@@ -8,13 +8,14 @@ using K = MainKit;
 
 public static class MainChicken
 {
-	public const string BoneBody = "Bone_Body", BoneHead = "Bone_Head";
+	// the bone the power-ups' effects and the robot armour hang on
+	public const string BoneBody = "Bone_Body";
 
 	public static ChickenCamera Camera(out GameObject cameraWithoutChicken)
 	{
 		GameObject rig = Build.Obj("ChickenCamera", (Transform)null, new Vector3(5, 3, -15));
 		UnityEngine.Camera camera = rig.AddComponent<UnityEngine.Camera>();
-		camera.fieldOfView = 60;
+		rig.tag = "MainCamera";
 		ChickenCamera chickenCamera = K.Add<ChickenCamera>(rig);
 		chickenCamera._camera = camera;
 		chickenCamera.neutralPositionPlaceholder = Build.Obj("NeutralPositionPlaceholder", rig, new Vector3(-5, -3, 15)).transform;
@@ -31,7 +32,6 @@ public static class MainChicken
 		controller.center = new Vector3(0, 0.5f, 0);
 		controller.height = 1;
 		controller.radius = 0.35f;
-		controller.stepOffset = 0.3f;
 
 		// trigger that every hazard and pickup tests (GameManager.chickenTriggerCollider)
 		GameObject triggerObject = Build.Obj("ChickenTrigger", poulet);
@@ -48,12 +48,10 @@ public static class MainChicken
 		// graphics: the placeholder chicken (replaced by the menu's customised one when there is one)
 		GameObject gfxParent = Build.Obj("GFX", poulet);
 		chicken.pouletGFX_Parent = gfxParent.transform;
-		GameObject debugGfx = K.ArtObj("pouletDebugGFX", gfxParent, Vector3.zero);
+		GameObject debugGfx = Build.Obj("pouletDebugGFX", gfxParent);
 		chicken.pouletDebugGFX = debugGfx;
-		GameObject body = Build.Obj(BoneBody, debugGfx, new Vector3(0, 0.5f, 0));
-		Build.Obj(BoneHead, body, new Vector3(0.2f, 0.4f, 0));
+		Build.Obj(BoneBody, debugGfx, new Vector3(0, 0.5f, 0));
 		chicken.objectToDesactivateWhenDisablingChicken = new GameObject[] { gfxParent };
-		chicken.graphicScale_original = Vector3.one;
 
 		ChickenAnimationManager animations = K.Add<ChickenAnimationManager>(poulet);
 		Animations(animations, debugGfx, poulet);
@@ -75,8 +73,6 @@ public static class MainChicken
 		magnetTrigger.isTrigger = true;
 		magnetTrigger.enabled = false;
 		chicken.magneticChicken_Trigger = magnetTrigger;
-		chicken.magneticChicken_Duration = 10;
-		chicken.magneticChicken_timeOfMagnetization = 1;
 		chicken.magneticChicken_boneAnchorName = BoneBody;
 		chicken.magneticChicken_RecuperationParticleSystem = K.Particles("MagnetParticles", poulet, true);
 		Light halo = Build.Obj("MagnetHalo", poulet).AddComponent<Light>();
@@ -86,7 +82,6 @@ public static class MainChicken
 		chicken.magneticChicken_AudioSource = K.Audio(Build.Obj("MagnetAudio", poulet));
 
 		// glider (moon gravity)
-		chicken.moonGravity_Duration = 10;
 		chicken.moonGravity_boneAnchorName = BoneBody;
 		chicken.moonGravity_AccelerationParticleSystem_EmissionToChange = new ParticleSystem[] { K.Particles("GliderParticles", poulet, true) };
 		chicken.moonGravity_visualEffect = Effect("GliderEffect", poulet);
@@ -98,7 +93,6 @@ public static class MainChicken
 		chicken.stinkingMud_timeToLoad = 2;
 		chicken.stinkingMud_Upgraded_timeToLoadReduction = 1;
 		chicken.stinkingMud_ratioToUnload = 2;
-		chicken.stinkingMud_maxEmissionParticleRate = 50;
 		chicken.stinkingMud_BigTextAnimationTime = 2;
 		chicken.stinkingMud_LoadNeededForScalableEffectWhenLoading = 0.5f;
 		chicken.stinkingMud_ScaleOfScalableEffectWhenDesactivation = 0.3f;
@@ -113,15 +107,11 @@ public static class MainChicken
 		chicken.chickenator_DamageParticleSystem = K.Particles("ChickenatorDamage", poulet);
 		chicken.chickenator_DestroyParticleSystem = K.Particles("ChickenatorDestroy", poulet);
 		chicken.chickenator_AudioSourceHelper_Dammaged = K.Ash("ChickenatorSound", poulet);
-		GameObject parts = Build.Obj("ChickenatorParts", poulet);
-		chicken.chickenator_partsParent = parts.transform;
 		ChickenController.ChickenatorGraphicalPart armor = new ChickenController.ChickenatorGraphicalPart();
-		GameObject armorObject = K.ArtObj("RobotArmor", parts, Vector3.zero);
+		GameObject armorObject = Build.ArtObj("RobotArmor", poulet);
 		armor.partTransform = armorObject.transform;
 		armor.partRenderer = armorObject.renderer;
 		armor.boneNameToAttach = BoneBody;
-		armor.boneToNullifyName = "";
-		armor.bonesToNullify = new System.Collections.Generic.List<Transform>();
 		armor.localScale = Vector3.one;
 		armor.minimumHitPointsToDisplay = 1;
 		chicken.chickenatorGraphicalParts.Add(armor);
@@ -140,7 +130,7 @@ public static class MainChicken
 
 	static GraphicalOnlyGameObject Effect(string name, GameObject parent)
 	{
-		GameObject go = K.ArtObj(name, parent, Vector3.zero);
+		GameObject go = Build.ArtObj(name, parent);
 		go.renderer.enabled = false;
 		return K.Add<GraphicalOnlyGameObject>(go);
 	}
@@ -164,9 +154,9 @@ public static class MainChicken
 		m.idleAnimationClip = K.Clip(m.idleAnimationClipName = "idle", 2f, WrapMode.Loop);
 		m._animation = K.Anim(gfx, m.idleAnimationClip, m.walkingAnimationClip.animClip, m.runningAnimationClip.animClip,
 			m.jumpingAnimationClip, m.fallingAnimationClip, m.crouchingLoopAnimationClip);
-		m.eventsOnAnimation.Add(Event("StepOnGround", "walk", 0.25f));
-		m.eventsOnAnimation.Add(Event("StepOnGroundRunning", "run", 0.2f));
-		m.eventsOnAnimation.Add(Event("Shout", "idle", 1f));
+		m.eventsOnAnimation.Add(K.Event("StepOnGround", "walk", 0.25f));
+		m.eventsOnAnimation.Add(K.Event("StepOnGroundRunning", "run", 0.2f));
+		m.eventsOnAnimation.Add(K.Event("Shout", "idle", 1f));
 		m.aSH_Crouch = K.Ash("CrouchSound", poulet);
 		m.aSH_Jump = K.Ash("JumpSound", poulet);
 		m.aSH_StepOnGround = K.Ash("StepSound", poulet);
@@ -175,26 +165,15 @@ public static class MainChicken
 		m.aSH_Chickenator_Activity = K.Ash("ChickenatorActivitySound", poulet);
 	}
 
-	static EventOnAnimationClipHelper.EventOnAnimClip Event(string name, string clipName, float time)
-	{
-		EventOnAnimationClipHelper.EventOnAnimClip e = new EventOnAnimationClipHelper.EventOnAnimClip();
-		e.name = name;
-		e.clipName = clipName;
-		e.timeOfTrigger = time;
-		return e;
-	}
-
 	// The chicks that follow the chicken (PoussinsManager.poussinPrefab).
-	static GameObject poussinPrefab;
-
 	public static GameObject PoussinPrefab()
 	{
-		if (poussinPrefab != null)
-			return poussinPrefab;
-		poussinPrefab = Build.Prefab("Poussin");
-		poussinPrefab.layer = K.LayerPoussins;
-		K.Box(poussinPrefab, new Vector3(0, 0.25f, 0), new Vector3(0.4f, 0.5f, 0.4f), true);
-		K.Art(poussinPrefab);
-		return poussinPrefab;
+		return Build.Cached("Poussin", () =>
+		{
+			GameObject p = Build.Prefab("Poussin");
+			p.layer = K.LayerPoussins;
+			K.Box(p, new Vector3(0, 0.25f, 0), new Vector3(0.4f, 0.5f, 0.4f), true);
+			return p;
+		});
 	}
 }

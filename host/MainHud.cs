@@ -12,9 +12,7 @@ public static class MainHud
 {
 	public static Camera GuiCamera()
 	{
-		GameObject go = Build.Obj("CameraGUI", (Transform)null, new Vector3(0, 1000, 0));
-		go.layer = K.LayerGui;
-		Camera camera = go.AddComponent<Camera>();
+		Camera camera = Build.Obj<Camera>("CameraGUI", null, new Vector3(0, 1000, 0));
 		camera.orthographic = true;
 		camera.orthographicSize = 10;
 		return camera;
@@ -22,11 +20,8 @@ public static class MainHud
 
 	static LeftIconWithText Counter(GameObject parent, string name, Vector3 position)
 	{
-		GameObject go = Build.Obj(name, parent, position);
-		K.Art(go, "icon");
-		LeftIconWithText counter = K.Add<LeftIconWithText>(go);
-		counter.sprTxtLabel = Build.Text(go, name + "Count", "0");
-		counter.sprTxtLabel.transform.localPosition = new Vector3(1, 0, 0);
+		LeftIconWithText counter = K.Add<LeftIconWithText>(name, parent, position);
+		counter.sprTxtLabel = Build.Text(counter.gameObject, name + "Count", "0");
 		return counter;
 	}
 
@@ -37,18 +32,10 @@ public static class MainHud
 		return go;
 	}
 
-	static GameObject Screen(GameObject parent, string name)
-	{
-		GameObject go = Build.Obj(name, parent, new Vector3(0, 0, -1));
-		K.Art(go, "panel");
-		return go;
-	}
-
 	public static HUDManager Hud(Camera guiCamera)
 	{
 		GameObject root = Build.Obj("HUDManager", guiCamera.gameObject, new Vector3(0, 0, 10));
 		HUDManager hud = K.Add<HUDManager>(root);
-		hud.endGameScreen_ApparitionDelay = 1;
 
 		// HUD
 		GameObject hudParent = Build.Obj("HUD", root);
@@ -64,20 +51,19 @@ public static class MainHud
 		hud.hud_dnaStrandMultiplier_x4 = Mark(hudParent, "DnaX4", "x4", new Vector3(-9, 8, 0));
 		hud.hud_NewHighscoreHighlight = Mark(hudParent, "HudNewHighscore", "New record!", new Vector3(0, 8, 0));
 		hud.hud_NewHighscoreHighlight.SetActive(false);
-		hud.pauseGameButton_GameObject = Build.Button(root, "Pause", hud, "PauseGameButtonPressed", "II").gameObject;
+		hud.pauseGameButton_GameObject = Build.Button(root, "Pause", hud, "PauseGameButtonPressed").gameObject;
 		hud.pauseGameButton_GameObject.transform.localPosition = new Vector3(12, 9, 0);
 
 		// pause screen
-		GameObject pause = Screen(root, "PauseScreen");
+		GameObject pause = Build.Obj("PauseScreen", root);
 		hud.pauseScreen = pause;
-		Build.Text(pause, "PauseTitle", "PAUSE");
-		Build.Button(pause, "Resume", hud, "ResumeGameButtonPressed", "Resume");
-		Build.Button(pause, "Restart", hud, "RestartGameButtonPressed", "Restart");
-		Build.Button(pause, "Quit", hud, "QuitGameButtonPressed", "Quit");
-		hud.muteSoundButton_Active = Build.Button(pause, "SoundOn", hud, "MuteSoundButtonPressed", "Sound: on");
-		hud.muteSoundButton_Inactive = Build.Button(pause, "SoundOff", hud, "MuteSoundButtonPressed", "Sound: off");
-		hud.muteMusicButton_Active = Build.Button(pause, "MusicOn", hud, "MuteMusicButtonPressed", "Music: on");
-		hud.muteMusicButton_Inactive = Build.Button(pause, "MusicOff", hud, "MuteMusicButtonPressed", "Music: off");
+		Build.Button(pause, "Resume", hud, "ResumeGameButtonPressed");
+		Build.Button(pause, "Restart", hud, "RestartGameButtonPressed");
+		Build.Button(pause, "Quit", hud, "QuitGameButtonPressed");
+		hud.muteSoundButton_Active = Build.Button(pause, "SoundOn", hud, "MuteSoundButtonPressed");
+		hud.muteSoundButton_Inactive = Build.Button(pause, "SoundOff", hud, "MuteSoundButtonPressed");
+		hud.muteMusicButton_Active = Build.Button(pause, "MusicOn", hud, "MuteMusicButtonPressed");
+		hud.muteMusicButton_Inactive = Build.Button(pause, "MusicOff", hud, "MuteMusicButtonPressed");
 		hud.prefabCodeForMissionsPaperBlock = "MISSIONS_PAPERBLOCK";
 		hud.missionsPaperBlock_Placeholder = Build.Obj("MissionsPlaceholder", pause, new Vector3(6, 0, 0)).transform;
 		pause.SetActive(false);
@@ -87,9 +73,8 @@ public static class MainHud
 		hud.countdownLabel = Build.Text(hud.countdownScreen, "CountdownLabel");
 
 		// end screen
-		GameObject end = Screen(root, "EndGameScreen");
+		GameObject end = Build.Obj("EndGameScreen", root);
 		hud.endGameScreen = end;
-		Build.Text(end, "GameOverTitle", "GAME OVER");
 		hud.endGameScreen_currentGameScoreValue = Build.Text(end, "Distance");
 		hud.endGameScreen_highscoreValue = Build.Text(end, "BestDistance");
 		hud.endGameScreen_MissionsProgress = Build.Text(end, "MissionsProgress");
@@ -102,11 +87,11 @@ public static class MainHud
 		hud.endGameScreen_NewHighscoreHighlight = Mark(end, "NewHighscore", "New record!", new Vector3(0, 4, 0));
 		hud.endGameScreen_poulet_Placeholder = Build.Obj("ChickenPlaceholder", end, new Vector3(0, -2, 0)).transform;
 		hud.endGameScreen_poulet_AnimationClipName = "idle";
-		Build.Button(end, "Home", hud, "HomeButtonPressed", "Home");
-		Build.Button(end, "Market", hud, "MarketButtonPressed", "Market");
-		Build.Button(end, "SpeciesTree", hud, "SpeciesTreeButtonPressed", "Species tree");
-		Build.Button(end, "Replay", hud, "ReplayButtonPressed", "Replay");
-		Build.Button(end, "Missions", hud, "ShowMissionsAfterGameOverButtonPressed", "Missions");
+		Build.Button(end, "Home", hud, "HomeButtonPressed");
+		Build.Button(end, "Market", hud, "MarketButtonPressed");
+		Build.Button(end, "SpeciesTree", hud, "SpeciesTreeButtonPressed");
+		Build.Button(end, "Replay", hud, "ReplayButtonPressed");
+		Build.Button(end, "Missions", hud, "ShowMissionsAfterGameOverButtonPressed");
 		end.SetActive(false);
 
 		// tutorial screens: slide in, the OK button lets the run go on
@@ -142,9 +127,9 @@ public static class MainHud
 
 	static GameObject TutorialScreen(GameObject root, HUDManager hud, string name, string text)
 	{
-		GameObject screen = Screen(root, name);
+		GameObject screen = Build.Obj(name, root);
 		Build.Text(screen, name + "Text", text);
-		Build.Button(screen, "TutorialOk", hud, "OkTutorialButtonPressed", "OK");
+		Build.Button(screen, "TutorialOk", hud, "OkTutorialButtonPressed");
 		screen.SetActive(false);
 		return screen;
 	}
@@ -156,22 +141,19 @@ public static class MainHud
 		stretch.characterGOPrefab = LetterPrefab();
 		stretch.startSize = 1;
 		stretch.endSize = 1.5f;
-		stretch.layerName = "gui";
 		stretch.startAlone = false;
-		woman = K.ArtObj(name + "_Woman", root, new Vector3(10, -7, 0)).transform;
+		woman = Build.Obj(name + "_Woman", root, new Vector3(10, -7, 0)).transform;
 		return go.transform;
 	}
 
-	static GameObject letterPrefab;
-
 	static GameObject LetterPrefab()
 	{
-		if (letterPrefab != null)
-			return letterPrefab;
-		letterPrefab = Build.Prefab("BigTextLetter");
-		SpriteTextStretch letter = K.Add<SpriteTextStretch>(letterPrefab);
-		letter.spriteText = Build.Text(letterPrefab, "Letter");
-		return letterPrefab;
+		return Build.Cached("BigTextLetter", () =>
+		{
+			GameObject p = Build.Prefab("BigTextLetter");
+			K.Add<SpriteTextStretch>(p).spriteText = Build.Text(p, "Letter");
+			return p;
+		});
 	}
 
 	// ---------------------------------------------------------------- bonus buttons, friends' scores
@@ -180,10 +162,9 @@ public static class MainHud
 	{
 		GameObject root = Build.Obj("PowerUpConsommableScreen", guiCamera.gameObject, new Vector3(0, 0, 9));
 		PowerUpConsommableScreenManager bonuses = K.Add<PowerUpConsommableScreenManager>(root);
-		bonuses.bonusInGameButton_NameInGameObjectPoolManager = "BONUS_IN_GAME_BUTTON";
 		bonuses.startBonusesButtonsParent = Build.Obj("StartBonuses", root, new Vector3(-12, 5, 0)).transform;
 		bonuses.deathBonusesButtonsParent = Build.Obj("DeathBonuses", root, new Vector3(0, 3, 0)).transform;
-		bonuses.deathBonuses_DeclineButtonGameObject = Build.Button(root, "NoThanks", bonuses, "DeclineDeathBonuses", "No thanks").gameObject;
+		bonuses.deathBonuses_DeclineButtonGameObject = Build.Button(root, "NoThanks", bonuses, "DeclineDeathBonuses").gameObject;
 		bonuses.deathBonuses_DeclineButtonGameObject.SetActive(false);
 		return bonuses;
 	}
@@ -196,10 +177,6 @@ public static class MainHud
 		friends.particlesPrefabCode = "SCORE_BEATEN_PARTICLES";
 		friends.elementsParent = Build.Obj("DistanceLine", root, new Vector3(0, 7, 0)).transform;
 		friends.defaultPicture = Build.Picture();
-		friends.lengthOfFriendScoreTop = 3;
-		friends.zOffsetBetweenMarkers = 0.3f;
-		friends.minDistanceForShowingMarker = 10;
-		friends.appearanceMarkerSize = 0.5f;
 		friends.distanceWorld_Left_LimitToShowOthers = 20;
 		friends.distanceWorld_Right_LimitToShowOthers = 100;
 		friends.cameraGUI = guiCamera;
@@ -209,7 +186,7 @@ public static class MainHud
 	// ---------------------------------------------------------------- prefabs the scene asks PrefabsManager for
 
 	// The missions paper block and popup (HUDManager, MissionsPopup), the achievement toast (MissionsManager), the
-	// reward and medals screens (RewardManager, MedalsManager after a game): the menu's own prefabs (HOST-MENU).
+	// reward and medals screens (RewardManager, MedalsManager after a game): the menu's own prefabs.
 	public static List<PrefabsManager.PrefabEntry> Prefabs()
 	{
 		List<PrefabsManager.PrefabEntry> list = new List<PrefabsManager.PrefabEntry>();

@@ -8,19 +8,8 @@ using UnityEngine;
 
 public static class MainKit
 {
-	// Layers of the run (LayerLibraryForMainGame, the detectors' masks). "gui" is shared with the menu scenes.
-	public const int LayerGround = 20, LayerObstacle = 21, LayerMud = 22, LayerPoussins = 23, LayerDestructible = 24, LayerGui = 8;
-
-	public static void NameLayers()
-	{
-		if (LayerMask.NameToLayer("gui") < 0)
-			LayerMask.SetLayerName(LayerGui, "gui");
-		LayerMask.SetLayerName(LayerGround, "ground");
-		LayerMask.SetLayerName(LayerObstacle, "obstacle");
-		LayerMask.SetLayerName(LayerMud, "mud");
-		LayerMask.SetLayerName(LayerPoussins, "poussins");
-		LayerMask.SetLayerName(LayerDestructible, "destructible");
-	}
+	// Layer numbers of the run: the detectors' masks and LayerLibraryForMainGame's sets.
+	public const int LayerObstacle = 21, LayerMud = 22, LayerPoussins = 23, LayerDestructible = 24;
 
 	public static T Add<T>(GameObject go) where T : Component
 	{
@@ -32,11 +21,6 @@ public static class MainKit
 	public static T Add<T>(string name, GameObject parent, Vector3 localPosition = default(Vector3)) where T : Component
 	{
 		return Add<T>(Build.Obj(name, parent, localPosition));
-	}
-
-	public static GameObject Obj(string name, GameObject parent, float x = 0, float y = 0, float z = 0)
-	{
-		return Build.Obj(name, parent, new Vector3(x, y, z));
 	}
 
 	static void Defaults(object o, int depth)
@@ -75,7 +59,7 @@ public static class MainKit
 			&& t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null;
 	}
 
-	// ---------------------------------------------------------------- colliders and placeholders
+	// ---------------------------------------------------------------- colliders, sounds, effects, animation
 
 	public static BoxCollider Box(GameObject go, Vector3 center, Vector3 size, bool trigger = false)
 	{
@@ -87,36 +71,17 @@ public static class MainKit
 	}
 
 	// A child trigger whose enter / stay / exit go to the pattern element that registers on it.
-	public static ColliderMessageDelegate Trigger(GameObject parent, string name, Vector3 localPosition, Vector3 size, Vector3 center = default(Vector3))
+	public static ColliderMessageDelegate Trigger(GameObject parent, string name, Vector3 localPosition, Vector3 size)
 	{
 		GameObject go = Build.Obj(name, parent, localPosition);
-		Box(go, center, size, true);
+		Box(go, Vector3.zero, size, true);
 		return Add<ColliderMessageDelegate>(go);
-	}
-
-	// Placeholder art: a renderer with a blank material.
-	public static MeshRenderer Art(GameObject go, string material = "blank")
-	{
-		MeshRenderer r = go.GetComponent<MeshRenderer>() ?? go.AddComponent<MeshRenderer>();
-		if (go.GetComponent<MeshFilter>() == null)
-			go.AddComponent<MeshFilter>();
-		r.sharedMaterial = Build.Material(material);
-		return r;
-	}
-
-	public static GameObject ArtObj(string name, GameObject parent, Vector3 localPosition)
-	{
-		GameObject go = Build.Obj(name, parent, localPosition);
-		Art(go);
-		return go;
 	}
 
 	public static AudioSourceHelper Ash(GameObject go)
 	{
-		AudioSource source = go.GetComponent<AudioSource>() ?? go.AddComponent<AudioSource>();
-		source.playOnAwake = false;
 		AudioSourceHelper helper = Add<AudioSourceHelper>(go);
-		helper._audioSource = source;
+		helper._audioSource = Audio(go);
 		return helper;
 	}
 
@@ -132,21 +97,20 @@ public static class MainKit
 		return source;
 	}
 
-	// A particle system that plays once (short) or loops, as the effect prefabs hold it.
-	public static ParticleSystem Particles(GameObject go, bool loop = false, float duration = 0.5f, bool playOnAwake = false)
+	// A particle system that plays half a second once, or loops, as the effect prefabs hold it.
+	public static ParticleSystem Particles(GameObject go, bool loop = false)
 	{
 		ParticleSystem ps = go.AddComponent<ParticleSystem>();
 		ps.loop = loop;
-		ps.duration = duration;
-		ps.startLifetime = duration;
-		ps.emissionRate = 20f;
-		ps.playOnAwake = playOnAwake;
+		ps.duration = 0.5f;
+		ps.startLifetime = 0.5f;
+		ps.playOnAwake = false;
 		return ps;
 	}
 
-	public static ParticleSystem Particles(string name, GameObject parent, bool loop = false, float duration = 0.5f)
+	public static ParticleSystem Particles(string name, GameObject parent, bool loop = false)
 	{
-		return Particles(Build.Obj(name, parent), loop, duration);
+		return Particles(Build.Obj(name, parent), loop);
 	}
 
 	public static AnimationClip Clip(string name, float length, WrapMode wrap = WrapMode.Once)
@@ -160,10 +124,7 @@ public static class MainKit
 	public static AnimationClip ClipMovingY(string name, float length, string path, params float[] timeValuePairs)
 	{
 		AnimationClip clip = Clip(name, length);
-		Keyframe[] keys = new Keyframe[timeValuePairs.Length / 2];
-		for (int i = 0; i < keys.Length; i++)
-			keys[i] = new Keyframe(timeValuePairs[2 * i], timeValuePairs[2 * i + 1], 0f, 0f);
-		clip.SetCurve(path, typeof(Transform), "localPosition.y", new AnimationCurve(keys));
+		clip.SetCurve(path, typeof(Transform), "localPosition.y", Curve(timeValuePairs));
 		return clip;
 	}
 
@@ -185,8 +146,13 @@ public static class MainKit
 		return new AnimationCurve(keys);
 	}
 
-	public static void SetLayer(GameObject go, int layer)
+	// An animation event of EventOnAnimationClipHelper: name fired at time in clipName.
+	public static EventOnAnimationClipHelper.EventOnAnimClip Event(string name, string clipName, float time)
 	{
-		Tools.SetLayerRecursive(go.transform, layer);
+		EventOnAnimationClipHelper.EventOnAnimClip e = new EventOnAnimationClipHelper.EventOnAnimClip();
+		e.name = name;
+		e.clipName = clipName;
+		e.timeOfTrigger = time;
+		return e;
 	}
 }

@@ -13,8 +13,8 @@ using LPM = LevelPatternManager;
 
 public static class MainLevels
 {
-	public static List<LPM.LevelPatternConfig> patterns;
-	public static LPM.LevelConfig[] levels;
+	// the pattern configurations, which Ref and Index look names up in
+	static List<LPM.LevelPatternConfig> patterns;
 
 	// tutorial steps: id -> pattern name
 	public static readonly KeyValuePair<TutorialManager.TutorialID, string>[] tutorialPatterns =
@@ -28,11 +28,8 @@ public static class MainLevels
 	public static void Fill(LevelPatternManager manager, string[] patternLoop)
 	{
 		patterns = Patterns();
-		levels = Levels();
-
 		manager.levelPatternConfigsLoaded = patterns;
-		manager.levelConfigs = levels;
-		manager.levelConfigsName = "MainLevels";
+		manager.levelConfigs = Levels();
 		manager.initialPatternConfigIndex = Ref("START");
 		manager.initialPatternWithBonusesConfigIndex = Ref("START_WITH_BONUSES");
 		manager.patternConfigForRespawn = Ref("NEUTRAL");
@@ -40,7 +37,6 @@ public static class MainLevels
 		manager.transitionPatternFromCaveToOther = Ref("TRANSITION");
 		manager.transitionPatternFromOtherToCave = Ref("TRANSITION");
 		manager.generationMethod = LPM.GenerationMethod.LEVEL_BASED_GENERATION;
-		manager.debugPatternConfig = new int[0];
 
 		if (patternLoop != null && patternLoop.Length > 0)
 		{

@@ -27,8 +27,8 @@ public static class MainPrefabs
 		Add("HEN", Hen());
 		Add("KILL_STONE", KillStone());
 		Add("FAILLE_FIXE", FailleFixe());
-		Add("FAILLE_SHOOTER", FailleShooter());
-		Add("FAILLE_SHOOTER_TIMED", FailleShooterTimed());
+		Add("FAILLE_SHOOTER", FailleShooter<FailleShooterFixe>("FailleShooter"));
+		Add("FAILLE_SHOOTER_TIMED", FailleShooter<FailleShooterFixeWithFixedTime>("FailleShooterTimed"));
 		Add("FAILLE_SCROLLING", FailleScrolling());
 		Add("EPINEUX", Epineux());
 		Add("COLLAPSING_CHAIN", CollapsingChain());
@@ -91,10 +91,9 @@ public static class MainPrefabs
 	static GameObject Ground()
 	{
 		GameObject p = Build.Prefab("Ground");
-		p.layer = K.LayerGround;
 		GroundForEnvironment ground = K.Add<GroundForEnvironment>(p);
 		K.Box(p, V(5, -0.5f), V(10, 1, 4));
-		ground._renderers = new Renderer[] { K.Art(p) };
+		ground._renderers = new Renderer[] { Build.Art(p) };
 		return p;
 	}
 
@@ -104,7 +103,6 @@ public static class MainPrefabs
 		GameObject p = Build.Prefab("CrouchBar");
 		p.layer = K.LayerObstacle;
 		K.Box(p, V(2, 2.35f), V(4, 3.3f, 4));
-		K.Art(p);
 		return p;
 	}
 
@@ -114,7 +112,6 @@ public static class MainPrefabs
 		GameObject p = Build.Prefab("Mud");
 		p.layer = K.LayerMud;
 		K.Box(p, V(0.5f, 0.25f), V(1, 0.5f, 4), true);
-		K.Art(p);
 		return p;
 	}
 
@@ -124,13 +121,11 @@ public static class MainPrefabs
 	{
 		GameObject p = Build.Prefab("Coin");
 		Collectible coin = K.Add<Collectible>(p);
-		SphereCollider sphere = p.AddComponent<SphereCollider>();
-		sphere.radius = 0.5f;
-		sphere.isTrigger = true;
+		p.AddComponent<SphereCollider>().isTrigger = true;
 		coin.isCountAsCollectible = true;
 		coin.isMagnetizable = true;
 		coin.rotationCurve = K.Curve(0, 0, 0.7f, 180);
-		coin.transformToAnimate = K.ArtObj("Visual", p, Vector3.zero).transform;
+		coin.transformToAnimate = Build.Obj("Visual", p).transform;
 		coin.nameOfParticleEffectInGameObjectPoolManager = "COLLECT_PARTICLES";
 		return p;
 	}
@@ -148,15 +143,9 @@ public static class MainPrefabs
 		GameObject p = Build.Prefab("Hen");
 		PouletForReproduction hen = K.Add<PouletForReproduction>(p);
 		hen.audioSource = K.Audio(p);
-		hen.pouletForReproductionGameObject = K.ArtObj("Hen", p, V(0, 0.5f));
+		hen.pouletForReproductionGameObject = Build.Obj("Hen", p, V(0, 0.5f));
 		hen.reproductionTrigger = K.Trigger(p, "ReproductionTrigger", V(0, 0.5f), V(1, 1, 2));
 		hen.checkForMaxPoussinsTrigger = K.Trigger(p, "CheckForMaxPoussinsTrigger", V(-4, 0.5f), V(1, 2, 2));
-		GameObject perimeter = Build.Obj("SlowDownPerimeter", p, V(0, 0.5f));
-		hen.slowDownPerimeter = perimeter.AddComponent<SphereCollider>();
-		hen.slowDownPerimeter.radius = 3;
-		hen.slowDownPerimeter.isTrigger = true;
-		hen.slowdownPerimeterTrigger = K.Add<ColliderMessageDelegate>(perimeter);
-		hen.slowDownMinRadius = 1;
 		hen.poufReproductionParticles = K.Particles("PoufParticles", p);
 		return p;
 	}
@@ -168,7 +157,6 @@ public static class MainPrefabs
 		GameObject p = Build.Prefab("KillStone");
 		K.Box(p, V(0, 0.5f), V(1, 1, 1), true);
 		K.Add<KillOnTouch>(p).shouldKillPoussins = true;
-		K.Art(p);
 		return p;
 	}
 
@@ -184,44 +172,27 @@ public static class MainPrefabs
 	static GameObject FailleFixe()
 	{
 		GameObject p = Build.Prefab("FailleFixe");
-		FailleFixe faille = K.Add<FailleFixe>(p);
-		faille.audioSource = K.Audio(p);
-		K.ArtObj("Rift", p, V(1.5f, -1));
+		K.Add<FailleFixe>(p).audioSource = K.Audio(p);
 		return p;
 	}
 
-	// A rift behind the run that shoots something across the chicken's lane: jump over it.
-	static GameObject FailleShooter()
+	// A rift behind the run that shoots something across the chicken's lane: jump over it. T is FailleShooterFixe
+	// or FailleShooterFixeWithFixedTime, which have the same fields.
+	static GameObject FailleShooter<T>(string name) where T : PoolableObject
 	{
-		GameObject p = Build.Prefab("FailleShooter");
-		FailleShooterFixe faille = K.Add<FailleShooterFixe>(p);
+		GameObject p = Build.Prefab(name);
+		dynamic faille = K.Add<T>(p);
 		faille.ligntning_01_Trigger = K.Trigger(p, "Lightning01Trigger", V(-12, 1), V(1, 4, 4));
 		faille.ligntning_02_Trigger = K.Trigger(p, "Lightning02Trigger", V(-6, 1), V(1, 4, 4));
 		faille.failleTrigger = K.Trigger(p, "FailleTrigger", V(-2, 1), V(1, 4, 4));
-		faille.failleGameObject = K.ArtObj("Faille", p, V(0, 0, 6));
-		faille.failleTransform = faille.failleGameObject.transform;
-		faille.incommingGameObject = K.ArtObj("Incomming", p, V(0, 0, 12));
-		faille.incommingTransform = faille.incommingGameObject.transform;
-		Killer(faille.incommingGameObject, V(0, 0.5f), V(6, 1, 1));
+		GameObject rift = Build.Obj("Faille", p, V(0, 0, 6));
+		faille.failleGameObject = rift;
+		faille.failleTransform = rift.transform;
+		GameObject incomming = Build.Obj("Incomming", p, V(0, 0, 12));
+		faille.incommingGameObject = incomming;
+		faille.incommingTransform = incomming.transform;
+		Killer(incomming, V(0, 0.5f), V(6, 1, 1));
 		faille.incommingSpeed = 30;
-		faille.incommingMaxDistance = 30;
-		return p;
-	}
-
-	static GameObject FailleShooterTimed()
-	{
-		GameObject p = Build.Prefab("FailleShooterTimed");
-		FailleShooterFixeWithFixedTime faille = K.Add<FailleShooterFixeWithFixedTime>(p);
-		faille.ligntning_01_Trigger = K.Trigger(p, "Lightning01Trigger", V(-12, 1), V(1, 4, 4));
-		faille.ligntning_02_Trigger = K.Trigger(p, "Lightning02Trigger", V(-6, 1), V(1, 4, 4));
-		faille.failleTrigger = K.Trigger(p, "FailleTrigger", V(-2, 1), V(1, 4, 4));
-		faille.failleGameObject = K.ArtObj("Faille", p, V(0, 0, 6));
-		faille.failleTransform = faille.failleGameObject.transform;
-		faille.incommingGameObject = K.ArtObj("Incomming", p, V(0, 0, 12));
-		faille.incommingTransform = faille.incommingGameObject.transform;
-		Killer(faille.incommingGameObject, V(0, 0.5f), V(6, 1, 1));
-		faille.incommingSpeed = 30;
-		faille.incommingMaxDistance = 30;
 		return p;
 	}
 
@@ -232,14 +203,13 @@ public static class MainPrefabs
 		GameObject p = Build.Prefab("FailleScrolling");
 		FailleSuivantScrolling faille = K.Add<FailleSuivantScrolling>(p);
 		faille.failleTrigger = K.Trigger(p, "FailleTrigger", V(0, 1), V(1, 4, 4));
-		faille.failleGameObject = K.ArtObj("Faille", p, V(-5, -3, 6));
+		faille.failleGameObject = Build.Obj("Faille", p, V(-5, -3, 6));
 		faille.failleTransform = faille.failleGameObject.transform;
-		faille.incommingGameObject = K.ArtObj("Incomming", p, V(-5, -2.5f, 12));
+		faille.incommingGameObject = Build.Obj("Incomming", p, V(-5, -2.5f, 12));
 		faille.incommingTransform = faille.incommingGameObject.transform;
 		Killer(faille.incommingGameObject, Vector3.zero, V(3, 1, 1));
 		faille.incommingDelay = 0.5f;
 		faille.incommingSpeed = 30;
-		faille.incommingMaxDistance = 30;
 		return p;
 	}
 
@@ -261,7 +231,7 @@ public static class MainPrefabs
 		foreach (float x in new float[] { -0.3f, 0.3f })
 		{
 			Epineux.EpineuDestroyedPart part = new Epineux.EpineuDestroyedPart();
-			part.partTransform = K.ArtObj("Spike", p, V(x, 0.5f)).transform;
+			part.partTransform = Build.ArtObj("Spike", p, V(x, 0.5f)).transform;
 			renderers.Add(part.partTransform.renderer);
 			plant.epineuDestroyedParts.Add(part);
 		}
@@ -289,10 +259,9 @@ public static class MainPrefabs
 	static GameObject CollapsingElementPiece()
 	{
 		GameObject p = Build.Prefab("CollapsingElement");
-		p.layer = K.LayerGround;
 		CollapsingElement piece = K.Add<CollapsingElement>(p);
 		K.Box(p, V(2, -0.5f), V(4, 1, 4));
-		GameObject visual = K.ArtObj("Visual", p, Vector3.zero);
+		GameObject visual = Build.ArtObj("Visual", p);
 		piece._renderers = new Renderer[] { visual.renderer };
 		piece.burstTransform = visual.transform;
 		piece.length = 4;
@@ -307,13 +276,12 @@ public static class MainPrefabs
 		DiplodocusAnnonceWithGroundSpeed annonce = K.Add<DiplodocusAnnonceWithGroundSpeed>(p);
 		annonce.annonceTrigger = K.Trigger(p, "AnnonceTrigger", V(0, 1), V(1, 4, 4));
 		annonce.surviveTrigger = K.Trigger(p, "SurviveTrigger", V(40, 1), V(1, 4, 4));
-		GameObject head = K.ArtObj("DiploHead", p, V(0, 6, 10));
+		GameObject head = Build.ArtObj("DiploHead", p, V(0, 6, 10));
 		annonce.annonceTransform = head.transform;
 		annonce.diploRenderers.Add(head.renderer);
 		annonce.annonceAnimationClip = K.Clip("diplo_head_annonce", 2);
 		annonce.annonceAnimation = K.Anim(head, annonce.annonceAnimationClip);
 		annonce.annonceAnimationSpeed = 0.1f;
-		annonce.annonceSpeed = 0.5f;
 		annonce.annoncePositionRelativeToCamera = V(-12, 3, 25);
 		annonce.aSH_Shout = K.Ash(head);
 		return p;
@@ -332,7 +300,7 @@ public static class MainPrefabs
 		diplo.triggerTranform = trigger.transform;
 		diplo.diplodocusTrigger = K.Add<ColliderMessageDelegate>(trigger);
 		diplo.diploGameObject = Build.Obj("Diplo", trigger, V(15, -1));
-		GameObject foot = K.ArtObj("Foot", diplo.diploGameObject, Vector3.zero);
+		GameObject foot = Build.ArtObj("Foot", diplo.diploGameObject);
 		foot.layer = K.LayerObstacle;
 		diplo.diploColliders.Add(K.Box(foot, V(0, 0.6f), V(1.5f, 1.2f, 2)));
 		diplo.diploRenderers.Add(foot.renderer);
@@ -343,20 +311,11 @@ public static class MainPrefabs
 		diplo.loopAnimClip = diploLoopClip = K.ClipMovingY("diplo_loop", 3.333334f, "Foot", 0, 0, 0.8f, 6, 2.2f, 6, 3, 0);
 		diplo.liftAnimClip = K.ClipMovingY("diplo_lift", 1.333333f, "Foot", 0, 0, 1, 6);
 		diplo.animationDiplo = K.Anim(diplo.diploGameObject, diplo.translationAnimClip, diplo.fallAnimClip, diplo.loopAnimClip, diplo.liftAnimClip);
-		diplo.eventsOnAnimation.Add(Event("StepOnGround", "diplo_loop", 3f));
-		diplo.eventsOnAnimation.Add(Event("Passage", "diplo_translation", 0.5f));
+		diplo.eventsOnAnimation.Add(K.Event("StepOnGround", "diplo_loop", 3f));
+		diplo.eventsOnAnimation.Add(K.Event("Passage", "diplo_translation", 0.5f));
 		diplo.aSH_StepOnGround = K.Ash(diplo.diploGameObject);
 		diplo.aSH_Passage = K.Ash("Passage", diplo.diploGameObject);
 		return p;
-	}
-
-	static EventOnAnimationClipHelper.EventOnAnimClip Event(string name, string clipName, float time)
-	{
-		EventOnAnimationClipHelper.EventOnAnimClip e = new EventOnAnimationClipHelper.EventOnAnimClip();
-		e.name = name;
-		e.clipName = clipName;
-		e.timeOfTrigger = time;
-		return e;
 	}
 
 	// A pterodactyl flying by high in the sky (the announcement of the others).
@@ -365,7 +324,7 @@ public static class MainPrefabs
 		GameObject p = Build.Prefab("PteroAnnonce");
 		PterodactileAnnonce annonce = K.Add<PterodactileAnnonce>(p);
 		annonce.annonceTrigger = K.Trigger(p, "AnnonceTrigger", V(0, 1), V(1, 4, 4));
-		annonce.annonceTransform = K.ArtObj("Annonce", p, V(30, 6, 8)).transform;
+		annonce.annonceTransform = Build.Obj("Annonce", p, V(30, 6, 8)).transform;
 		annonce.annonceSpeed = 1;
 		annonce.annonceMaxDistance = 40;
 		return p;
@@ -377,11 +336,11 @@ public static class MainPrefabs
 		GameObject p = Build.Prefab("PteroHorizontal");
 		PterodactileHorizontal ptero = K.Add<PterodactileHorizontal>(p);
 		ptero.annonceTrigger = K.Trigger(p, "AnnonceTrigger", V(0, 1), V(1, 4, 4));
-		ptero.annonceTransform = K.ArtObj("Annonce", p, V(30, 6, 8)).transform;
+		ptero.annonceTransform = Build.Obj("Annonce", p, V(30, 6, 8)).transform;
 		ptero.annonceSpeed = 1;
 		ptero.annonceMaxDistance = 40;
 		ptero.pterodactileTrigger = K.Trigger(p, "PterodactileTrigger", V(5, 1), V(1, 4, 4));
-		GameObject flyer = K.ArtObj("Pterodactile", p, V(35, 0));
+		GameObject flyer = Build.Obj("Pterodactile", p, V(35, 0));
 		Killer(flyer, V(0, 0.9f), V(1.5f, 0.6f, 1));
 		ptero.pterodactileTransform = flyer.transform;
 		ptero.pterodactileSpeed = 12;
@@ -396,7 +355,7 @@ public static class MainPrefabs
 		GameObject p = Build.Prefab("PteroSuiveur");
 		PterodactileSuiveur ptero = K.Add<PterodactileSuiveur>(p);
 		ptero.annonceTrigger = K.Trigger(p, "AnnonceTrigger", V(0, 1), V(1, 4, 4));
-		GameObject flyer = K.ArtObj("Pterodactile", p, Vector3.zero);
+		GameObject flyer = Build.Obj("Pterodactile", p);
 		ptero.pterodactileTransform = flyer.transform;
 		ptero.pterodactileProjector = flyer.AddComponent<Projector>();
 		ptero.missionTrigger_onPteroHead = K.Trigger(flyer, "Head", V(0, 3.5f), V(1, 0.5f, 1));
@@ -407,8 +366,8 @@ public static class MainPrefabs
 		ptero.pterodactileAnimationClipLastAttack = K.Clip("ptero_lastAttack", 1);
 		ptero.pterodactileAnimation = K.Anim(flyer, ptero.pterodactileAnimationClipArrival, ptero.pterodactileAnimationClipFollowing,
 			ptero.pterodactileAnimationClipAttack, ptero.pterodactileAnimationClipLastAttack);
-		ptero.eventsOnAnimation.Add(Event("Attack", "ptero_attack", 0.4f));
-		ptero.eventsOnAnimation.Add(Event("Wings", "ptero_following", 0.5f));
+		ptero.eventsOnAnimation.Add(K.Event("Attack", "ptero_attack", 0.4f));
+		ptero.eventsOnAnimation.Add(K.Event("Wings", "ptero_following", 0.5f));
 		ptero.markerForAttack_CodeName = "ATTACK_MARKER";
 		ptero.hauteurClaquementSpawnPlaceholder = Build.Obj("HauteurClaquement", flyer, V(0, 1)).transform;
 		ptero.pterodactileFollowingLerp = 5;
@@ -425,8 +384,8 @@ public static class MainPrefabs
 		GameObject p = Build.Prefab("TRexAnnonce");
 		TRexAnnonce annonce = K.Add<TRexAnnonce>(p);
 		annonce.annonceTrigger = K.Trigger(p, "AnnonceTrigger", V(0, 1), V(1, 4, 4));
-		GameObject rex = K.ArtObj("TRexFar", p, V(20, 4, 12));
-		annonce.transformsForMixing.Add(K.ArtObj("Head", rex, V(0, 2)).transform);
+		GameObject rex = Build.Obj("TRexFar", p, V(20, 4, 12));
+		annonce.transformsForMixing.Add(Build.Obj("Head", rex, V(0, 2)).transform);
 		annonce.animationClipToMix = K.Clip("trex_roar", 1.5f);
 		annonce.newClipName = "trex_roar_mixed";
 		annonce.animationToPlay = K.Anim(rex, K.Clip("trex_idle", 1, WrapMode.Loop));
@@ -443,9 +402,9 @@ public static class MainPrefabs
 		TRex rex = K.Add<TRex>(p);
 		rex.triggerAnnonce = K.Trigger(p, "TriggerAnnonce", V(0, 1), V(1, 4, 4));
 		rex.triggerFinPoursuite = K.Trigger(p, "TriggerFinPoursuite", V(60, 1), V(1, 4, 4));
-		GameObject body = K.ArtObj("TRex", p, V(-30, 0));
+		GameObject body = Build.Obj("TRex", p, V(-30, 0));
 		rex.tRexGameObject = body;
-		rex.transformsForMixing.Add(K.ArtObj("Head", body, V(0, 3)).transform);
+		rex.transformsForMixing.Add(Build.Obj("Head", body, V(0, 3)).transform);
 		rex.triggerAttaque = K.Trigger(body, "TriggerAttaque", V(0.5f, 1), V(1, 2, 2));
 		rex.triggerEcrasement = K.Trigger(body, "TriggerEcrasement", V(-2, 0.5f), V(2, 1, 2));
 		rex.triggerDestruction = K.Trigger(body, "TriggerDestruction", V(1, 1), V(2, 2, 2));
@@ -475,16 +434,15 @@ public static class MainPrefabs
 		GameObject p = Build.Prefab(name);
 		PowerUpWithPortal portal = K.Add<PowerUpWithPortal>(p);
 		portal.powerUpType = type;
-		portal.enterPortalTransform = K.ArtObj("EnterPortal", p, V(0, 1)).transform;
-		portal.exitPortalTransform = K.ArtObj("ExitPortal", p, V(8, 1)).transform;
-		GameObject hiding = K.ArtObj("HidingChicken", p, V(4, 1));
+		portal.enterPortalTransform = Build.Obj("EnterPortal", p, V(0, 1)).transform;
+		portal.exitPortalTransform = Build.Obj("ExitPortal", p, V(8, 1)).transform;
+		GameObject hiding = Build.ArtObj("HidingChicken", p, V(4, 1));
 		portal.hidingChickenTransform = hiding.transform;
 		portal.hidingChickenGraphicalOnlyObject = K.Add<GraphicalOnlyGameObject>(hiding);
 		portal.enterPortalTrigger = K.Trigger(p, "EnterPortalTrigger", V(0, 1), V(1, 4, 4));
 		portal.noJumpTrigger = K.Trigger(p, "NoJumpTrigger", V(4.25f, 1), V(7.5f, 4, 4));
 		portal.insidePortalTrigger = K.Trigger(p, "InsidePortalTrigger", V(3, 1), V(1, 4, 4));
 		portal.exitPortalTrigger = K.Trigger(p, "ExitPortalTrigger", V(8, 1), V(1, 4, 4));
-		portal.transformForLowingTimeScale = Build.Obj("LowingTimeScale", p, V(8, 1)).transform;
 		portal.ash_Portal_EnterPortal_Open = K.Ash("EnterPortalSound", p);
 		portal.ash_Portal_ExitPortal_Close = K.Ash("ExitPortalSound", p);
 		return p;
@@ -494,8 +452,8 @@ public static class MainPrefabs
 	{
 		GameObject p = Build.Prefab("HeadstartEnterPortal");
 		Headstart_EnterPortal portal = K.Add<Headstart_EnterPortal>(p);
-		portal.enterPortalTransform = K.ArtObj("EnterPortal", p, V(0, 0.5f)).transform;
-		GameObject hiding = K.ArtObj("HidingChicken", p, V(1, 0.5f));
+		portal.enterPortalTransform = Build.Obj("EnterPortal", p, V(0, 0.5f)).transform;
+		GameObject hiding = Build.ArtObj("HidingChicken", p, V(1, 0.5f));
 		portal.hidingChickenTransform = hiding.transform;
 		portal.hidingChickenGraphicalOnlyObject = K.Add<GraphicalOnlyGameObject>(hiding);
 		portal.enterPortalTrigger = K.Trigger(p, "EnterPortalTrigger", V(0, 0.5f), V(1, 4, 4));
@@ -508,8 +466,8 @@ public static class MainPrefabs
 	{
 		GameObject p = Build.Prefab("HeadstartExitPortal");
 		Headstart_ExitPortal portal = K.Add<Headstart_ExitPortal>(p);
-		portal.exitPortalTransform = K.ArtObj("ExitPortal", p, Vector3.zero).transform;
-		GameObject hiding = K.ArtObj("HidingChicken", p, Vector3.zero);
+		portal.exitPortalTransform = Build.Obj("ExitPortal", p).transform;
+		GameObject hiding = Build.ArtObj("HidingChicken", p);
 		portal.hidingChickenTransform = hiding.transform;
 		portal.hidingChickenGraphicalOnlyObject = K.Add<GraphicalOnlyGameObject>(hiding);
 		portal.noJumpTrigger = K.Trigger(p, "NoJumpTrigger", V(1, 0), V(3, 4, 4));
@@ -521,7 +479,6 @@ public static class MainPrefabs
 	{
 		GameObject p = Build.Prefab("InitialPortal");
 		K.Add<InitialPortal>(p);
-		K.ArtObj("Portal", p, V(0, 1));
 		return p;
 	}
 
@@ -541,9 +498,9 @@ public static class MainPrefabs
 	{
 		GameObject p = Build.Prefab(name);
 		K.Particles(p);
-		T effect = K.Add<T>(p);
-		AudioSource source = K.Audio(p);
-		typeof(T).GetField("audioSource").SetValue(effect, source);
+		// each effect type has its own audioSource field
+		dynamic effect = K.Add<T>(p);
+		effect.audioSource = K.Audio(p);
 		return p;
 	}
 
@@ -561,7 +518,7 @@ public static class MainPrefabs
 		GameObject p = Build.Prefab("AttackMarker");
 		AutodestructibleAnimatedObject marker = K.Add<AutodestructibleAnimatedObject>(p);
 		marker.animationSpeedMultiplier = 1;
-		marker.transformToAnimate = K.ArtObj("Marker", p, Vector3.zero).transform;
+		marker.transformToAnimate = Build.Obj("Marker", p).transform;
 		foreach (AutodestructibleAnimatedObject.CustomAnimationCurve c in new[] { marker.localScaleAnimation.curveX, marker.localScaleAnimation.curveY, marker.localScaleAnimation.curveZ })
 		{
 			c.useCurve = true;
@@ -577,12 +534,10 @@ public static class MainPrefabs
 		GameObject p = Build.Prefab("BonusInGameButton");
 		K.Box(p, Vector3.zero, V(1.2f, 1.2f, 0.1f));
 		BonusInGameButton bonus = K.Add<BonusInGameButton>(p);
-		bonus.iconRenderer = K.Art(p, "bonusIcon");
+		bonus.iconRenderer = Build.Art(p);
 		bonus.numberLabel = Build.Text(p, "Quantity");
-		bonus.check = K.ArtObj("Check", p, V(0.4f, -0.4f, -0.1f));
-		UIButton button = p.AddComponent<UIButton>();
-		button.scriptWithMethodToInvoke = bonus;
-		button.methodToInvoke = "Use";
+		bonus.check = Build.Obj("Check", p, V(0.4f, -0.4f, -0.1f));
+		Build.Control<UIButton>(p, bonus, "Use");
 		return p;
 	}
 
@@ -591,7 +546,7 @@ public static class MainPrefabs
 		GameObject p = Build.Prefab("FriendScoreMarker");
 		FriendScoreOnDistanceLine marker = K.Add<FriendScoreOnDistanceLine>(p);
 		marker.label = Build.Text(p, "FriendScoreDistance");
-		marker.picture = K.Art(Build.Obj("Picture", p), "friendPicture");
+		marker.picture = Build.Art(Build.Obj("Picture", p));
 		return p;
 	}
 }

@@ -74,6 +74,16 @@ public class Player
 			Engine.Step();
 			return true;
 		}
+		// an object of the world, such as an in-world ad billboard: a short touch on it, where the main camera sees it
+		go = Engine.AllLiveObjects().LastOrDefault(o => o.activeInHierarchy && o.name == name && o.collider != null);
+		if (go != null && Camera.main != null)
+		{
+			Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
+			Touch(new Vector2(p.x, p.y), TouchPhase.Began);
+			Touch(new Vector2(p.x, p.y), TouchPhase.Ended);
+			Input.ClearTouches();
+			return true;
+		}
 		Console.WriteLine("! no button " + name);
 		return false;
 	}

@@ -3,6 +3,7 @@
 // and creates only the managers that are absent, so the game can be started from any scene. The asset bundles that
 // the managers download (chicken body and parts, species tree setup, accessories) are served by file name.
 // Every server address starts with serverUrl, in this one place.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -21,13 +22,9 @@ public static partial class Scenes
 	public static readonly string[] chickenBodyParts = { "ailes", "bec", "corps", "cou", "crete", "pattes", "queue", "yeux" };
 	public static readonly string[] speciesNames = { "base", "dodo", "punk", "robot" };
 
-	// The chicken's skeleton (base body bundle "pouletall.txt"): each bone with its parent. Accessories and the run's
-	// effects are attached to these bones by name.
-	public static readonly string[,] chickenBones = {
-		{ "Bone_Root", null }, { "Bone_Body", "Bone_Root" }, { "Bone_Neck", "Bone_Body" }, { "Bone_Head", "Bone_Neck" },
-		{ "Bone_Beak", "Bone_Head" }, { "Bone_Crest", "Bone_Head" }, { "Bone_EyeL", "Bone_Head" }, { "Bone_EyeR", "Bone_Head" },
-		{ "Bone_WingL", "Bone_Body" }, { "Bone_WingR", "Bone_Body" }, { "Bone_Tail", "Bone_Body" },
-		{ "Bone_LegL", "Bone_Root" }, { "Bone_FootL", "Bone_LegL" }, { "Bone_LegR", "Bone_Root" }, { "Bone_FootR", "Bone_LegR" } };
+	// The chicken's skeleton (base body bundle "pouletall.txt"): the bones that are looked up by name, each after its
+	// parent. Accessories go on the head (the crown scales the crest to zero), the run's effects on the body.
+	public static readonly string[,] chickenBones = { { "Bone_Body", null }, { "Bone_Head", "Bone_Body" }, { "Bone_Crest", "Bone_Head" } };
 
 	public static void PersistentManagers()
 	{
@@ -39,7 +36,7 @@ public static partial class Scenes
 		if (!SQLiteDBManager.manager) Build.Obj<SQLiteDBManager>("SQLiteDBManager").databaseFileName = "chickenrun.db";
 		if (!StatisticsManager.manager) BootStatistics();
 		if (!FlurryCustomManager.manager) Build.Obj<FlurryCustomManager>("FlurryCustomManager").flurryAppCodeANDROID = "CHICKENRUN_ANDROID";
-		if (!FacebookCustomManager.manager) BootFacebook();
+		if (!FacebookCustomManager.manager) Build.Obj<FacebookCustomManager>("FacebookCustomManager");
 		if (!GameCenterCustomManager.manager) Build.Obj<GameCenterCustomManager>("GameCenterCustomManager").leaderboardID = "chickenrun.distance";
 		if (!StoreKitCustomManager.manager) BootStoreKit();
 		if (!InAppPurchaseTracking.manager) BootTracking();
@@ -47,7 +44,7 @@ public static partial class Scenes
 		if (!GameParameters.manager) BootGameParameters();
 		if (!SocialNetworkDALTELIXManager.manager) BootSocial();
 		if (!GarlezoManager.manager) BootGarlezo();
-		if (!AsyncSceneLoader.manager) Build.Obj<AsyncSceneLoader>("AsyncSceneLoader").loadingSceneName = "LoadingScene";
+		if (!AsyncSceneLoader.manager) Build.Obj<AsyncSceneLoader>("AsyncSceneLoader");
 		if (!ManageAssetBundles.manager) BootAssetBundles();
 		if (!CreditsManager.manager) BootCredits();
 		if (!BonusManager.manager) BootBonuses();
@@ -57,7 +54,7 @@ public static partial class Scenes
 		if (!SpeciesTree.manager) BootSpeciesTree();
 		if (!CharacterCustomization.manager) Build.Obj<CharacterCustomization>("CharacterCustomization").bodyParts = chickenBodyParts;
 		if (!ChickenGFX.manager) BootChickenGFX();
-		if (!MissionsManager.manager) BootMissions();
+		if (!MissionsManager.manager) Build.Obj<MissionsManager>("MissionsManager").txtMissions = Build.Resource("MISSIONS.txt");
 		if (!RewardManager.manager) Build.Obj<RewardManager>("RewardManager");
 		if (!MedalsManager.manager) BootMedals();
 	}
@@ -88,9 +85,7 @@ public static partial class Scenes
 		s.plateformName = "android";
 		s.appName = "chickenrun";
 		s.appVersion = "1.0";
-		s.isBeta = false;
 		s.appBetaVersion = "0.9";
-		s.targetFrameRate = 30;
 		s.urlOtherGames = serverUrl + "moregames/";
 		s.moreGamesParametersString = "?from=chickenrun";
 		s.hmacMd5Key = signingKey;
@@ -99,7 +94,7 @@ public static partial class Scenes
 	static void BootOptions()
 	{
 		OptionsManager o = Build.Obj<OptionsManager>("OptionsManager");
-		foreach (string name in new[] { "MUSIC", "SOUNDS", "AMBIENT_SOUND", "VOICE" })
+		foreach (string name in new[] { "MUSIC", "SOUNDS" })
 			o.options.Add(new OptionsManager.OPTION { name = name });
 	}
 
@@ -108,15 +103,6 @@ public static partial class Scenes
 		StatisticsManager s = Build.Obj<StatisticsManager>("StatisticsManager");
 		s.txtStats = Build.Resource("STATS.txt");
 		s.txtUserStatsCodes = Build.Resource("USER_STATS.txt");
-	}
-
-	static void BootFacebook()
-	{
-		FacebookCustomManager f = Build.Obj<FacebookCustomManager>("FacebookCustomManager");
-		f.dontDestroyOnLoad = true;
-		f.initAtStart = true;
-		f.facebookConnectWindow_PrefabCode = "FACEBOOK_CONNECT_WINDOW";
-		f.waitingTimeBetweenChecks = 1f;
 	}
 
 	// Android platform: Google billing. Its products are the in-app codes of the market items.
@@ -145,20 +131,13 @@ public static partial class Scenes
 		t.formatStringParametersBuyRequest = bootIdentityParameters + "&cid={8}&c={9}&hmac={10}";
 		t.formatStringParametersSpendRequest = bootIdentityParameters + "&item={8}&c={9}&hmac={10}";
 		t.formatStringParametersWinRequest = bootIdentityParameters + "&item={8}&c={9}&hmac={10}";
-		t.hmacMd5Key = signingKey;
 	}
 
 	static void BootPush()
 	{
 		UrbanAirship u = Build.Obj<UrbanAirship>("UrbanAirship");
-		u.environnement = UrbanAirship.ENVIRONNEMENT.dev;
-		u.appKeyDev = "chickenrun-push-dev";
-		u.appSecretDev = "chickenrun-push-dev-secret";
 		u.baseUrlPushToken = serverUrl + "push/register";
 		u.formatStringParametersPushToken = bootIdentityParameters + "&token={8}&hmac={9}";
-		u.urlWebView = serverUrl + "push/webview";
-		u.formatStringParametersForWebView = bootIdentityParameters;
-		u.hmacMd5Key = signingKey;
 	}
 
 	static void BootGameParameters()
@@ -181,14 +160,11 @@ public static partial class Scenes
 	{
 		GarlezoManager g = Build.Obj<GarlezoManager>("GarlezoManager");
 		g.loadNextLevelAfterStart = Application.loadedLevelName == "Garlezo";
-		g.styleDebug = new GUIStyle();
 		g.urlGarlezoAccessRequest = serverUrl + "garlezo/access";
 		g.urlGarlezoDefaultScoreRequest = serverUrl + "garlezo/score";
-		g.urlGarlezoDefaultInfoRequest = serverUrl + "garlezo/infos";
 		g.formatStringParametersAccessRequest = bootIdentityParameters + "&hmac={8}";
 		g.formatStringParametersConfigRequest = bootIdentityParameters + "&config={8}&hmac={9}";
 		g.formatStringParametersScoreRequest = bootIdentityParameters + "&pseudo={8}&team={9}&score={10}&time={11}&hmac={12}";
-		g.formatStringParametersLateScoreRequest = g.formatStringParametersScoreRequest;
 		g.formatStringParametersInfosRequest = bootIdentityParameters + "&hmac={8}";
 		g.hmacMd5Key = signingKey;
 		g.defaultGarlezoTexts = new GarlezoManager.DefaultGarlezoTexts[] {
@@ -197,11 +173,8 @@ public static partial class Scenes
 
 		// the partner button that the manager adds to the home menu once the portal is active
 		GameObject button = Build.Prefab("garlezoButton");
-		button.AddComponent<BoxCollider>();
-		button.AddComponent<MeshRenderer>();
-		button.AddComponent<UIButton>();
+		Build.Control<UIButton>(button, null, ""); // GarlezoManager points it at Menu
 		button.AddComponent<GarlezoMenuButton>();
-		Build.Text(button, "label", "Challenges");
 		g.garlezoMenuButtonGOPrefab = button;
 	}
 
@@ -213,7 +186,6 @@ public static partial class Scenes
 		BootChickenBundles();
 		ManageAssetBundles m = Build.Obj<ManageAssetBundles>("ManageAssetBundles");
 		m.probeFileName = CharacterGenerator.DatabaseBundleName;
-		m.retryDelay = 5f;
 	}
 
 	// The base body (skeleton with its bones, the Animation with the menu clips, a SkinnedMeshRenderer on its root),
@@ -226,16 +198,7 @@ public static partial class Scenes
 		animation.playAutomatically = false;
 		animation.AddClip(Build.AnimClip("PouletMenu", 2f), "PouletMenu");
 		animation.AddClip(Build.AnimClip("PouletAcceleration", 0.6f), "PouletAcceleration");
-		Dictionary<string, Transform> bones = new Dictionary<string, Transform>();
-		List<Transform> boneList = new List<Transform>();
-		for (int i = 0; i < chickenBones.GetLength(0); i++)
-		{
-			string parent = chickenBones[i, 1];
-			Transform bone = Build.Obj(chickenBones[i, 0], parent == null ? body.transform : bones[parent]).transform;
-			bones.Add(chickenBones[i, 0], bone);
-			boneList.Add(bone);
-		}
-		skin.bones = boneList.ToArray();
+		skin.bones = Skeleton(body, chickenBones);
 		AssetBundle.Serve("pouletall.txt", body);
 
 		CharacterElementHolder database = ScriptableObject.CreateInstance<CharacterElementHolder>();
@@ -246,29 +209,35 @@ public static partial class Scenes
 			{
 				string elementName = "pouletall_" + part + "-" + species;
 				GameObject variant = Build.Prefab(elementName);
-				variant.AddComponent<SkinnedMeshRenderer>().sharedMaterial = Build.Material(elementName);
+				variant.AddComponent<SkinnedMeshRenderer>();
 				AssetBundle.Serve(elementName + ".txt", variant);
 				database.content.Add(new CharacterElement { name = elementName, bundleName = elementName + ".txt" });
 			}
 		AssetBundle.Serve(CharacterGenerator.DatabaseBundleName, database);
 	}
 
+	// The bones of a { bone, parent } table under root (a null parent being root), in table order.
+	static Transform[] Skeleton(GameObject root, string[,] bones)
+	{
+		Transform[] result = new Transform[bones.GetLength(0)];
+		for (int i = 0; i < result.Length; i++)
+		{
+			Transform parent = bones[i, 1] == null ? root.transform : Array.Find(result, b => b != null && b.name == bones[i, 1]);
+			result[i] = Build.Obj(bones[i, 0], parent).transform;
+		}
+		return result;
+	}
+
 	static void BootChickenGFX()
 	{
 		ChickenGFX g = Build.Obj<ChickenGFX>("ChickenGFX");
-		g.characterBaseName = "pouletall";
 		g.menuAnimName = "PouletMenu";
-		g.rotateWithFingerSpeed = 0.5f;
 		g.homeMenuLocalPosition = new Vector3(0f, -1f, 0f);
 		g.homeMenuLocalEulerAngles = new Vector3(0f, 160f, 0f);
 		g.customizationMenuLocalPosition = new Vector3(2f, -1f, -2f);
 		g.customizationMenuLocalEulerAngles = new Vector3(0f, 200f, 0f);
 		g.customizationMenuLocalScale = 1.3f * Vector3.one;
-		GameObject particles = Build.Prefab("GeneseParticles");
-		particles.AddComponent<ParticleSystem>();
-		g.geneseParticlesPrefab = particles;
-		g.geneseParticlesDistanceToCharacter = 1f;
-		g.geneseParticlesDuration = 3f;
+		g.geneseParticlesPrefab = Build.Prefab("GeneseParticles");
 	}
 
 	// ---------------------------------------------------------------- species tree
@@ -292,38 +261,28 @@ public static partial class Scenes
 			species.name = name;
 			species.parents = new List<int>();
 			species.gameplaySetupXML = Build.Resource("SPECIES_GAMEPLAY_" + name + ".xml");
-			species.iconePrefab = BootIcon("icone_" + name);
-			species.iconeBlackPrefab = BootIcon("iconeBlack_" + name);
-			species.pixPrefab = BootIcon("pix_" + name);
-			species.mutantSkinTitleBlockPrefab = BootIcon("title_" + name);
-			species.sound = Build.Clip("SPECIES_" + name, 1.5f);
+			species.iconePrefab = Build.Prefab("icone_" + name);
+			species.iconeBlackPrefab = Build.Prefab("iconeBlack_" + name);
+			species.pixPrefab = Build.Prefab("pix_" + name);
 			setup.listSpecies.Add(species);
 		}
 		AssetBundle.Serve("SpeciesTreeSetup.txt", setupPrefab);
 	}
 
-	static GameObject BootIcon(string name)
-	{
-		GameObject icon = Build.Prefab(name);
-		icon.AddComponent<MeshRenderer>().sharedMaterial = Build.Material(name);
-		icon.AddComponent<PackedSprite>();
-		return icon;
-	}
-
 	// ---------------------------------------------------------------- market items
 
-	static GameObject BootMarketManager<T>(string name, out T manager) where T : MarketItemsManager
-	{
-		GameObject go = Build.Obj(name);
-		manager = go.AddComponent<T>();
-		return go;
-	}
-
-	// A market item on its own object under its manager; its texts are the LANG codes ITEM_<category>_<name> and
-	// ITEM_<category>_<name>_DESCR.
+	// A market item on its own object under its manager.
 	static T BootItem<T>(MarketItemsManager manager, string category, string name, MarketItem.PAYTYPE payType, int cost, int gain, int order) where T : MarketItem
 	{
-		T item = Build.Obj<T>(category + "_" + name, manager.gameObject);
+		T item = BootItemOn<T>(Build.Obj(category + "_" + name, manager.gameObject), category, name, payType, cost, gain, order);
+		manager.items.Add(item);
+		return item;
+	}
+
+	// A market item on go; its texts are the LANG codes ITEM_<category>_<name> and ITEM_<category>_<name>_DESCR.
+	static T BootItemOn<T>(GameObject go, string category, string name, MarketItem.PAYTYPE payType, int cost, int gain, int order) where T : MarketItem
+	{
+		T item = go.AddComponent<T>();
 		item.category = category;
 		item.name = name;
 		item.friendlyNameLANGCode = "ITEM_" + category + "_" + name;
@@ -334,14 +293,12 @@ public static partial class Scenes
 		item.orderingIndex = order;
 		item.iconePix = Build.Picture();
 		item.iconeCurrency = Build.Picture();
-		manager.items.Add(item);
 		return item;
 	}
 
 	static void BootCredits()
 	{
-		CreditsManager m;
-		BootMarketManager("CreditsManager", out m);
+		CreditsManager m = Build.Obj<CreditsManager>("CreditsManager");
 		m.initCredits = 1000;
 		m.initDnaStrand = 15;
 
@@ -365,8 +322,7 @@ public static partial class Scenes
 
 	static void BootBonuses()
 	{
-		BonusManager m;
-		BootMarketManager("BonusManager", out m);
+		BonusManager m = Build.Obj<BonusManager>("BonusManager");
 		BootBonus(m, "START_BONUSES", "ADN_X2", 300, Bonus.TIME_PLACEMENT.start, 0);
 		BootBonus(m, "START_BONUSES", "COINS_X2", 300, Bonus.TIME_PLACEMENT.start, 1);
 		BootBonus(m, "START_BONUSES", "CHICKS_X2", 200, Bonus.TIME_PLACEMENT.start, 2);
@@ -392,8 +348,7 @@ public static partial class Scenes
 
 	static void BootUpgrades()
 	{
-		UpgradeManager m;
-		BootMarketManager("UpgradeManager", out m);
+		UpgradeManager m = Build.Obj<UpgradeManager>("UpgradeManager");
 		string[] names = { "MAGNET", "EXTRA_TIME_MAGNET", "GLIDER", "EXTRA_TIME_GLIDER", "ROBOT", "EXTRA_TIME_ROBOT", "MUD" };
 		int[] costs = { 500, 1500, 500, 1500, 800, 2000, 1000 };
 		for (int i = 0; i < names.Length; i++)
@@ -403,8 +358,7 @@ public static partial class Scenes
 	// Accessories are downloaded as bundles "<category>_<name>_ACCESSORY.txt"; each one's model goes on a bone.
 	static void BootAccessories()
 	{
-		AccessoriesManager m;
-		BootMarketManager("AccessoriesManager", out m);
+		AccessoriesManager m = Build.Obj<AccessoriesManager>("AccessoriesManager");
 		BootAccessory(m, "HATS", "TOPHAT", 500, false, "Bone_Head", null, 0);
 		BootAccessory(m, "HATS", "CAP", 300, false, "Bone_Head", null, 1);
 		BootAccessory(m, "HATS", "CROWN", 0, true, "Bone_Head", "Bone_Crest", 2);
@@ -414,34 +368,18 @@ public static partial class Scenes
 	static void BootAccessory(AccessoriesManager m, string category, string name, int cost, bool isReward, string bone, string bonesScaleZero, int order)
 	{
 		string bundleName = category + "_" + name + "_ACCESSORY.txt";
-		GameObject model = Build.Prefab("model_" + name);
-		model.AddComponent<MeshRenderer>().sharedMaterial = Build.Material(name);
-
-		GameObject prefab = Build.Prefab(category + "_" + name);
-		Accessory a = prefab.AddComponent<Accessory>();
-		a.category = category;
-		a.name = name;
-		a.friendlyNameLANGCode = "ITEM_" + category + "_" + name;
-		a.descrLANGCode = "ITEM_" + category + "_" + name + "_DESCR";
-		a.payType = MarketItem.PAYTYPE.credits;
-		a.cost = cost;
-		a.gain = 1;
+		Accessory a = BootItemOn<Accessory>(Build.Prefab(category + "_" + name), category, name, MarketItem.PAYTYPE.credits, cost, 1, order);
 		a.oneTimeBuy = true;
 		a.isReward = isReward;
-		a.bodypart = "head";
-		a.orderingIndex = order;
-		a.iconePix = Build.Picture();
-		a.iconeCurrency = Build.Picture();
 		a.instances = new List<Accessory.Instance> { new Accessory.Instance {
-			parent = bone, bonesScaleZero = bonesScaleZero, localPos = new Vector3(0f, 0.3f, 0f), localScale = Vector3.one, goPrefab = model } };
-		AssetBundle.Serve(bundleName, prefab);
+			parent = bone, bonesScaleZero = bonesScaleZero, localPos = new Vector3(0f, 0.3f, 0f), localScale = Vector3.one, goPrefab = Build.Prefab("model_" + name) } };
+		AssetBundle.Serve(bundleName, a.gameObject);
 		m.listOfAccessoryFileName.Add(bundleName);
 	}
 
 	static void BootPackages()
 	{
-		PackageManager m;
-		BootMarketManager("PackageManager", out m);
+		PackageManager m = Build.Obj<PackageManager>("PackageManager");
 		Package p = BootItem<Package>(m, "PACKAGES", "STARTER_PACK", MarketItem.PAYTYPE.adn, 20, 1, 0);
 		p.bonuses.Add(new Package.Content { itemName = "HEADSTART", qty = 2 });
 		p.bonuses.Add(new Package.Content { itemName = "CHICKS_START", qty = 2 });
@@ -464,17 +402,7 @@ public static partial class Scenes
 		p.accessories.Add(new Package.Content { itemName = "CROWN", qty = 1 });
 	}
 
-	// ---------------------------------------------------------------- missions, medals
-
-	static void BootMissions()
-	{
-		MissionsManager m = Build.Obj<MissionsManager>("MissionsManager");
-		m.txtMissions = Build.Resource("MISSIONS.txt");
-		m.nCurrMissions = 3;
-		m.nMissionsSetBigReward = 5;
-		m.nMissionsSetMediumReward = 2;
-		m.popupAchievementPrefabCode = "POPUP_ACHIEVEMENT";
-	}
+	// ---------------------------------------------------------------- medals
 
 	static void BootMedals()
 	{
@@ -483,7 +411,6 @@ public static partial class Scenes
 		m.medal3DMaterial = Build.Material("medal3D");
 		m.medalGUIMaterial = Build.Material("medalGUI");
 		m.medalMapTileSize = new Vector2(4f, 4f);
-		m.medalSpriteUV = new Rect(0f, 0.75f, 0.25f, 0.25f);
 	}
 }
 

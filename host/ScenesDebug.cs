@@ -30,7 +30,7 @@ public static partial class Scenes
 		Engine.RegisterScene("PrefabTestWithoutPoolableObjectComponent", BuildPrefabTestWithoutPoolableObjectComponent);
 		Engine.RegisterScene("AsyncSceneLoaderTest", BuildAsyncSceneLoaderTest);
 		Engine.RegisterScene("ComputeTransformDistance", BuildComputeTransformDistance);
-		Engine.RegisterScene("BonusesAndUpgradesDebug", BuildBonusesAndUpgradesDebug);
+		Engine.RegisterScene("BonusesAndUpgradesDebug", () => Build.Obj<BonusesAndUpgradesDebug>("BonusesAndUpgradesDebug"));
 		Engine.RegisterScene("LightningBoltShurikeLabo", BuildLightningBoltShurikeLabo);
 		Engine.RegisterScene("LightningBoltShuriken", BuildLightningBoltShuriken);
 		Engine.RegisterScene("MedalsManager", BuildMedalsManagerDebug);
@@ -65,25 +65,12 @@ public static partial class Scenes
 		return spawner;
 	}
 
-	// A one-unit cube that PrefabTest / PrefabTestWithoutPoolableObjectComponent shrink away.
+	// The object that PrefabTest / PrefabTestWithoutPoolableObjectComponent shrink away.
 	static GameObject DebugCube<T>(string name) where T : Component
 	{
 		GameObject cube = Build.Prefab(name);
-		cube.AddComponent<MeshRenderer>().sharedMaterial = Build.Material(name);
 		cube.AddComponent<T>();
 		return cube;
-	}
-
-	// A skeleton of named bones under root: { bone, parent } pairs, a null parent being root.
-	static Dictionary<string, Transform> DebugSkeleton(GameObject root, string[,] bones)
-	{
-		Dictionary<string, Transform> result = new Dictionary<string, Transform>();
-		for (int i = 0; i < bones.GetLength(0); i++)
-		{
-			string parent = bones[i, 1];
-			result.Add(bones[i, 0], Build.Obj(bones[i, 0], parent == null ? root.transform : result[parent], new Vector3(0f, 0.2f, 0f)).transform);
-		}
-		return result;
 	}
 
 	// ---------------------------------------------------------------- pool
@@ -129,10 +116,7 @@ public static partial class Scenes
 		BoxCollider triggerCollider = trigger.AddComponent<BoxCollider>();
 		triggerCollider.isTrigger = true;
 		crusher.triggerTranform = trigger.transform;
-		GameObject block = Build.Obj("Block", crusherPrefab, new Vector3(0f, 4f, 0f));
-		block.AddComponent<MeshRenderer>().sharedMaterial = Build.Material("crusherBlock");
-		crusher.gameObjectToMove = block;
-		crusher.transformToMove = block.transform;
+		crusher.transformToMove = Build.Obj("Block", crusherPrefab, new Vector3(0f, 4f, 0f)).transform;
 		DebugPool(new KeyValuePair<string, GameObject>(CrusherID, crusherPrefab));
 		DebugSpawner(CrusherID, CrusherID);
 
@@ -184,35 +168,27 @@ public static partial class Scenes
 	static void BuildTestParticleSystem()
 	{
 		DebugCamera();
-		ParticleSystem particles = Build.Obj<ParticleSystem>("Particles");
-		particles.duration = 5f;
-		TestParticleSystem test = Build.Obj<TestParticleSystem>("TestParticleSystem");
-		test.particleSystemToTest = particles;
+		Build.Obj<TestParticleSystem>("TestParticleSystem").particleSystemToTest = Build.Obj<ParticleSystem>("Particles");
 	}
 
-	// The chicken's skeleton; the crest and the tail are scaled to zero.
+	// The chicken's skeleton; the crest is scaled to zero.
 	static void BuildTestRescaleBone()
 	{
-		GameObject chicken = Build.Obj("pouletall");
-		Dictionary<string, Transform> bones = DebugSkeleton(chicken, chickenBones);
-		TestRescaleBone rescale = Build.Obj<TestRescaleBone>("TestRescaleBone");
-		rescale.bones = new Transform[] { bones["Bone_Crest"], bones["Bone_Tail"] };
+		Transform[] bones = Skeleton(Build.Obj("pouletall"), chickenBones);
+		Build.Obj<TestRescaleBone>("TestRescaleBone").bones = new Transform[] { bones[bones.Length - 1] };
 	}
 
-	// A T-Rex running in a loop; its roar is mixed on the neck (and what is under it) on layer 1.
+	// A T-Rex running in a loop; its roar is mixed on the neck on layer 1.
 	static void BuildTestTRexMixingAnimation()
 	{
 		Animation trex = Build.Obj<Animation>("TRex");
-		Dictionary<string, Transform> bones = DebugSkeleton(trex.gameObject, new string[,] {
-			{ "Bone_Root", null }, { "Bone_Spine", "Bone_Root" }, { "Bone_Neck", "Bone_Spine" }, { "Bone_Head", "Bone_Neck" },
-			{ "Bone_Jaw", "Bone_Head" }, { "Bone_Tail", "Bone_Root" }, { "Bone_LegL", "Bone_Root" }, { "Bone_LegR", "Bone_Root" } });
 		AnimationClip run = Build.AnimClip("TRexRun", 1f);
 		trex.AddClip(run, run.name);
 		TestTRexMixingAnimation test = Build.Obj<TestTRexMixingAnimation>("TestTRexMixingAnimation");
 		test.animationTRex = trex;
 		test.animationClipToPlay = run;
 		test.animationClipToMix = Build.AnimClip("TRexRoar", 2f);
-		test.transformsForMixing = new List<Transform> { bones["Bone_Neck"] };
+		test.transformsForMixing = new List<Transform> { Build.Obj("Bone_Neck", trex.gameObject).transform };
 	}
 
 	// Two chickens built from the character bundles; PLAIN builds them from mutantName's parts (a species served here).
@@ -249,15 +225,6 @@ public static partial class Scenes
 			Build.Obj("B", compute.baseTransform, new Vector3(0f, 0f, 2f)).transform };
 	}
 
-	static void BuildBonusesAndUpgradesDebug()
-	{
-		BonusesAndUpgradesDebug debug = Build.Obj<BonusesAndUpgradesDebug>("BonusesAndUpgradesDebug");
-		debug.forceBonuses = true;
-		debug.initialQuantityOfBonuses = 10;
-		debug.forceHighScore = true;
-		debug.highScore = 5000f;
-	}
-
 	// A bolt from the emitter to a target 10 units to its right.
 	static void BuildLightningBoltShurikeLabo()
 	{
@@ -276,7 +243,6 @@ public static partial class Scenes
 	{
 		GameObject bolt = Build.Obj("LightningBolt");
 		bolt.AddComponent<ParticleSystem>();
-		bolt.AddComponent<Renderer>();
 		bolt.AddComponent<LightningBoltShuriken>().target = Build.Obj("Target", (Transform)null, new Vector3(10f, 0f, 0f)).transform;
 	}
 

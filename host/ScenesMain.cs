@@ -22,7 +22,6 @@ public static partial class Scenes
 	static void BuildMain()
 	{
 		PersistentManagers();
-		K.NameLayers();
 
 		// the tutorial first: its Start resolves the tutorial patterns before GameManager's Start plans them
 		TutorialManager tutorial = K.Add<TutorialManager>("TutorialManager", null);
@@ -56,8 +55,6 @@ public static partial class Scenes
 		LevelPatternManager levelPatterns = K.Add<LevelPatternManager>(levelObject);
 		levelPatterns.patternInstancesParent = Build.Obj("Patterns", levelObject).transform;
 		levelPatterns.initialPatternSpawn = Build.Obj("InitialPatternSpawn", levelObject, new Vector3(-20, 0, 0)).transform;
-		levelPatterns.numberOfPatternsToPlan = 5;
-		levelPatterns.tutorialExtraTimeForFirstLevelPerTutorialPattern = 10;
 		levelPatterns.leftLimit = 30;
 		levelPatterns.rightLimit = 60;
 		MainLevels.Fill(levelPatterns, mainPatternLoop);
@@ -71,19 +68,28 @@ public static partial class Scenes
 		// environments with their background, middle ground and music
 		Transform rig = chickenCamera.transform;
 		GameObject background = Build.Obj("Background", rig, new Vector3(0, 0, 60));
-		GameObject backgroundQuad = K.ArtObj("BackgroundQuad", background, Vector3.zero);
 		BackgroundManager backgroundManager = K.Add<BackgroundManager>(background);
-		backgroundManager.bckgGO = backgroundQuad;
+		backgroundManager.bckgGO = Build.ArtObj("BackgroundQuad", background);
 		backgroundManager.cycleMaterial = true;
-		backgroundManager.cycleDirection = BackgroundManager.CYCLEDIR.X;
 		backgroundManager.movingCameraTransform = rig;
+
+		// an in-world billboard of the in-game ad, up in the sky; a tap on it opens the ad's page (the ads are set up
+		// by the splash scenes, so a start from this scene has none)
+		if (PubMaterialsManager.manager)
+		{
+			GameObject pubs = Build.Obj("Pubs", rig, new Vector3(12, 8, 50));
+			pubs.AddComponent<ManageClicksOnPub>();
+			GameObject billboard = Build.Obj("Billboard", pubs);
+			billboard.AddComponent<MeshRenderer>().materials = new Material[] { Build.Material() };
+			K.Box(billboard, Vector3.zero, new Vector3(8, 3, 0.1f));
+			billboard.AddComponent<PubDisplayPanel>().pubMaterialName = "PUB_INGAME";
+		}
 
 		GameObject middle = Build.Obj("Middleground", rig, new Vector3(0, -3, 40));
 		MiddlegroundManager middleground = K.Add<MiddlegroundManager>(middle);
 		middleground.movingCameraTransform = rig;
 
 		EnvironmentManager environments = K.Add<EnvironmentManager>("EnvironmentManager", null);
-		environments.transitionEnvironmentName = "Cave";
 		environments.environmentConfigs.Add(EnvironmentConfig("Plain", middle));
 		environments.environmentConfigs.Add(EnvironmentConfig("Cave", middle));
 
@@ -97,20 +103,11 @@ public static partial class Scenes
 		PoussinsManager poussinsManager = K.Add<PoussinsManager>(poussins);
 		poussinsManager.poussinPrefab = MainChicken.PoussinPrefab();
 		poussinsManager.poussinsParent = poussins.transform;
-		poussinsManager.maxPoussins = 10;
 		poussinsManager.poussinDeath_NameOfParticleEffectInGameObjectPoolManager = "POUSSIN_DEATH_PARTICLES";
 
 		// the rifts' announcements (lightnings and halo that follow the rift on screen)
-		FailleShooterFixeAnnonce annonce = K.Add<FailleShooterFixeAnnonce>("FailleShooterFixeAnnonce", null);
-		annonce.lightnings = K.ArtObj("Lightnings", annonce.gameObject, Vector3.zero);
-		annonce.halo = annonce.gameObject.AddComponent<Light>();
-		annonce.halo.enabled = false;
-		annonce.haloVariationAmplitude = 1;
-		FailleShooterFixeWithFixedTimeAnnonce annonceTimed = K.Add<FailleShooterFixeWithFixedTimeAnnonce>("FailleShooterFixeWithFixedTimeAnnonce", null);
-		annonceTimed.lightnings = K.ArtObj("Lightnings", annonceTimed.gameObject, Vector3.zero);
-		annonceTimed.halo = annonceTimed.gameObject.AddComponent<Light>();
-		annonceTimed.halo.enabled = false;
-		annonceTimed.haloVariationAmplitude = 1;
+		RiftAnnonce<FailleShooterFixeAnnonce>();
+		RiftAnnonce<FailleShooterFixeWithFixedTimeAnnonce>();
 
 		// screens
 		Camera guiCamera = MainHud.GuiCamera();
@@ -125,10 +122,9 @@ public static partial class Scenes
 		stepScale.originalAnimClip = MainPrefabs.diploLoopClip;
 		game.diplodocusStepLoopScale = stepScale;
 		game.spawnForChicken = spawn;
-		game.pouletGameObject = chicken.gameObject;
+		game.pouletGameObject = chicken.gameObject; // not read by the game; the tests reach the chicken through it
 		game.pouletTransform = chicken.transform;
 		game.chickenController = chicken;
-		game.pouletCameraGameObject = chickenCamera.gameObject;
 		game.chickenCamera = chickenCamera;
 		game.cameraWithoutChicken = cameraWithoutChicken.camera;
 		game.SecondPlan = middleground;
@@ -149,10 +145,20 @@ public static partial class Scenes
 		config.middlegroundElements = new MiddlegroundElement[3];
 		for (int i = 0; i < 3; i++)
 		{
-			MiddlegroundElement element = K.Add<MiddlegroundElement>(K.ArtObj(name + "_Middleground" + i, middleground, Vector3.zero));
-			element.width = 20;
-			config.middlegroundElements[i] = element;
+			config.middlegroundElements[i] = K.Add<MiddlegroundElement>(name + "_Middleground" + i, middleground);
 		}
 		return config;
+	}
+
+	// T is FailleShooterFixeAnnonce or FailleShooterFixeWithFixedTimeAnnonce, which have the same fields.
+	static void RiftAnnonce<T>() where T : MonoBehaviour
+	{
+		T component = K.Add<T>(typeof(T).Name, null);
+		dynamic annonce = component;
+		annonce.lightnings = Build.Obj("Lightnings", component.gameObject);
+		Light halo = component.gameObject.AddComponent<Light>();
+		halo.enabled = false;
+		annonce.halo = halo;
+		annonce.haloVariationAmplitude = 1;
 	}
 }

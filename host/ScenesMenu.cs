@@ -11,7 +11,6 @@ public static partial class Scenes
 	{
 		PersistentManagers();
 		MenuSceneCamera("SplashCamera");
-		Build.Text(Build.Obj("Splash"), "partnerLogo", "Garlezo");
 	}
 
 	static void BuildIntersticiel()
@@ -38,20 +37,18 @@ public static partial class Scenes
 			manager.timeNextAttemptWhenError = 30f;
 			manager.limitTimeForIntersticielXMLRetrieval = 5f;
 			manager.waitTextureAndroid = Build.Picture(8, 8);
-			manager.waitTextureAndroid.name = "waitScreen";
 			manager.texturesLoadingIcon = new Texture2D[] { Build.Picture(), Build.Picture(), Build.Picture() };
 			manager.loadingIconSize = 64f;
 			manager.adIntersticiel = intersticiel;
-			AdInGame inGame = MenuAd<AdInGame>("AdInGame", AdManager.PLACEID.InGame, new Rect(0f, 0f, 0.5f, 0.25f), Ad.PLACEMENT.CENTER);
 			manager.ads = new Ad[] {
 				MenuAd<AdMenu>("AdMenu", AdManager.PLACEID.Menu, new Rect(0f, 0.8f, 1f, 0.2f), Ad.PLACEMENT.BOTTOM_CENTER),
 				MenuAd<AdGameOver>("AdGameOver", AdManager.PLACEID.GameOver, new Rect(0f, 0.7f, 1f, 0.3f), Ad.PLACEMENT.BOTTOM_CENTER),
-				inGame };
+				MenuAd<AdInGame>("AdInGame", AdManager.PLACEID.InGame, new Rect(0f, 0f, 0.5f, 0.25f), Ad.PLACEMENT.CENTER) };
 
 			// the in-world billboards of the game scene show the in-game ad through this material
 			PubMaterialsManager pubs = Build.Obj<PubMaterialsManager>("PubMaterialsManager");
 			pubs.pubMaterials = new List<PubMaterialsManager.PUBMATERIAL> {
-				new PubMaterialsManager.PUBMATERIAL { name = "PUB_INGAME", adName = inGame.name, material = Build.Material("pubInGame"), textureScale = Vector2.one } };
+				new PubMaterialsManager.PUBMATERIAL { name = "PUB_INGAME", adName = "AdInGame", material = Build.Material("pubInGame"), textureScale = Vector2.one } };
 		}
 	}
 
@@ -81,7 +78,6 @@ public static partial class Scenes
 	{
 		PersistentManagers();
 		MenuSceneCamera("LoadingCamera");
-		Build.Text(Build.Obj("Loading"), "loadingText", "Loading...");
 	}
 
 	// ---------------------------------------------------------------- home menu
@@ -139,9 +135,8 @@ public static partial class Scenes
 		menu.logoPosNoPub = new Vector3(0f, 3.5f, 0f);
 		menu.sprTxtCredits = Build.Text(menuGO, "credits");
 
-		UIButton play = Build.Button(menuGO, "playButton", menu, "PlayButtonHasBeenHit");
-		HomeSprite(play.gameObject, "spiral");
-		menu.playButtonGO = play.gameObject;
+		menu.playButtonGO = Build.Button(menuGO, "playButton", menu, "PlayButtonHasBeenHit").gameObject;
+		Build.Sprite(menu.playButtonGO, "spiral");
 
 		menu.listButtonsGO.Add(Build.Button(menuGO, "optionsButton", menu, "OptionsButtonHasBeenHit").gameObject);
 		menu.listButtonsGO.Add(Build.Button(menuGO, "missionsButton", menu, "MissionsButtonHasBeenHit").gameObject);
@@ -153,10 +148,9 @@ public static partial class Scenes
 		menu.listButtonsGO.Add(Build.Button(menuGO, "facebookButton", menu, "FacebookButtonHasBeenHit").gameObject);
 		menu.listButtonsGO.Add(Build.Button(menuGO, "musicButton", menu, "MusicButtonHasBeenHit").gameObject);
 		menu.listButtonsGO.Add(Build.Button(menuGO, "soundButton", menu, "SoundButtonHasBeenHit").gameObject);
-		menu.moreGamesButtonGO = Build.Button(menuGO, "moreGamesButton", menu, "MoreGamesButtonHasBeenHit").gameObject;
-		menu.listButtonsGO.Add(menu.moreGamesButtonGO);
-		UIButton questionnaire = Build.Button(menuGO, "questionnaireButton", menu, "QuestionnaireButtonHasBeenHit");
-		Build.Text(questionnaire.gameObject, "label2");
+		menu.listButtonsGO.Add(Build.Button(menuGO, "moreGamesButton", menu, "MoreGamesButtonHasBeenHit").gameObject);
+		// a beta build's questionnaire (Menu writes the beta version in "label2"; a release build destroys it)
+		Build.Text(Build.Button(menuGO, "questionnaireButton", menu, "QuestionnaireButtonHasBeenHit").gameObject, "label2");
 
 		if (!TipsManager.manager)
 			MenuTips();
@@ -188,17 +182,13 @@ public static partial class Scenes
 			"EGG_CRACK1", "EGG_CRACK2", "EGG_CRACK3", "EGG_CRACK4", "EGG_CRACK5", "EGG_PROF1", "EGG_PROF2", "EGG_PROF3" };
 		foreach (string code in codes)
 			sounds.sounds.Add(new SoundsManager.Sound { code = code, clip = Build.Clip(code, 1f) });
-		sounds.menuMusicCode = "MENU_MUSIC";
-		sounds.ambiantSoundCode = "MENU_AMBIANT";
 		foreach (string code in new[] { "MENU_MUSIC", "MENU_AMBIANT", "MENU_MUSIC_EGG" })
 			sounds.sounds.Add(new SoundsManager.Sound { code = code, clip = Build.Clip(code, 60f) });
 	}
 
 	static SoundsManager.SoundSource MenuSoundSource(SoundsManager sounds, string name, string optionName)
 	{
-		AudioSource source = Build.Obj<AudioSource>(name, sounds.gameObject);
-		source.playOnAwake = false;
-		return new SoundsManager.SoundSource { name = name, source = source, optionName = optionName };
+		return new SoundsManager.SoundSource { name = name, source = MainKit.Audio(Build.Obj(name, sounds.gameObject)), optionName = optionName };
 	}
 
 	// The tips of the home menu, each naming the Menu method that opens the screen it speaks of.

@@ -5,9 +5,6 @@ using UnityEngine;
 
 public static class CustomScreens
 {
-	// CharacterCustomization.bodyParts of the boot scene.
-	public static readonly string[] bodyParts = { "ailes", "bec", "corps", "cou", "crete", "pattes", "queue", "yeux" };
-
 	// MENU_CHARACTER_CUSTOMIZATION: MenuCharacterCustomization on the root (the accessories MarketList sends its
 	// choices to the root); per body part its label and icon, the arrows (BodyPartCycleInterface) and the snapping
 	// list of the unlocked species (BodyPartCycleInterface2); the saved chickens' list; the buttons.
@@ -16,9 +13,9 @@ public static class CustomScreens
 		GameObject root = Build.Prefab("MENU_CHARACTER_CUSTOMIZATION");
 		MenuCharacterCustomization custom = root.AddComponent<MenuCharacterCustomization>();
 
-		for (int i = 0; i < bodyParts.Length; i++)
+		for (int i = 0; i < Scenes.chickenBodyParts.Length; i++)
 		{
-			string part = bodyParts[i];
+			string part = Scenes.chickenBodyParts[i];
 			GameObject partGO = Build.Obj("part_" + part, root, new Vector3(-6f, 4f - i, 0f));
 			SpriteText label = Build.Text(partGO, "label_" + part);
 			Transform icone = Build.Obj("icone_" + part, partGO, new Vector3(1f, 0f, 0f)).transform;
@@ -28,8 +25,8 @@ public static class CustomScreens
 			arrows.sprTxtLabel = label;
 			arrows.iconePosition = icone;
 			arrows.coefSizeIcone = 1f;
-			Build.Button(partGO, "left_" + part, arrows, "LeftArrowHasBeenHit", "<");
-			Build.Button(partGO, "right_" + part, arrows, "RightArrowHasBeenHit", ">");
+			Build.Button(partGO, "left_" + part, arrows, "LeftArrowHasBeenHit");
+			Build.Button(partGO, "right_" + part, arrows, "RightArrowHasBeenHit");
 
 			BodyPartCycleInterface2 snapping = partGO.AddComponent<BodyPartCycleInterface2>();
 			snapping.bodyPartName = part;
@@ -42,7 +39,7 @@ public static class CustomScreens
 			snapping.listMutants = mutants;
 		}
 
-		custom.accessoriesMarketList = ScreenParts.MarketList(root, "accessoriesList", new Vector3(4f, 3f, 0f));
+		custom.accessoriesMarketList = MarketScreens.List(root, "accessoriesList", new Vector3(4f, 3f, 0f));
 		AccessoryLists(root);
 
 		UIScrollList configs = Build.Obj("customConfigsList", root, new Vector3(-3f, -5f, 0f)).AddComponent<UIScrollList>();
@@ -50,13 +47,13 @@ public static class CustomScreens
 		configs.itemSpacing = 2f;
 		custom.listCustomConfigs = configs;
 
-		custom.saveButtonGO = Build.Button(root, "saveButton", custom, "SaveButtonHasBeenHit", "Save").gameObject;
-		custom.eraseButtonGO = Build.Button(root, "eraseButton", custom, "EraseButtonHasBeenHit", "Erase").gameObject;
-		Build.Button(root, "randomButton", custom, "RandomButtonHasBeenHit", "Random");
-		Build.Button(root, "resetButton", custom, "ResetButtonHasBeenHit", "Reset");
-		Build.Button(root, "facebookButton", custom, "FacebookButtonHasBeenHit", "Facebook");
-		Build.Button(root, "backButton", custom, "BackButtonHasBeenHit", "Back");
-		Build.Button(root, "homeButton", custom, "HomeButtonHasBeenHit", "Home");
+		custom.saveButtonGO = Build.Button(root, "saveButton", custom, "SaveButtonHasBeenHit").gameObject;
+		custom.eraseButtonGO = Build.Button(root, "eraseButton", custom, "EraseButtonHasBeenHit").gameObject;
+		Build.Button(root, "randomButton", custom, "RandomButtonHasBeenHit");
+		Build.Button(root, "resetButton", custom, "ResetButtonHasBeenHit");
+		Build.Button(root, "facebookButton", custom, "FacebookButtonHasBeenHit");
+		Build.Button(root, "backButton", custom, "BackButtonHasBeenHit");
+		Build.Button(root, "homeButton", custom, "HomeButtonHasBeenHit");
 		return root;
 	}
 
@@ -65,12 +62,10 @@ public static class CustomScreens
 	// on in the screen's MarketList, which knows what has been bought.
 	static void AccessoryLists(GameObject root)
 	{
-		AccessoriesManager accessories = Object.FindObjectOfType(typeof(AccessoriesManager)) as AccessoriesManager;
 		List<string> categories = new List<string>();
-		if (accessories != null)
-			foreach (string fileName in accessories.listOfAccessoryFileName)
-				if (!categories.Contains(fileName.Split('_')[0]))
-					categories.Add(fileName.Split('_')[0]);
+		foreach (string fileName in AccessoriesManager.manager.listOfAccessoryFileName)
+			if (!categories.Contains(fileName.Split('_')[0]))
+				categories.Add(fileName.Split('_')[0]);
 
 		for (int i = 0; i < categories.Count; i++)
 		{
@@ -86,11 +81,8 @@ public static class CustomScreens
 			AccessoryListItem item = itemGO.AddComponent<AccessoryListItem>();
 			item.accessoryCategory = categories[i];
 			item.accessoryName = "none";
-			item.quadSprite = ScreenParts.Sprite(itemGO, "quad");
-			itemGO.AddComponent<BoxCollider>();
-			UIButton button = itemGO.AddComponent<UIButton>();
-			button.scriptWithMethodToInvoke = item;
-			button.methodToInvoke = "ButtonHasBeenHit";
+			item.quadSprite = Build.Sprite(itemGO, "quad");
+			Build.Control<UIButton>(itemGO, item, "ButtonHasBeenHit");
 		}
 	}
 
@@ -109,10 +101,10 @@ public static class CustomScreens
 		photo.cameraLocalEuler = new Vector3(0f, 180f, 0f);
 		photo.cameraLocalPosEnPied = new Vector3(0f, 1f, 5f);
 		photo.cameraLocalEulerEnPied = new Vector3(0f, 180f, 0f);
-		photo.backgroundGO = ScreenParts.Quad(root, "background").gameObject;
-		photo.logo = ScreenParts.Quad(root, "logo").gameObject;
-		photo.android = ScreenParts.Quad(root, "android").gameObject;
-		photo.appstore = ScreenParts.Quad(root, "appstore").gameObject;
+		photo.backgroundGO = Build.Obj("background", root);
+		photo.logo = Build.Obj("logo", root);
+		photo.android = Build.Obj("android", root);
+		photo.appstore = Build.Obj("appstore", root);
 		return root;
 	}
 
@@ -120,12 +112,11 @@ public static class CustomScreens
 	public static GameObject Medals()
 	{
 		GameObject root = Build.Prefab("MEDALS_SCREEN");
-		root.transform.position = new Vector3(0f, 0f, -6f);
 		MedalsScreen screen = root.AddComponent<MedalsScreen>();
-		screen.medalGUIRenderer = ScreenParts.Quad(root, "medalGUI");
-		screen.medal3DRenderer = ScreenParts.Quad(root, "medal3D");
+		screen.medalGUIRenderer = Build.Art(Build.Obj("medalGUI", root));
+		screen.medal3DRenderer = Build.Art(Build.Obj("medal3D", root));
 		screen.sprTxtMedals = Build.Text(root, "medalsText");
-		Build.Button(root, "okButton", screen, "OkButtonHasBeenHit", "OK");
+		Build.Button(root, "okButton", screen, "OkButtonHasBeenHit");
 		return root;
 	}
 }

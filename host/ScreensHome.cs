@@ -8,28 +8,24 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	// prefabs are assets: built once, kept across scene loads
-	static Dictionary<string, GameObject> homePrefabs = new Dictionary<string, GameObject>();
-
-	static void HomeAdd(List<PrefabsManager.PrefabEntry> prefabs, string code, Func<GameObject> build)
+	// A PrefabsManager entry: the prefab under its code.
+	static void AddPrefab(List<PrefabsManager.PrefabEntry> prefabs, string code, Func<GameObject> build)
 	{
-		GameObject prefab;
-		if (!homePrefabs.TryGetValue(code, out prefab) || prefab == null)
-			homePrefabs[code] = prefab = build();
-		prefabs.Add(new PrefabsManager.PrefabEntry { code = code, prefab = prefab });
+		prefabs.Add(new PrefabsManager.PrefabEntry { code = code, prefab = Build.Cached(code, build) });
 	}
 
 	// The home menu's screens (Menu scene).
 	public static void AddHomeScreenPrefabs(List<PrefabsManager.PrefabEntry> prefabs)
 	{
-		HomeAdd(prefabs, "MENU_OPTIONS", HomeOptions);
-		HomeAdd(prefabs, "MENU_GARLEZO", HomeGarlezoPopup);
-		HomeAdd(prefabs, "FACEBOOK_CONNECT_WINDOW", HomeFacebookConnect);
-		HomeAdd(prefabs, "FACEBOOK_SCORES_WINDOW", HomeFacebookScores);
-		HomeAdd(prefabs, "FACEBOOK_SCORE_LIST_ITEM", HomeFacebookScoreItem);
-		HomeAdd(prefabs, "EZGUI_MISSIONS_POPUP_MENU", HomeMissionsMenu);
-		HomeAdd(prefabs, "TIP_POPUP", HomeTip);
-		HomeAdd(prefabs, "MENU_WELCOME_SCREEN", HomeWelcome);
+		AddPrefab(prefabs, "MENU_OPTIONS", HomeOptions);
+		AddPrefab(prefabs, "MENU_GARLEZO", HomeGarlezoPopup);
+		AddPrefab(prefabs, "FACEBOOK_CONNECT_WINDOW", HomeFacebookConnect);
+		AddPrefab(prefabs, "FACEBOOK_SCORES_WINDOW", HomeFacebookScores);
+		AddPrefab(prefabs, "FACEBOOK_SCORE_LIST_ITEM", HomeFacebookScoreItem);
+		AddPrefab(prefabs, "EZGUI_MISSIONS_POPUP_MENU", () => HomeMissions("EZGUI_MISSIONS_POPUP_MENU",
+			"backButton", "BackButtonHasBeenHit", "homeButton", "HomeButtonHasBeenHit"));
+		AddPrefab(prefabs, "TIP_POPUP", HomeTip);
+		AddPrefab(prefabs, "MENU_WELCOME_SCREEN", HomeWelcome);
 		AddMissionsPrefabs(prefabs);
 	}
 
@@ -37,23 +33,15 @@ public static partial class Scenes
 	// the achievement toast that MissionsManager shows.
 	public static void AddMissionsPrefabs(List<PrefabsManager.PrefabEntry> prefabs)
 	{
-		HomeAdd(prefabs, "MISSIONS_PAPERBLOCK", HomePaperBlock);
-		HomeAdd(prefabs, "MISSIONS_POPUP", HomeMissionsPopup);
-		HomeAdd(prefabs, "POPUP_ACHIEVEMENT", HomeAchievement);
-	}
-
-	static PackedSprite HomeSprite(GameObject parent, string name)
-	{
-		PackedSprite sprite = Build.Obj<PackedSprite>(name, parent);
-		sprite.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Build.Material(name);
-		return sprite;
+		AddPrefab(prefabs, "MISSIONS_PAPERBLOCK", HomePaperBlock);
+		AddPrefab(prefabs, "MISSIONS_POPUP", () => HomeMissions("MISSIONS_POPUP", "okButton", "OkButtonHasBeenHit"));
+		AddPrefab(prefabs, "POPUP_ACHIEVEMENT", HomeAchievement);
 	}
 
 	static GameObject HomeOptions()
 	{
 		GameObject p = Build.Prefab("MENU_OPTIONS");
 		MenuOptions options = p.AddComponent<MenuOptions>();
-		Build.Text(p, "title", "Options");
 		options.sprTxtMusicState = Build.Text(p, "musicState");
 		options.sprTxtSoundsState = Build.Text(p, "soundsState");
 		Build.Button(p, "optionsMusicButton", options, "MusicButtonHasBeenHit");
@@ -87,10 +75,10 @@ public static partial class Scenes
 	{
 		GameObject p = Build.Prefab("FACEBOOK_SCORES_WINDOW");
 		FacebookScoresWindow window = p.AddComponent<FacebookScoresWindow>();
-		window.sprTxtTitle = Build.Text(p, "title", "Friends' scores");
+		window.sprTxtTitle = Build.Text(p, "title");
 		window.list = Build.Obj<UIScrollList>("list", p);
 		window.list.itemSpacing = 1.2f;
-		window.spiralWaitingGO = HomeSprite(p, "spiral").gameObject;
+		window.spiralWaitingGO = Build.Obj("spiral", p);
 		Build.Button(p, "homeButton", window, "HomeButtonHasBeenHit");
 		return p;
 	}
@@ -99,31 +87,22 @@ public static partial class Scenes
 	{
 		GameObject p = Build.Prefab("FACEBOOK_SCORE_LIST_ITEM");
 		p.AddComponent<UIListItemContainer>();
-		HomeSprite(p, "icone");
+		Build.Sprite(p, "icone");
 		Build.Text(p, "name");
 		Build.Text(p, "score");
 		return p;
 	}
 
-	static GameObject HomeMissionsMenu()
+	// A missions popup (the menu's, with back and home; the end-of-run one, with OK): the paper block's place and
+	// its buttons, given as name / MissionsPopup method pairs.
+	static GameObject HomeMissions(string code, params string[] buttonsAndMethods)
 	{
-		GameObject p = Build.Prefab("EZGUI_MISSIONS_POPUP_MENU");
+		GameObject p = Build.Prefab(code);
 		MissionsPopup popup = p.AddComponent<MissionsPopup>();
 		popup.paperBlockPosition = Build.Obj("paperBlockPosition", p).transform;
 		popup.paperBlockLayerName = "gui";
-		Build.Button(p, "backButton", popup, "BackButtonHasBeenHit");
-		Build.Button(p, "homeButton", popup, "HomeButtonHasBeenHit");
-		return p;
-	}
-
-	// The end-of-run popup: the paper block and an OK button that closes it.
-	static GameObject HomeMissionsPopup()
-	{
-		GameObject p = Build.Prefab("MISSIONS_POPUP");
-		MissionsPopup popup = p.AddComponent<MissionsPopup>();
-		popup.paperBlockPosition = Build.Obj("paperBlockPosition", p).transform;
-		popup.paperBlockLayerName = "gui";
-		Build.Button(p, "okButton", popup, "OkButtonHasBeenHit");
+		for (int i = 0; i + 1 < buttonsAndMethods.Length; i += 2)
+			Build.Button(p, buttonsAndMethods[i], popup, buttonsAndMethods[i + 1]);
 		return p;
 	}
 
@@ -156,10 +135,7 @@ public static partial class Scenes
 		popup.durationStay = 2.5f;
 		popup.offsetStartPos = new Vector3(0f, 3f, 0f);
 		popup.targetViewportPos = new Vector3(0.5f, 0.85f, 5f);
-		popup.sprTxtText1 = Build.Text(p, "title", "Experiment complete!");
 		popup.sprTxtText2 = Build.Text(p, "text");
-		popup.sprIconeCheck = HomeSprite(p, "iconeCheck");
-		popup.sprIconeSet = HomeSprite(p, "iconeSet");
 		popup.meshRenderers = p.GetComponentsInChildren<MeshRenderer>();
 		return p;
 	}
@@ -174,7 +150,7 @@ public static partial class Scenes
 		tip.durationInOut = 0.5f;
 		tip.offsetStartPos = new Vector3(0f, -3f, 0f);
 		tip.targetViewportPos = new Vector3(0.5f, 0.15f, 5f);
-		tip.sprIcone = HomeSprite(p, "icone");
+		tip.sprIcone = Build.Sprite(p, "icone");
 		tip.sprTxtText = Build.Text(p, "text");
 		UIButton button = Build.Button(p, "tipButton", tip, "TipHasBeenHit");
 		tip.boxCollider = button.GetComponent<BoxCollider>();
@@ -186,7 +162,6 @@ public static partial class Scenes
 	static GameObject HomeWelcome()
 	{
 		GameObject p = Build.Prefab("MENU_WELCOME_SCREEN");
-		Build.Text(p, "text", "Welcome to the beta of Chicken Run! Tell us what you think with the questionnaire.");
 		Build.Button(p, "homeButton", null, "HomeButtonHasBeenHitFromWelcomeScreen");
 		return p;
 	}

@@ -1,39 +1,36 @@
 // The menu screens that PrefabsManager hands out, as prefabs built in code (template objects with just the children
-// and components the code looks up or binds; art is a blank placeholder): AddMenuScreenPrefabs adds them under their
-// codes. This file: the market (MENU_MARKET, its list rows, NOT_ENOUGH_CREDITS_POPUP), the store purchase popup that
+// and components the code looks up or binds): AddMenuScreenPrefabs adds them under their codes. This file: the
+// market (MENU_MARKET, its list rows, NOT_ENOUGH_CREDITS_POPUP), the store purchase popup that
 // StoreKitCustomManager.purchasePopupGOPrefab holds (StorePurchasePopupPrefab), and the reward screen
 // (AddEndOfGameScreenPrefabs: the reward and medals screens, which the game scene's PrefabsManager needs too).
 // ScreensSpecies.cs: the species tree and the egg-crack cinematic. ScreensCustom.cs: the customisation screen,
 // the photo, the medals screen.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class Scenes
 {
-	static readonly Dictionary<string, GameObject> s_ScreenPrefabs = new Dictionary<string, GameObject>();
-
 	// Every prefab that the menu screens ask PrefabsManager for.
 	public static void AddMenuScreenPrefabs(List<PrefabsManager.PrefabEntry> prefabs)
 	{
-		AddScreenPrefab(prefabs, "MENU_MARKET", MarketScreens.Market);
-		AddScreenPrefab(prefabs, MarketScreens.RowCode, () => MarketScreens.Row(MarketScreens.RowCode, false));
-		AddScreenPrefab(prefabs, MarketScreens.RowSelectedCode, () => MarketScreens.Row(MarketScreens.RowSelectedCode, true));
-		AddScreenPrefab(prefabs, MarketScreens.CategoryCode, MarketScreens.Category);
-		AddScreenPrefab(prefabs, "EZGUI_EMPTY_LIST_ITEM", MarketScreens.EmptyItem);
-		AddScreenPrefab(prefabs, "NOT_ENOUGH_CREDITS_POPUP", MarketScreens.NotEnoughCredits);
+		AddPrefab(prefabs, "MENU_MARKET", MarketScreens.Market);
+		AddPrefab(prefabs, MarketScreens.RowCode, () => MarketScreens.Row(MarketScreens.RowCode, false));
+		AddPrefab(prefabs, MarketScreens.RowSelectedCode, () => MarketScreens.Row(MarketScreens.RowSelectedCode, true));
+		AddPrefab(prefabs, MarketScreens.CategoryCode, MarketScreens.Category);
+		AddPrefab(prefabs, "EZGUI_EMPTY_LIST_ITEM", MarketScreens.EmptyItem);
+		AddPrefab(prefabs, "NOT_ENOUGH_CREDITS_POPUP", MarketScreens.NotEnoughCredits);
 
-		AddScreenPrefab(prefabs, "MENU_SPECIES_TREE", SpeciesScreens.SpeciesTree);
-		AddScreenPrefab(prefabs, "EZGUI_SPECIESTREE_NODE_BUTTON", SpeciesScreens.NodeButton);
-		AddScreenPrefab(prefabs, "EZGUI_SPECIESTREE_LINK", () => SpeciesScreens.Link("EZGUI_SPECIESTREE_LINK"));
-		AddScreenPrefab(prefabs, "EZGUI_SPECIESTREE_DOTTEDLINK", () => SpeciesScreens.Link("EZGUI_SPECIESTREE_DOTTEDLINK"));
-		AddScreenPrefab(prefabs, "EZGUI_SPECIES_DESCR_BLOCK", SpeciesScreens.DescriptionBlock);
-		AddScreenPrefab(prefabs, "EZGUI_CUSTOM_CONFIG_ITEM", SpeciesScreens.CustomConfigItem);
-		AddScreenPrefab(prefabs, "EZGUI_NEW_LABEL", SpeciesScreens.NewLabel);
-		AddScreenPrefab(prefabs, "CINEMATICS_EGG_CRACK", SpeciesScreens.EggCrack);
+		AddPrefab(prefabs, "MENU_SPECIES_TREE", SpeciesScreens.SpeciesTree);
+		AddPrefab(prefabs, "EZGUI_SPECIESTREE_NODE_BUTTON", SpeciesScreens.NodeButton);
+		AddPrefab(prefabs, "EZGUI_SPECIESTREE_LINK", () => SpeciesScreens.Link("EZGUI_SPECIESTREE_LINK"));
+		AddPrefab(prefabs, "EZGUI_SPECIESTREE_DOTTEDLINK", () => SpeciesScreens.Link("EZGUI_SPECIESTREE_DOTTEDLINK"));
+		AddPrefab(prefabs, "EZGUI_SPECIES_DESCR_BLOCK", SpeciesScreens.DescriptionBlock);
+		AddPrefab(prefabs, "EZGUI_CUSTOM_CONFIG_ITEM", SpeciesScreens.CustomConfigItem);
+		AddPrefab(prefabs, "EZGUI_NEW_LABEL", SpeciesScreens.NewLabel);
+		AddPrefab(prefabs, "CINEMATICS_EGG_CRACK", SpeciesScreens.EggCrack);
 
-		AddScreenPrefab(prefabs, "MENU_CHARACTER_CUSTOMIZATION", CustomScreens.Customization);
-		AddScreenPrefab(prefabs, "TAKE_CHICKEN_PHOTO", CustomScreens.Photo);
+		AddPrefab(prefabs, "MENU_CHARACTER_CUSTOMIZATION", CustomScreens.Customization);
+		AddPrefab(prefabs, "TAKE_CHICKEN_PHOTO", CustomScreens.Photo);
 
 		AddEndOfGameScreenPrefabs(prefabs);
 	}
@@ -42,74 +39,14 @@ public static partial class Scenes
 	// for the game scene's PrefabsManager too.
 	public static void AddEndOfGameScreenPrefabs(List<PrefabsManager.PrefabEntry> prefabs)
 	{
-		AddScreenPrefab(prefabs, "REWARD_SCREEN", MarketScreens.RewardScreen);
-		AddScreenPrefab(prefabs, "MEDALS_SCREEN", CustomScreens.Medals);
+		AddPrefab(prefabs, "REWARD_SCREEN", MarketScreens.RewardScreen);
+		AddPrefab(prefabs, "MEDALS_SCREEN", CustomScreens.Medals);
 	}
 
 	// The popup that StoreKitCustomManager shows while a purchase or a restore runs (its purchasePopupGOPrefab).
 	public static GameObject StorePurchasePopupPrefab()
 	{
-		return ScreenPrefab("STOREKIT_PURCHASE_POPUP", MarketScreens.StorePurchasePopup);
-	}
-
-	static void AddScreenPrefab(List<PrefabsManager.PrefabEntry> prefabs, string code, Func<GameObject> build)
-	{
-		PrefabsManager.PrefabEntry entry = new PrefabsManager.PrefabEntry();
-		entry.code = code;
-		entry.prefab = ScreenPrefab(code, build);
-		prefabs.Add(entry);
-	}
-
-	// Built once; built again after Engine.Reset destroyed the assets.
-	static GameObject ScreenPrefab(string code, Func<GameObject> build)
-	{
-		GameObject prefab;
-		if (!s_ScreenPrefabs.TryGetValue(code, out prefab) || prefab == null)
-		{
-			prefab = build();
-			s_ScreenPrefabs[code] = prefab;
-		}
-		return prefab;
-	}
-}
-
-// Parts shared by the screens.
-public static class ScreenParts
-{
-	// A sprite with a blank material (what MarketList, EggManager, ... copy or swap).
-	public static PackedSprite Sprite(GameObject parent, string name, Vector3 localPosition = default(Vector3))
-	{
-		GameObject go = Build.Obj(name, parent, localPosition);
-		go.AddComponent<MeshRenderer>().sharedMaterial = Build.Material(name);
-		return go.AddComponent<PackedSprite>();
-	}
-
-	public static MeshRenderer Quad(GameObject parent, string name, Vector3 localPosition = default(Vector3))
-	{
-		GameObject go = Build.Obj(name, parent, localPosition);
-		MeshRenderer r = go.AddComponent<MeshRenderer>();
-		r.sharedMaterial = Build.Material(name);
-		return r;
-	}
-
-	public static SpriteText Label(UIButton button)
-	{
-		return button.GetComponentInChildren<SpriteText>();
-	}
-
-	// A scroll list, with the host's row naming for `click` when it lists market items.
-	public static MarketList MarketList(GameObject parent, string name, Vector3 localPosition)
-	{
-		GameObject go = Build.Obj(name, parent, localPosition);
-		UIScrollList scrollList = go.AddComponent<UIScrollList>();
-		scrollList.itemSpacing = 1.5f;
-		MarketList list = go.AddComponent<MarketList>();
-		list.scrollList = scrollList;
-		list.listItemNotSelectedPrefabCode = MarketScreens.RowCode;
-		list.listItemSelectedPrefabCode = MarketScreens.RowSelectedCode;
-		list.listCategoryPrefabCode = MarketScreens.CategoryCode;
-		go.AddComponent<HostMarketRowNames>();
-		return list;
+		return Build.Cached("STOREKIT_PURCHASE_POPUP", MarketScreens.StorePurchasePopup);
 	}
 }
 
@@ -138,7 +75,21 @@ public static class MarketScreens
 	public const string CategoryCode = "EZGUI_MARKET_LIST_CATEGORY";
 
 	static readonly string[] tabNames = { "tabBonus", "tabUpgrades", "tabAccessories", "tabPackages", "tabCredits" };
-	static readonly string[] tabLabels = { "Bonuses", "Upgrades", "Accessories", "Packages", "Credits" };
+
+	// A scroll list of market items, with the host's row naming for `click`.
+	public static MarketList List(GameObject parent, string name, Vector3 localPosition)
+	{
+		GameObject go = Build.Obj(name, parent, localPosition);
+		UIScrollList scrollList = go.AddComponent<UIScrollList>();
+		scrollList.itemSpacing = 1.5f;
+		MarketList list = go.AddComponent<MarketList>();
+		list.scrollList = scrollList;
+		list.listItemNotSelectedPrefabCode = RowCode;
+		list.listItemSelectedPrefabCode = RowSelectedCode;
+		list.listCategoryPrefabCode = CategoryCode;
+		go.AddComponent<HostMarketRowNames>();
+		return list;
+	}
 
 	// MENU_MARKET: MarketManager on the root (MarketList sends AccessoryHasBeenChosenInList to the root), a panel
 	// manager with five tabs and five panels (index order bonus, upgrades, accessories, packages, credits), a
@@ -154,30 +105,14 @@ public static class MarketScreens
 		UIPanelManager panelManager = tabs.AddComponent<UIPanelManager>();
 		market.panelTabsManager = panelManager;
 
-		UIPanel[] panels = new UIPanel[5];
 		MarketList[] lists = new MarketList[5];
 		for (int i = 0; i < 5; i++)
 		{
-			GameObject panelGO = Build.Obj("panel" + tabNames[i].Substring(3), tabs, new Vector3(1f, 0f, 0f));
-			panels[i] = panelGO.AddComponent<UIPanel>();
-			panels[i].index = i;
-			lists[i] = ScreenParts.MarketList(panelGO, "list", new Vector3(0f, 3f, 0f));
-
-			GameObject tabGO = Build.Obj(tabNames[i], tabs, new Vector3(-7f, 3f - 1.5f * i, 0f));
-			tabGO.AddComponent<BoxCollider>();
-			tabGO.AddComponent<MeshRenderer>();
-			UIPanelTab tab = tabGO.AddComponent<UIPanelTab>();
-			tab.panelManager = panelManager;
-			tab.panel = panels[i];
-			tab.scriptWithMethodToInvoke = market;
-			tab.methodToInvoke = "PanelTabHasBeenHit";
-			Build.Text(tabGO, "label", tabLabels[i]);
+			UIPanel panel = Build.Obj<UIPanel>("panel" + tabNames[i].Substring(3), tabs);
+			panel.index = i;
+			lists[i] = List(panel.gameObject, "list", new Vector3(0f, 3f, 0f));
+			Build.Control<UIPanelTab>(Build.Obj(tabNames[i], tabs), market, "PanelTabHasBeenHit").panel = panel;
 		}
-		market.panelBonus = panels[0];
-		market.panelUpgrades = panels[1];
-		market.panelAccessories = panels[2];
-		market.panelPackages = panels[3];
-		market.panelCredits = panels[4];
 		market.bonusMarketList = lists[0];
 		market.upgradesMarketList = lists[1];
 		market.accessoriesMarketList = lists[2];
@@ -186,9 +121,9 @@ public static class MarketScreens
 
 		market.sprTxtCredits = Build.Text(root, "credits");
 		market.sprTxtADN = Build.Text(root, "dna");
-		market.homeButtonGO = Build.Button(root, "homeButton", market, "HomeButtonHasBeenHit", "Home").gameObject;
-		market.backButtonGO = Build.Button(root, "backButton", market, "BackButtonHasBeenHit", "Back").gameObject;
-		market.restoreTransactionsButtonGO = Build.Button(root, "restoreButton", market, "RestoreTransactionsButtonHasBeenHit", "Restore purchases").gameObject;
+		Build.Button(root, "homeButton", market, "HomeButtonHasBeenHit");
+		Build.Button(root, "backButton", market, "BackButtonHasBeenHit");
+		market.restoreTransactionsButtonGO = Build.Button(root, "restoreButton", market, "RestoreTransactionsButtonHasBeenHit").gameObject;
 		return root;
 	}
 
@@ -199,23 +134,18 @@ public static class MarketScreens
 		GameObject row = Build.Prefab(code);
 		row.AddComponent<UIListItemContainer>();
 		MarketListItem item = row.AddComponent<MarketListItem>();
-		item.state = selected ? MarketListItem.STATE.selected : MarketListItem.STATE.notselected;
-		row.AddComponent<BoxCollider>();
-		UIButton rowButton = row.AddComponent<UIButton>();
-		rowButton.scriptWithMethodToInvoke = item;
-		rowButton.methodToInvoke = "ButtonHasBeenHit";
+		Build.Control<UIButton>(row, item, "ButtonHasBeenHit");
 
-		item.iconeSprite = ScreenParts.Sprite(row, "icone", new Vector3(-4f, 0f, 0f));
+		item.iconeSprite = Build.Sprite(row, "icone", new Vector3(-4f, 0f, 0f));
 		Build.Text(row, "name");
 		if (selected)
 			Build.Text(row, "descr");
 		item.sprTxtCost = Build.Text(row, "cost");
-		item.sprCoin = ScreenParts.Sprite(row, "coin", new Vector3(2f, 0f, 0f));
+		item.sprCoin = Build.Sprite(row, "coin", new Vector3(2f, 0f, 0f));
 		item.sprTxtQty = Build.Text(row, "youHave");
-		item.sprCheck = ScreenParts.Sprite(row, "check", new Vector3(3f, 0f, 0f));
-		UIButton action = Build.Button(row, "actionButton", item, "ActionButtonHasBeenHit", "");
-		item.actionButtonGO = action.gameObject;
-		item.sprTxtActionButton = ScreenParts.Label(action);
+		item.sprCheck = Build.Sprite(row, "check", new Vector3(3f, 0f, 0f));
+		item.actionButtonGO = Build.Button(row, "actionButton", item, "ActionButtonHasBeenHit").gameObject;
+		item.sprTxtActionButton = Build.Text(item.actionButtonGO, "label");
 		return row;
 	}
 
@@ -240,9 +170,7 @@ public static class MarketScreens
 	{
 		GameObject root = Build.Prefab("NOT_ENOUGH_CREDITS_POPUP");
 		NotEnoughCreditsPopup popup = root.AddComponent<NotEnoughCreditsPopup>();
-		popup.destroyDelay = 3f;
-		Build.Text(root, "message", "Not enough credits!");
-		Build.Button(root, "closeButton", popup, "BackButtonHasBeenHit", "OK");
+		Build.Button(root, "closeButton", popup, "BackButtonHasBeenHit");
 		return root;
 	}
 
@@ -259,10 +187,9 @@ public static class MarketScreens
 	public static GameObject RewardScreen()
 	{
 		GameObject root = Build.Prefab("REWARD_SCREEN");
-		root.transform.position = new Vector3(0f, 0f, -6f);
 		RewardScreen screen = root.AddComponent<RewardScreen>();
 		screen.sprTxtReward = Build.Text(root, "rewardText");
-		Build.Button(root, "okButton", screen, "OkButtonHasBeenHit", "OK");
+		Build.Button(root, "okButton", screen, "OkButtonHasBeenHit");
 		return root;
 	}
 }

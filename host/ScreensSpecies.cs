@@ -17,14 +17,13 @@ public static class SpeciesScreens
 		GameObject listGO = Build.Obj("speciesTreeList", root);
 		tree.listSpeciesTree = listGO.AddComponent<UIScrollList>();
 
-		tree.listButtons.Add(Build.Button(root, "homeButton", tree, "HomeButtonHasBeenHit", "Home").gameObject);
-		tree.buttonMarket = Build.Button(root, "marketButton", tree, "MarketButtonHasBeenHit", "Market");
-		tree.listButtons.Add(tree.buttonMarket.gameObject);
-		tree.listButtons.Add(Build.Button(root, "missionsButton", tree, "MissionsButtonHasBeenHit", "Missions").gameObject);
-		tree.listButtons.Add(Build.Button(root, "playButton", tree, "PlayButtonHasBeenHit", "Play").gameObject);
-		tree.buttonCustom = Build.Button(root, "customButton", tree, "CustomButtonHasBeenHit", "Customize");
+		tree.listButtons.Add(Build.Button(root, "homeButton", tree, "HomeButtonHasBeenHit").gameObject);
+		tree.listButtons.Add(Build.Button(root, "marketButton", tree, "MarketButtonHasBeenHit").gameObject);
+		tree.listButtons.Add(Build.Button(root, "missionsButton", tree, "MissionsButtonHasBeenHit").gameObject);
+		tree.listButtons.Add(Build.Button(root, "playButton", tree, "PlayButtonHasBeenHit").gameObject);
+		tree.buttonCustom = Build.Button(root, "customButton", tree, "CustomButtonHasBeenHit");
 
-		tree.selectedConfigFxGO = ScreenParts.Quad(root, "selectedFx").gameObject;
+		tree.selectedConfigFxGO = Build.ArtObj("selectedFx", root);
 
 		tree.sprTxtCredits = Build.Text(root, "credits");
 		tree.sprTxtADN = Build.Text(root, "dna");
@@ -37,15 +36,10 @@ public static class SpeciesScreens
 	public static GameObject NodeButton()
 	{
 		GameObject root = Build.Prefab("EZGUI_SPECIESTREE_NODE_BUTTON");
-		root.AddComponent<BoxCollider>();
-		root.AddComponent<MeshRenderer>();
-		UIButton button = root.AddComponent<UIButton>();
-		SpeciesTreeNodeButtonProxy proxy = root.AddComponent<SpeciesTreeNodeButtonProxy>();
-		button.scriptWithMethodToInvoke = proxy;
-		button.methodToInvoke = "ButtonHasBeenClicked";
+		Build.Control<UIButton>(root, root.AddComponent<SpeciesTreeNodeButtonProxy>(), "ButtonHasBeenClicked");
 		Build.Obj("icone", root);
 		Build.Text(root, "chromosomeLabel");
-		ScreenParts.Sprite(root, "chromosomeIcone", new Vector3(0.6f, -0.6f, 0f));
+		Build.Sprite(root, "chromosomeIcone");
 		return root;
 	}
 
@@ -53,9 +47,7 @@ public static class SpeciesScreens
 	public static GameObject Link(string code)
 	{
 		GameObject root = Build.Prefab(code);
-		root.AddComponent<MeshRenderer>().sharedMaterial = Build.Material(code);
-		PackedSprite sprite = root.AddComponent<PackedSprite>();
-		sprite.height = 0.5f;
+		root.AddComponent<PackedSprite>().height = 0.5f;
 		return root;
 	}
 
@@ -68,9 +60,8 @@ public static class SpeciesScreens
 		block.sprTxtName = Build.Text(root, "name");
 		block.sprTxtDescr = Build.Text(root, "descr");
 		block.pixPosition = Build.Obj("pix", root).transform;
-		UIButton action = Build.Button(root, "actionButton", block, "ActionButtonHasBeenHit", "");
-		block.actionButtonGO = action.gameObject;
-		block.sprTxtActionButton = ScreenParts.Label(action);
+		block.actionButtonGO = Build.Button(root, "actionButton", block, "ActionButtonHasBeenHit").gameObject;
+		block.sprTxtActionButton = Build.Text(block.actionButtonGO, "label");
 		return root;
 	}
 
@@ -81,20 +72,15 @@ public static class SpeciesScreens
 		GameObject root = Build.Prefab("EZGUI_CUSTOM_CONFIG_ITEM");
 		root.AddComponent<UIListItemContainer>();
 		CustomConfigListItem item = root.AddComponent<CustomConfigListItem>();
-		item.picture = ScreenParts.Quad(root, "picture");
-		root.AddComponent<BoxCollider>();
-		UIButton button = root.AddComponent<UIButton>();
-		button.scriptWithMethodToInvoke = item;
-		button.methodToInvoke = "ButtonHasBeenClicked";
+		item.picture = Build.Art(Build.Obj("picture", root));
+		Build.Control<UIButton>(root, item, "ButtonHasBeenClicked");
 		return root;
 	}
 
+	// The "new" mark that MenuSpeciesTree puts on the Customize button.
 	public static GameObject NewLabel()
 	{
-		GameObject root = Build.Prefab("EZGUI_NEW_LABEL");
-		root.AddComponent<MeshRenderer>();
-		root.AddComponent<SpriteText>().Text = "NEW!";
-		return root;
+		return Build.Prefab("EZGUI_NEW_LABEL");
 	}
 
 	// CINEMATICS_EGG_CRACK: its own orthographic camera looking at the egg; the egg's crack pieces ("crack…", each a
@@ -111,7 +97,6 @@ public static class SpeciesScreens
 		GameObject cameraGO = Build.Obj("cameraCinematics", root, new Vector3(0f, 0f, -10f));
 		Camera camera = cameraGO.AddComponent<Camera>();
 		camera.orthographic = true;
-		camera.orthographicSize = 5f;
 		cinematics.cameraCinematics = camera;
 
 		GameObject egg = Build.Obj("egg", root);
@@ -119,10 +104,8 @@ public static class SpeciesScreens
 		eggManager.materialNotCracked = Build.Material("eggNotCracked");
 		eggManager.materialCracked = Build.Material("eggCracked");
 		eggManager.cracksBaseName = "crack";
-		eggManager.timeBeforeDisplayTattapHelp = 3f;
-		GameObject taptap = Build.Text(egg, "taptap", "Tap tap!").gameObject;
-		taptap.SetActive(false);
-		eggManager.taptapGO = taptap;
+		eggManager.taptapGO = Build.Obj("taptap", egg);
+		eggManager.taptapGO.SetActive(false);
 		cinematics.eggManager = eggManager;
 
 		Mesh piece = new Mesh();

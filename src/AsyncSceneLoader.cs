@@ -40,22 +40,12 @@ public class AsyncSceneLoader : MonoBehaviour
 
 	public void UseLoadingSceneThenLoadNewScene(string sceneName)
 	{
-		if (isLoading)
-		{
-			Debug.LogWarning("AsyncSceneLoader : already loading " + sceneToLoad + ", " + sceneName + " ignored");
-			return;
-		}
 		sceneToLoad = sceneName;
 		StartCoroutine(LoadingSceneThenNewScene());
 	}
 
 	public void StartSceneLoading()
 	{
-		if (isLoading)
-		{
-			Debug.LogWarning("AsyncSceneLoader : already loading " + sceneToLoad);
-			return;
-		}
 		StartCoroutine(LoadSceneAsync());
 	}
 

@@ -18,7 +18,6 @@ public class CharacterGenerator
 	public static string AssetbundleBaseURL = "file://" + Application.dataPath + "/AssetBundles/";
 	public static string DatabaseBundleName = "CharacterElementDatabase.txt";
 
-	private static WWW databaseWWW;
 	private static CharacterElementHolder database;
 	private static Dictionary<string, WWW> bundles = new Dictionary<string, WWW>();
 
@@ -31,7 +30,7 @@ public class CharacterGenerator
 		{
 			if (database == null)
 			{
-				databaseWWW = GetBundle(DatabaseBundleName);
+				WWW databaseWWW = GetBundle(DatabaseBundleName);
 
 				if (!databaseWWW.isDone)
 					return false;
@@ -88,12 +87,6 @@ public class CharacterGenerator
 		{
 			string elementName = tabStrings[i + 1];
 			CharacterElement element = database.content.Find(e => e.name.Equals(elementName));
-			if (element == null)
-			{
-				Debug.LogError("CharacterGenerator: no element " + elementName + " for " + tabStrings[i]);
-				continue;
-			}
-
 			elements.Add(element);
 			GetBundle(element.bundleName);
 		}

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /*
  * The game camera rig (_transform, with the Camera _camera on it or under it).
  * neutralPositionPlaceholder, a child of the rig, marks where the chicken stands in the view.
@@ -17,6 +15,8 @@ using UnityEngine;
  * Shaking adds a random offset that fades out (StartShaking for shakeDuration, StartDiploStepShaking
  * for the shorter diplodocus step), removed before each move so it never drifts the rig.
  */
+using UnityEngine;
+
 public class ChickenCamera : MonoBehaviour
 {
 	public enum Mode
@@ -74,10 +74,6 @@ public class ChickenCamera : MonoBehaviour
 	void Awake()
 	{
 		_transform = transform;
-		if (_camera == null)
-		{
-			_camera = GetComponentInChildren<Camera>();
-		}
 	}
 
 	public void Init()
@@ -99,41 +95,27 @@ public class ChickenCamera : MonoBehaviour
 	{
 		mode = newMode;
 
-		switch (mode)
+		if (mode == Mode.WAITING_FOR_RESPAWN)
 		{
-		case Mode.WAITING_FOR_RESPAWN:
-			{
-				Vector3 position = _transform.position - currentShakeOffset;
-				// a pattern's start position is local to the patterns' parent
-				Vector3 neutralPatternPosition = LevelPatternManager.manager.nextNeutralPatternPosition;
-				if (LevelPatternManager.manager.patternInstancesParent != null)
-				{
-					neutralPatternPosition = LevelPatternManager.manager.patternInstancesParent.TransformPoint(neutralPatternPosition);
-				}
-				moveStartPosition = position;
-				moveEndPosition = new Vector3(
-					neutralPatternPosition.x + respawnMarginOnNeutralPattern + neutralOffsetX,
-					originalPosition.y,
-					position.z);
-				moveDuration = Vector3.Distance(moveStartPosition, moveEndPosition) / respawnMoveSpeed;
-				moveStartTime = Time.time;
-			}
-			break;
-
-		case Mode.USING_HEADSTART:
-			{
-				Vector3 position = _transform.position - currentShakeOffset;
-				moveStartPosition = position;
-				moveEndPosition = new Vector3(
-					GameManager.manager.headstart_PositionPlanned.x + neutralOffsetX,
-					originalPosition.y,
-					position.z);
-				moveDuration = headstartMovementDuration;
-				moveStartTime = Time.time;
-				easeCompletionBasedOnDistanceForHeadStart = 0;
-			}
-			break;
+			// a pattern's start position is local to the patterns' parent
+			Vector3 neutralPatternPosition = LevelPatternManager.manager.patternInstancesParent.TransformPoint(LevelPatternManager.manager.nextNeutralPatternPosition);
+			StartMove(neutralPatternPosition.x + respawnMarginOnNeutralPattern);
+			moveDuration = Vector3.Distance(moveStartPosition, moveEndPosition) / respawnMoveSpeed;
 		}
+		else if (mode == Mode.USING_HEADSTART)
+		{
+			StartMove(GameManager.manager.headstart_PositionPlanned.x);
+			moveDuration = headstartMovementDuration;
+			easeCompletionBasedOnDistanceForHeadStart = 0;
+		}
+	}
+
+	// the rig without its shake moves, back to its original height, until the placeholder is at placeholderX
+	private void StartMove(float placeholderX)
+	{
+		moveStartPosition = _transform.position - currentShakeOffset;
+		moveEndPosition = new Vector3(placeholderX + neutralOffsetX, originalPosition.y, moveStartPosition.z);
+		moveStartTime = Time.time;
 	}
 
 	void LateUpdate()
@@ -151,7 +133,7 @@ public class ChickenCamera : MonoBehaviour
 			break;
 
 		case Mode.WAITING_FOR_RESPAWN:
-			if (UpdateMove())
+			if (UpdateMove() >= 1f)
 			{
 				mode = Mode.STATIC;
 				if (onCameraMovementHasEnded != null)
@@ -162,12 +144,9 @@ public class ChickenCamera : MonoBehaviour
 			break;
 
 		case Mode.USING_HEADSTART:
-			bool ended = UpdateMove();
-			easeCompletionBasedOnDistanceForHeadStart = Mathf.Clamp01((moveDuration > 0) ? (Time.time - moveStartTime) / moveDuration : 1f);
-			easeCompletionBasedOnDistanceForHeadStart = Easing.Linear.easeInOut(easeCompletionBasedOnDistanceForHeadStart);
-			if (ended)
+			easeCompletionBasedOnDistanceForHeadStart = UpdateMove();
+			if (easeCompletionBasedOnDistanceForHeadStart >= 1f)
 			{
-				easeCompletionBasedOnDistanceForHeadStart = 1f;
 				mode = Mode.STATIC;
 				if (onCameraHeadstartMovementHasEnded != null)
 				{
@@ -191,12 +170,12 @@ public class ChickenCamera : MonoBehaviour
 		_transform.position = position;
 	}
 
-	// eased move from moveStartPosition to moveEndPosition; true when it has ended
-	private bool UpdateMove()
+	// eased move from moveStartPosition to moveEndPosition; returns its eased completion, 1 at the end
+	private float UpdateMove()
 	{
-		float completion = Mathf.Clamp01((moveDuration > 0) ? (Time.time - moveStartTime) / moveDuration : 1f);
-		_transform.position = Vector3.Lerp(moveStartPosition, moveEndPosition, Easing.Linear.easeInOut(completion));
-		return completion >= 1f;
+		float completion = Easing.Linear.easeInOut(Mathf.Clamp01((moveDuration > 0) ? (Time.time - moveStartTime) / moveDuration : 1f));
+		_transform.position = Vector3.Lerp(moveStartPosition, moveEndPosition, completion);
+		return completion;
 	}
 
 	public void StartShaking()
@@ -211,10 +190,6 @@ public class ChickenCamera : MonoBehaviour
 
 	private void StartShakingWith(float amplitude, float duration)
 	{
-		// a stronger shake running on keeps going
-		if (Time.time < shakeEndTime && CurrentShakeAmplitude() > amplitude)
-			return;
-
 		shakeCurrentAmplitude = amplitude;
 		shakeStartTime = Time.time;
 		shakeEndTime = Time.time + duration;
@@ -229,10 +204,9 @@ public class ChickenCamera : MonoBehaviour
 
 	private float CurrentShakeAmplitude()
 	{
-		float duration = shakeEndTime - shakeStartTime;
-		if (duration <= 0 || Time.time >= shakeEndTime)
+		if (Time.time >= shakeEndTime)
 			return 0;
-		return shakeCurrentAmplitude * (shakeEndTime - Time.time) / duration;
+		return shakeCurrentAmplitude * (shakeEndTime - Time.time) / (shakeEndTime - shakeStartTime);
 	}
 
 	private void UpdateShaking()

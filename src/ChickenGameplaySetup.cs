@@ -19,14 +19,12 @@ public class ChickenGameplaySetup : ScriptableObject
 	private static readonly string[] bodyParts = { "ailes", "bec", "corps", "cou", "crete", "pattes", "queue", "yeux" };
 
 	private float pattes_horizontalNormalSpeed;
-	private float pattes_horizontalSlowSpeed;
 	private float pattes_maxSpeedForChicken;
 	private float pattes_chickenAcceleration;
 	private float pattes_chickenDeceleration;
 	private float ailes_jumpingHeight;
 	private float ailes_gravity;
 	private float corps_crouchingDuration;
-	private float corps_crouchingDownSpeed;
 	private float queue_lerpSpeedForSpeedOfChicken;
 	private float crete_timeBeforeMaintainTouchSpeedUpChicken;
 	private float bec_mudSlowDownSpeedValue;
@@ -53,43 +51,21 @@ public class ChickenGameplaySetup : ScriptableObject
 
 		foreach (XmlNode xn in xmlDoc.DocumentElement)
 		{
-			if (!(xn is XmlElement))
-				continue;
-
 			SetParamValue(xn.Name, float.Parse(xn.Attributes["value"].Value, CultureInfo.InvariantCulture));
 		}
 	}
 
 	/// <summary>
-	/// param is the member name (pattes_maxSpeedForChicken) or the parameter's name alone
-	/// (maxSpeedForChicken).
+	/// param is the member name (pattes_maxSpeedForChicken).
 	/// </summary>
 	public float GetParamValue(string param)
 	{
-		return (float)GetParamField(param).GetValue(this);
+		return (float)GetType().GetField(param, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
 	}
 
 	public void SetParamValue(string memberName, float value)
 	{
-		FieldInfo field = GetParamField(memberName);
-		if (field == null)
-		{
-			Debug.LogWarning("ChickenGameplaySetup: no parameter " + memberName);
-			return;
-		}
-
-		field.SetValue(this, value);
-	}
-
-	private FieldInfo GetParamField(string param)
-	{
-		foreach (FieldInfo field in GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
-		{
-			if (GetBodyPart(field.Name) != null && (field.Name.Equals(param) || field.Name.EndsWith("_" + param)))
-				return field;
-		}
-
-		return null;
+		GetType().GetField(memberName, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this, value);
 	}
 
 	public override string ToString()

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /*
  * Platformer motor of the running chicken, on a CharacterController.
  * ChickenController writes inputMoveDirection (a velocity), inputJump and inputCrouch every frame,
@@ -16,6 +14,8 @@ using UnityEngine;
  *   forces a crouch to pass under it.
  * movement.velocity is the velocity the chicken really had during the last move.
  */
+using UnityEngine;
+
 [RequireComponent(typeof(CharacterController))]
 public class ChickenMotor : MonoBehaviour
 {
@@ -92,8 +92,7 @@ public class ChickenMotor : MonoBehaviour
 
 	private float standingHeight;
 	private Vector3 standingCenter;
-	private bool standingShapeStored;
-	private float triggerStandingHeight;
+	private BoxCollider trigger;
 	private Vector3 triggerStandingCenter;
 	private Vector3 triggerStandingSize;
 
@@ -101,30 +100,15 @@ public class ChickenMotor : MonoBehaviour
 	{
 		controller = GetComponent<CharacterController>();
 		_transform = transform;
+		standingHeight = controller.height;
+		standingCenter = controller.center;
+		trigger = (BoxCollider)colliderForTrigger;
+		triggerStandingSize = trigger.size;
+		triggerStandingCenter = trigger.center;
 	}
 
 	public void Init()
 	{
-		if (!standingShapeStored)
-		{
-			standingShapeStored = true;
-			standingHeight = controller.height;
-			standingCenter = controller.center;
-
-			CapsuleCollider capsule = colliderForTrigger as CapsuleCollider;
-			BoxCollider box = colliderForTrigger as BoxCollider;
-			if (capsule != null)
-			{
-				triggerStandingHeight = capsule.height;
-				triggerStandingCenter = capsule.center;
-			}
-			else if (box != null)
-			{
-				triggerStandingSize = box.size;
-				triggerStandingCenter = box.center;
-			}
-		}
-
 		StopCrouching();
 		jumping.jumping = false;
 		movement.velocity = Vector3.zero;
@@ -172,20 +156,14 @@ public class ChickenMotor : MonoBehaviour
 			StartCrouching();
 		}
 
-		// jumping
-		if (canControl && inputJump && jumping.enabled && grounded && !jumping.jumping)
+		// jumping (a crouched chicken with something overhead has no room to jump)
+		if (canControl && inputJump && jumping.enabled && grounded && !jumping.jumping
+			&& !(crouching.crouching && crouching.standUpCheckCollider.isDetecting))
 		{
-			if (crouching.crouching && crouching.standUpCheckCollider.isDetecting)
-			{
-				// no room to stand up, so no room to jump
-			}
-			else
-			{
-				StopCrouching();
-				jumping.jumping = true;
-				velocity.y = Mathf.Sqrt(2f * movement.gravity * jumping.baseHeight);
-				grounded = false;
-			}
+			StopCrouching();
+			jumping.jumping = true;
+			velocity.y = Mathf.Sqrt(2f * movement.gravity * jumping.baseHeight);
+			grounded = false;
 		}
 
 		// vertical : exact integration under constant gravity, so the apex is baseHeight
@@ -280,29 +258,15 @@ public class ChickenMotor : MonoBehaviour
 		ApplyHeightRatio(1f);
 	}
 
-	// shrinks or restores the controller and the trigger, their bottom staying in place (a capsule is
-	// never lower than its diameter)
+	// shrinks or restores the controller and the box trigger, their bottom staying in place (a capsule
+	// is never lower than its diameter)
 	private void ApplyHeightRatio(float ratio)
 	{
-		if (!standingShapeStored)
-			return;
-
 		float height = Mathf.Max(standingHeight * ratio, controller.radius * 2f);
 		controller.height = height;
-		controller.center = standingCenter - Vector3.up * ((Mathf.Max(standingHeight, controller.radius * 2f) - height) * 0.5f);
+		controller.center = standingCenter - Vector3.up * ((standingHeight - height) * 0.5f);
 
-		CapsuleCollider capsule = colliderForTrigger as CapsuleCollider;
-		BoxCollider box = colliderForTrigger as BoxCollider;
-		if (capsule != null)
-		{
-			float triggerHeight = Mathf.Max(triggerStandingHeight * ratio, capsule.radius * 2f);
-			capsule.height = triggerHeight;
-			capsule.center = triggerStandingCenter - Vector3.up * ((Mathf.Max(triggerStandingHeight, capsule.radius * 2f) - triggerHeight) * 0.5f);
-		}
-		else if (box != null)
-		{
-			box.size = new Vector3(triggerStandingSize.x, triggerStandingSize.y * ratio, triggerStandingSize.z);
-			box.center = triggerStandingCenter - Vector3.up * (triggerStandingSize.y * (1f - ratio) * 0.5f);
-		}
+		trigger.size = new Vector3(triggerStandingSize.x, triggerStandingSize.y * ratio, triggerStandingSize.z);
+		trigger.center = triggerStandingCenter - Vector3.up * (triggerStandingSize.y * (1f - ratio) * 0.5f);
 	}
 }

@@ -1,11 +1,11 @@
-using UnityEngine;
-
 /*
  * The run-tuning record. Every value is read through ChickenParameters.manager; speedMultiplier is
  * the only one written during a run (GameManager.Update). Speeds are in units per second for a
  * chicken about one unit tall. ChickenParametersVariables.Init overwrites the values that the current
  * species' gameplay setup gives.
  */
+using UnityEngine;
+
 public class ChickenParameters : MonoBehaviour
 {
 	public static ChickenParameters manager;

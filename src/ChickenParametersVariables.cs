@@ -1,6 +1,3 @@
-using UnityEngine;
-using System.Reflection;
-
 /*
  * Loads the gameplay values of the current chicken into the run : GameManager.Init calls Init first,
  * before the chicken is initialised. The values come from the species setups through
@@ -8,9 +5,12 @@ using System.Reflection;
  * each value from the species of the body part that owns it). Each parameter of the setup
  * (<part>_<name>) goes to the ChickenParameters float of the same name, or to the chicken's motor for
  * jumpingHeight, gravity and crouchingDuration. A value of 0 is one the species does not give : the
- * inspector value stays. Without the menu's managers (game scene started alone), the inspector
+ * inspector value stays. Before the species tree is ready (game scene started alone), the inspector
  * values are used.
  */
+using UnityEngine;
+using System.Reflection;
+
 public class ChickenParametersVariables : MonoBehaviour
 {
 	public static ChickenParametersVariables manager;
@@ -22,7 +22,7 @@ public class ChickenParametersVariables : MonoBehaviour
 
 	public void Init()
 	{
-		if (SpeciesTree.manager == null || !SpeciesTree.manager.isReady || CharacterCustomization.manager == null)
+		if (!SpeciesTree.manager.isReady)
 		{
 			Debug.Log("ChickenParametersVariables : no species setup, the inspector values are used");
 			return;
@@ -60,14 +60,6 @@ public class ChickenParametersVariables : MonoBehaviour
 			return;
 		}
 
-		FieldInfo field = typeof(ChickenParameters).GetField(variableName, BindingFlags.Public | BindingFlags.Instance);
-		if (field != null && field.FieldType == typeof(float))
-		{
-			field.SetValue(ChickenParameters.manager, value);
-		}
-		else
-		{
-			Debug.Log("ChickenParametersVariables : " + variableName + " is not used by the run");
-		}
+		typeof(ChickenParameters).GetField(variableName).SetValue(ChickenParameters.manager, value);
 	}
 }

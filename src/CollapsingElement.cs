@@ -1,19 +1,17 @@
-using UnityEngine;
-using System.Collections;
-using System.Collections.Generic;
-
 /*
- * One ground piece of a CollapsingElementChain, handed out by the pool under the chain.
+ * One ground piece of a CollapsingElementChain, handed out by the pool under the chain; its
+ * renderers take the current environment's ground material as any GroundForEnvironment.
  * The chain sets propagationSpeedOffset, fallingSpeed and fallingDistance from the pattern
  * parameters, and starts the next piece length / (propagation speed) seconds after this one.
  * StartCollapse makes the piece go down by fallingDistance at fallingSpeed (units per second);
  * Burst(force) is the jolt given to the first pieces when the chicken enters the chain : burstTransform
  * (the visual part) goes up by force * burstHeightPerForce and back down in burstDuration seconds.
  */
-public class CollapsingElement : PoolableObject
-{
-	public Renderer[] _renderers;
+using UnityEngine;
+using System.Collections;
 
+public class CollapsingElement : GroundForEnvironment
+{
 	// extent of the piece along x
 	public float length = 1f;
 
@@ -30,36 +28,11 @@ public class CollapsingElement : PoolableObject
 	private bool bursting;
 	private Vector3 burstStartLocalPosition;
 
-	public override void Init(string __gameObjectReferencedName)
-	{
-		base.Init(__gameObjectReferencedName);
-		if (burstTransform == null)
-		{
-			burstTransform = _transform;
-		}
-	}
-
 	public override void Desactivate()
 	{
 		StopCoroutine("Collapse_Coroutine");
 		StopBurst();
 		base.Desactivate();
-	}
-
-	public void AdaptRenderersMaterialToCurrentLevel()
-	{
-		if (_renderers != null)
-		{
-			Material groundMaterial = EnvironmentManager.manager.currentEnvironmentConfig.groundMaterial;
-			for (int i = 0; i < _renderers.Length; i++)
-			{
-				_renderers[i].sharedMaterial = groundMaterial;
-			}
-		}
-		else
-		{
-			Debug.LogWarning("_renderers is null");
-		}
 	}
 
 	public void StartCollapse()

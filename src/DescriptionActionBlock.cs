@@ -34,13 +34,10 @@ public class DescriptionActionBlock : MonoBehaviour
 			sprTxtName.Text = species.friendlyName;
 			sprTxtDescr.Text = species.descr;
 
-			if (species.pixPrefab)
-			{
-				GameObject pix = Instantiate(species.pixPrefab) as GameObject;
-				pix.transform.parent = pixPosition;
-				pix.transform.localPosition = Vector3.zero;
-				Tools.SetLayerRecursive(pix.transform, pixPosition.gameObject.layer);
-			}
+			GameObject pix = Instantiate(species.pixPrefab) as GameObject;
+			pix.transform.parent = pixPosition;
+			pix.transform.localPosition = Vector3.zero;
+			Tools.SetLayerRecursive(pix.transform, pixPosition.gameObject.layer);
 		}
 		else
 		{

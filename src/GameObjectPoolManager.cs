@@ -39,12 +39,7 @@ public class GameObjectPoolManager : MonoBehaviour
 
 		templatesByID = new Dictionary<string, PoolTemplate>();
 		foreach (PoolTemplate template in templates)
-		{
-			if (templatesByID.ContainsKey(template.id))
-				Debug.LogWarning("GameObjectPoolManager : id " + template.id + " is registered twice, the first one is used");
-			else
-				templatesByID.Add(template.id, template);
-		}
+			templatesByID[template.id] = template;
 		storedInstances = new Dictionary<string, Queue<GameObject>>();
 		storedSet = new HashSet<GameObject>();
 		instancesIDs = new Dictionary<GameObject, string>();
@@ -59,53 +54,33 @@ public class GameObjectPoolManager : MonoBehaviour
 		{
 			Queue<GameObject> stored = GetStoredQueue(template.id);
 			while (stored.Count < template.preloadCount)
-			{
-				GameObject go = CreateInstance(template.id);
-				if (go == null)
-					break;
-				Store(go, template.id);
-			}
+				Store(CreateInstance(template.id), template.id);
 		}
 	}
 
 	public GameObject CreateNewInstanceOf(string id)
 	{
-		GameObject go = GetInstance(id);
-		if (go == null)
-			return null;
-		go.transform.parent = null;
-		return HandOut(go);
+		return HandOut(GetInstance(id, null));
 	}
 
 	public GameObject CreateNewInstanceOf(string id, Vector3 position)
 	{
-		GameObject go = GetInstance(id);
-		if (go == null)
-			return null;
-		Transform t = go.transform;
-		t.parent = null;
-		t.position = position;
+		GameObject go = GetInstance(id, null);
+		go.transform.position = position;
 		return HandOut(go);
 	}
 
 	public GameObject CreateNewInstanceOf(string id, Vector3 localPosition, Transform parent)
 	{
-		GameObject go = GetInstance(id);
-		if (go == null)
-			return null;
-		Transform t = go.transform;
-		t.parent = parent;
-		t.localPosition = localPosition;
+		GameObject go = GetInstance(id, parent);
+		go.transform.localPosition = localPosition;
 		return HandOut(go);
 	}
 
 	public GameObject CreateNewInstanceOf(string id, Vector3 localPosition, Vector3 localEulerAngles, Vector3 localScale, Transform parent)
 	{
-		GameObject go = GetInstance(id);
-		if (go == null)
-			return null;
+		GameObject go = GetInstance(id, parent);
 		Transform t = go.transform;
-		t.parent = parent;
 		t.localPosition = localPosition;
 		t.localEulerAngles = localEulerAngles;
 		t.localScale = localScale;
@@ -126,55 +101,43 @@ public class GameObjectPoolManager : MonoBehaviour
 		}
 
 		// already back in the pool (returned twice)
-		if (storedSet.Contains(go))
+		if (!storedSet.Add(go))
 			return;
-		storedSet.Add(go);
 
 		PoolableObject po = PoolableObject.GetComponentIn(go);
 		if (po != null)
 			po.Desactivate();
 
-		go.SetActive(false);
-		go.transform.parent = _transform;
-		GetStoredQueue(id).Enqueue(go);
+		Store(go, id);
 	}
 
-	private GameObject GetInstance(string id)
+	// a stored instance of id, or a new one, under parent (still inactive if it was stored)
+	private GameObject GetInstance(string id, Transform parent)
 	{
 		Queue<GameObject> stored = GetStoredQueue(id);
-		while (stored.Count > 0)
+		GameObject go;
+		if (stored.Count == 0)
 		{
-			GameObject go = stored.Dequeue();
-			storedSet.Remove(go);
-			// skip instances destroyed while stored
-			if (go != null)
-				return go;
-			instancesIDs.Remove(go);
+			go = CreateInstance(id);
 		}
-		return CreateInstance(id);
+		else
+		{
+			go = stored.Dequeue();
+			storedSet.Remove(go);
+		}
+		go.transform.parent = parent;
+		return go;
 	}
 
 	private GameObject CreateInstance(string id)
 	{
-		PoolTemplate template;
-		if (id == null || !templatesByID.TryGetValue(id, out template) || template.prefab == null)
-		{
-			Debug.LogError("GameObjectPoolManager : no template registered for id " + id);
-			return null;
-		}
-
-		GameObject go = Instantiate(template.prefab) as GameObject;
+		GameObject go = Instantiate(templatesByID[id].prefab) as GameObject;
 		go.name = id;
 		instancesIDs.Add(go, id);
 
 		PoolableObject po = PoolableObject.GetComponentIn(go);
 		if (po != null)
-		{
-			po._transform = go.transform;
-			po._gameObject = go;
-			po.gameObjectIDForPool = id;
 			po.Init(id);
-		}
 		return go;
 	}
 

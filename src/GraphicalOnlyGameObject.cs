@@ -1,22 +1,14 @@
-using UnityEngine;
-
 /*
  * A visual effect that is shown and hidden through its renderers only (its own and its children's),
  * so its GameObject stays active and keeps its place in the hierarchy.
  */
+using UnityEngine;
+
 public class GraphicalOnlyGameObject : MonoBehaviour
 {
-	private Transform __transform;
 	public Transform _transform
 	{
-		get
-		{
-			if (__transform == null)
-			{
-				__transform = transform;
-			}
-			return __transform;
-		}
+		get { return transform; }
 	}
 
 	public void Show()

@@ -1,13 +1,12 @@
-using UnityEngine;
-
 /*
- * Touch gestures of the run, read every frame from the first touch (or the mouse when there is no
- * touch) :
+ * Touch gestures of the run, read every frame from the first touch :
  * - currentTouchElapsedTime : how long the current touch has been held, 0 when there is none;
  * - vertUpMoveDetected / vertDownMoveDetected : true during the frame where the current touch has
  *   moved vertically, from where it began, by more than swipeMinDistanceScreenRatio of the screen
  *   height (more vertically than horizontally). One swipe per touch.
  */
+using UnityEngine;
+
 public class InputManager : MonoBehaviour
 {
 	public static InputManager manager;
@@ -19,7 +18,6 @@ public class InputManager : MonoBehaviour
 	public bool vertUpMoveDetected { get; private set; }
 	public bool vertDownMoveDetected { get; private set; }
 
-	private bool touchInProgress;
 	private bool swipeDoneForThisTouch;
 	private Vector2 touchStartPosition;
 
@@ -33,39 +31,21 @@ public class InputManager : MonoBehaviour
 		vertUpMoveDetected = false;
 		vertDownMoveDetected = false;
 
-		bool touchBegan = false;
 		bool touchHeld = false;
-		Vector2 touchPosition = Vector2.zero;
 
 		if (Input.touchCount > 0)
 		{
 			Touch touch = Input.GetTouch(0);
-			touchPosition = touch.position;
-			touchBegan = touch.phase == TouchPhase.Began;
 			touchHeld = touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled;
-			if (!touchBegan && !touchInProgress)
-			{
-				// touch not seen beginning (e.g. begun during a pause) : it begins now
-				touchBegan = true;
-			}
-			DetectSwipe(touchBegan, touchPosition);
-		}
-		else if (Input.GetMouseButton(0) || Input.GetMouseButtonUp(0))
-		{
-			touchPosition = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-			touchBegan = Input.GetMouseButtonDown(0) || !touchInProgress;
-			touchHeld = Input.GetMouseButton(0);
-			DetectSwipe(touchBegan, touchPosition);
+			DetectSwipe(touch.phase == TouchPhase.Began, touch.position);
 		}
 
 		if (touchHeld)
 		{
-			touchInProgress = true;
 			currentTouchElapsedTime += Time.deltaTime;
 		}
 		else
 		{
-			touchInProgress = false;
 			currentTouchElapsedTime = 0;
 		}
 	}

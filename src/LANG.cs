@@ -2,8 +2,8 @@
  * Localisation: the current language (from the device language, English by default), a culture to
  * format numbers in that language, and TEXT(code) which looks a code up in the strings table
  * Resources/LANG.txt. The table's first line names the language of each column after the code
- * (CODE<TAB>English<TAB>French); each other line is CODE<TAB>text<TAB>text. Lines starting with
- * "//" are comments, and "\n" in a text is a line break.
+ * (CODE<TAB>English<TAB>French); each other line is CODE<TAB>text<TAB>text, where "\n" is a line
+ * break.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -62,18 +62,13 @@ public class LANG : MonoBehaviour
 		texts = new Dictionary<string, Dictionary<LANGUAGE, string>>();
 
 		TextAsset textAsset = Resources.Load(TEXTS_RESOURCE_NAME) as TextAsset;
-		if (textAsset == null)
-		{
-			Debug.LogError("LANG : no strings table " + TEXTS_RESOURCE_NAME + " in Resources");
-			return;
-		}
 
 		List<LANGUAGE> columns = null;
 		string[] lines = textAsset.text.Split('\n');
 		for (int i = 0; i < lines.Length; i++)
 		{
 			string line = lines[i].TrimEnd('\r');
-			if (line.Trim().Length == 0 || line.StartsWith("//"))
+			if (line.Trim().Length == 0)
 				continue;
 
 			string[] cells = line.Split('\t');

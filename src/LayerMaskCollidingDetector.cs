@@ -1,12 +1,11 @@
-using UnityEngine;
-using System.Collections.Generic;
-
 /*
  * Trigger probe : isDetecting is true while this object's trigger collider overlaps at least one
  * collider whose layer is in layerMask (the mud for the chicken's slowerDownDetector, the ceiling
  * for the motor's standUpCheckCollider).
  */
-[RequireComponent(typeof(Collider))]
+using UnityEngine;
+using System.Collections.Generic;
+
 public class LayerMaskCollidingDetector : MonoBehaviour
 {
 	public LayerMask layerMask;
@@ -23,14 +22,9 @@ public class LayerMaskCollidingDetector : MonoBehaviour
 		}
 	}
 
-	private bool IsInLayerMask(Collider other)
-	{
-		return (layerMask.value & (1 << other.gameObject.layer)) != 0;
-	}
-
 	void OnTriggerEnter(Collider other)
 	{
-		if (IsInLayerMask(other) && !collidersDetected.Contains(other))
+		if ((layerMask.value & (1 << other.gameObject.layer)) != 0 && !collidersDetected.Contains(other))
 		{
 			collidersDetected.Add(other);
 		}

@@ -1,7 +1,6 @@
 /*
  * The screen that shows the medal just given (prefab MEDALS_SCREEN, instantiated by
- * MedalsManager.DisplayMedalsScreen). It lowers the medal flag once shown; its OK button destroys it,
- * and manager is null again once it is gone.
+ * MedalsManager.DisplayMedalsScreen). It lowers the medal flag once shown; its OK button destroys it.
  */
 using UnityEngine;
 
@@ -45,7 +44,5 @@ public class MedalsScreen : MonoBehaviour
 	{
 		Destroy(medalGUIMaterial);
 		Destroy(medal3DMaterial);
-		if (manager == this)
-			manager = null;
 	}
 }

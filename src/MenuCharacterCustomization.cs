@@ -7,8 +7,7 @@
  * saved chickens are listed here too, and choosing one makes it the current chicken. Accessories are
  * bought and equipped in the screen's MarketList, whose choices come here and go on to
  * AccessoriesManager, as in the market. After each change of config ChickenGFX rebuilds the chicken.
- * The time spent on the screen is added to STAT_TIME_MENU_CUSTOM_TEMP; manager is null again once
- * the screen is destroyed.
+ * The time spent on the screen is added to STAT_TIME_MENU_CUSTOM_TEMP.
  */
 using UnityEngine;
 using System.Collections;
@@ -36,12 +35,6 @@ public class MenuCharacterCustomization : MonoBehaviour
 			manager = this;
 		else
 			Destroy(gameObject);
-	}
-
-	void OnDestroy()
-	{
-		if (manager == this)
-			manager = null;
 	}
 
 	void Start()

@@ -1,7 +1,7 @@
 /*
  * The options screen (prefab MENU_OPTIONS, opened by Menu). Its buttons switch the music and the
- * sounds through OptionsManager, as the home menu's switches do, and its labels show whether each
- * is on. Its back button returns to the menu; manager is null again once the screen is destroyed.
+ * sounds as the home menu's switches do (the same Menu methods), and its labels show whether each
+ * is on. Its back button returns to the menu.
  */
 using UnityEngine;
 
@@ -20,12 +20,6 @@ public class MenuOptions : MonoBehaviour
 			Destroy(gameObject);
 	}
 
-	void OnDestroy()
-	{
-		if (manager == this)
-			manager = null;
-	}
-
 	void Start()
 	{
 		RefreshOptionsStates();
@@ -39,21 +33,13 @@ public class MenuOptions : MonoBehaviour
 
 	void MusicButtonHasBeenHit()
 	{
-		OptionsManager.manager.SwitchMusic();
-
-		if (SoundsManager.manager)
-			SoundsManager.manager.RefreshSoundSourceState("MUSIC");
-
+		Menu.manager.SendMessage("MusicButtonHasBeenHit");
 		RefreshOptionsStates();
 	}
 
 	void SoundButtonHasBeenHit()
 	{
-		OptionsManager.manager.SwitchSounds();
-
-		if (SoundsManager.manager)
-			SoundsManager.manager.RefreshSoundSourceState("SOUNDS");
-
+		Menu.manager.SendMessage("SoundButtonHasBeenHit");
 		RefreshOptionsStates();
 	}
 

@@ -1,27 +1,14 @@
-using UnityEngine;
-
 /*
  * One piece of the middle parallax layer (a hill, a forest...), listed in an environment's
  * EnvironmentConfig.middlegroundElements. MiddlegroundManager shows it at the right of the view,
  * scrolls it and hides it when it has left the view on the left.
  */
+using UnityEngine;
+
 public class MiddlegroundElement : MonoBehaviour
 {
 	// extent along x, in the MiddlegroundManager's local space
 	public float width = 20f;
-
-	private Transform __transform;
-	public Transform _transform
-	{
-		get
-		{
-			if (__transform == null)
-			{
-				__transform = transform;
-			}
-			return __transform;
-		}
-	}
 
 	public bool isVisible
 	{

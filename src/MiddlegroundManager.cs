@@ -1,6 +1,3 @@
-using UnityEngine;
-using System.Collections.Generic;
-
 /*
  * The middle parallax layer (GameManager.SecondPlan). Its elements are children of this object,
  * which moves with the camera. When the camera moves by d along x, the visible elements move by
@@ -10,12 +7,14 @@ using System.Collections.Generic;
  * (EnvironmentConfig.GetNextMiddlegroundElement) is shown after it. AdaptToCurrentLevel switches the
  * environment (the old elements scroll out, the new ones come in), Reset fills the view again.
  */
+using UnityEngine;
+using System.Collections.Generic;
+
 public class MiddlegroundManager : MonoBehaviour
 {
 	public Transform movingCameraTransform;
 	public float leftLimit = -40f;
 	public float rightLimit = 40f;
-	public float spaceBetweenElements = 0f;
 
 	private EnvironmentManager.EnvironmentConfig currentEnvironmentConfig;
 	private List<MiddlegroundElement> visibleElements = new List<MiddlegroundElement>();
@@ -56,9 +55,9 @@ public class MiddlegroundManager : MonoBehaviour
 		for (int i = visibleElements.Count - 1; i >= 0; i--)
 		{
 			MiddlegroundElement element = visibleElements[i];
-			Vector3 localPosition = element._transform.localPosition;
+			Vector3 localPosition = element.transform.localPosition;
 			localPosition.x -= scroll;
-			element._transform.localPosition = localPosition;
+			element.transform.localPosition = localPosition;
 
 			if (localPosition.x + element.width < leftLimit)
 			{
@@ -71,7 +70,7 @@ public class MiddlegroundManager : MonoBehaviour
 		if (visibleElements.Count > 0)
 		{
 			MiddlegroundElement last = visibleElements[visibleElements.Count - 1];
-			nextX = last._transform.localPosition.x + last.width + spaceBetweenElements;
+			nextX = last.transform.localPosition.x + last.width;
 		}
 		FillView(nextX);
 	}
@@ -79,27 +78,24 @@ public class MiddlegroundManager : MonoBehaviour
 	// shows elements one after the other from x (left end of the first one) up to rightLimit
 	private void FillView(float x)
 	{
-		if (currentEnvironmentConfig == null)
-			return;
-
-		while (x < rightLimit && HasHiddenElement(currentEnvironmentConfig))
+		while (x < rightLimit && HasHiddenElement())
 		{
 			MiddlegroundElement element = currentEnvironmentConfig.GetNextMiddlegroundElement();
-			Vector3 localPosition = element._transform.localPosition;
+			Vector3 localPosition = element.transform.localPosition;
 			localPosition.x = x;
-			element._transform.localPosition = localPosition;
+			element.transform.localPosition = localPosition;
 			element.Show();
 			visibleElements.Add(element);
 
-			x += element.width + spaceBetweenElements;
+			x += element.width;
 		}
 	}
 
-	private bool HasHiddenElement(EnvironmentManager.EnvironmentConfig config)
+	private bool HasHiddenElement()
 	{
-		for (int i = 0; i < config.middlegroundElements.Length; i++)
+		for (int i = 0; i < currentEnvironmentConfig.middlegroundElements.Length; i++)
 		{
-			if (!config.middlegroundElements[i].isVisible)
+			if (!currentEnvironmentConfig.middlegroundElements[i].isVisible)
 				return true;
 		}
 		return false;

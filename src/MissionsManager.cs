@@ -102,7 +102,7 @@ public class MissionsManager : MonoBehaviour
 		for (int i = 1; i < lines.Length; i++)
 		{
 			string line = lines[i].Trim();
-			if (line.Contains("//") || line.Length == 0)
+			if (line.Length == 0)
 				continue;
 			string[] data = line.Split(';');
 			Mission mission = new Mission();
@@ -124,12 +124,6 @@ public class MissionsManager : MonoBehaviour
 		LoadCurrentMissions();
 
 		StatisticsManager.manager.onStatChanged += StatHasChanged;
-	}
-
-	void OnDestroy()
-	{
-		if (manager == this && StatisticsManager.manager)
-			StatisticsManager.manager.onStatChanged -= StatHasChanged;
 	}
 
 	// The missions of missionSetNumber become current. A mission with no row in the database is new:

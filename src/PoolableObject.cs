@@ -17,17 +17,15 @@ public class PoolableObject : MonoBehaviour
 	[HideInInspector]
 	public string gameObjectIDForPool;
 
-	protected virtual void Awake()
+	void Awake()
 	{
 		CacheComponents();
 	}
 
-	private void CacheComponents()
+	void CacheComponents()
 	{
-		if (_transform == null)
-			_transform = transform;
-		if (_gameObject == null)
-			_gameObject = gameObject;
+		_transform = transform;
+		_gameObject = gameObject;
 	}
 
 	/// <summary>

@@ -1,6 +1,3 @@
-using UnityEngine;
-using System.Collections.Generic;
-
 /*
  * The chicks (poussins) that follow the chicken and are its extra lives.
  * Init creates maxPoussins chicks from poussinPrefab (a chick with its trigger collider on the
@@ -10,6 +7,9 @@ using System.Collections.Generic;
  * The chick n walks where the chicken was n * followingDelay seconds ago, so the line follows the
  * chicken's path behind it.
  */
+using UnityEngine;
+using System.Collections.Generic;
+
 public class PoussinsManager : MonoBehaviour
 {
 	public static PoussinsManager manager;
@@ -69,7 +69,7 @@ public class PoussinsManager : MonoBehaviour
 
 	public void AddPoussin()
 	{
-		if (activePoussins.Count >= maxPoussins || freePoussins.Count == 0)
+		if (activePoussins.Count >= maxPoussins)
 			return;
 
 		GameObject poussin = freePoussins[freePoussins.Count - 1];
@@ -96,19 +96,15 @@ public class PoussinsManager : MonoBehaviour
 
 	public void KillPoussin(GameObject poussinGameObject)
 	{
-		for (int i = 0; i < activePoussins.Count; i++)
+		int i = activePoussins.IndexOf(poussinGameObject);
+		if (i < 0)
+			return;
+
+		if (!string.IsNullOrEmpty(poussinDeath_NameOfParticleEffectInGameObjectPoolManager))
 		{
-			GameObject poussin = activePoussins[i];
-			if (poussinGameObject == poussin || poussinGameObject.transform.IsChildOf(poussin.transform))
-			{
-				if (!string.IsNullOrEmpty(poussinDeath_NameOfParticleEffectInGameObjectPoolManager))
-				{
-					GameObjectPoolManager.manager.CreateNewInstanceOf(poussinDeath_NameOfParticleEffectInGameObjectPoolManager, poussin.transform.position);
-				}
-				FreePoussin(i);
-				return;
-			}
+			GameObjectPoolManager.manager.CreateNewInstanceOf(poussinDeath_NameOfParticleEffectInGameObjectPoolManager, poussinGameObject.transform.position);
 		}
+		FreePoussin(i);
 	}
 
 	public void RemoveAllPoussin()
@@ -129,7 +125,7 @@ public class PoussinsManager : MonoBehaviour
 
 	void LateUpdate()
 	{
-		if (GameManager.manager == null || Time.deltaTime <= 0)
+		if (Time.deltaTime <= 0)
 			return;
 
 		Vector3 chickenPosition = GameManager.manager.pouletTransform.position;
@@ -169,8 +165,7 @@ public class PoussinsManager : MonoBehaviour
 			PathPoint before = chickenPath[i - 1];
 			if (before.time <= time)
 			{
-				float t = (after.time > before.time) ? (time - before.time) / (after.time - before.time) : 1f;
-				return Vector3.Lerp(before.position, after.position, t);
+				return Vector3.Lerp(before.position, after.position, (time - before.time) / (after.time - before.time));
 			}
 		}
 		return chickenPath[0].position;

@@ -1,7 +1,3 @@
-using UnityEngine;
-using System.Collections;
-using System.Collections.Generic;
-
 /*
  * The consumable bonus buttons of the run : one pooled BonusInGameButton per bonus in stock
  * (BonusManager.GetBonuses), laid out from startBonusesButtonsParent / deathBonusesButtonsParent.
@@ -16,6 +12,10 @@ using System.Collections.Generic;
  * the x2 bonuses of GameManager, chicks (PoussinsManager), the headstart (portals spawned in the
  * level, GameManager.headstart_*Planned) or the chick of last chance (GameManager.UseChickOfLastChance).
  */
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
 public class PowerUpConsommableScreenManager : MonoBehaviour
 {
 	public static PowerUpConsommableScreenManager manager;
@@ -27,7 +27,7 @@ public class PowerUpConsommableScreenManager : MonoBehaviour
 	public Vector3 spaceBetweenButtons = new Vector3(0f, -1.5f, 0f);
 	public float startBonusesButtonsDisplayDuration = 6f;
 	public float deathBonusesButtonsDisplayDuration = 4f;
-	// optional "no thanks" button shown with the death bonuses (its target : DeclineDeathBonuses)
+	// "no thanks" button shown with the death bonuses (its target : DeclineDeathBonuses)
 	public GameObject deathBonuses_DeclineButtonGameObject;
 
 	// names of the bonuses (Bonus.name, the market item names)
@@ -97,10 +97,7 @@ public class PowerUpConsommableScreenManager : MonoBehaviour
 
 		CreateButtons(Bonus.TIME_PLACEMENT.death, deathBonusesButtonsParent, deathBonusesButtons);
 
-		if (deathBonuses_DeclineButtonGameObject != null)
-		{
-			deathBonuses_DeclineButtonGameObject.SetActive(true);
-		}
+		deathBonuses_DeclineButtonGameObject.SetActive(true);
 
 		StartCoroutine("DeathBonusesTimeOut_Coroutine");
 	}
@@ -118,25 +115,14 @@ public class PowerUpConsommableScreenManager : MonoBehaviour
 
 	public void DeclineDeathBonuses()
 	{
-		if (GameManager.manager.gameState == GameManager.GameState.WAITING_FOR_DEATH_BONUSES)
-		{
-			GameManager.manager.EndGame();
-		}
-		else
-		{
-			HideDeathBonusesButtons();
-		}
+		GameManager.manager.EndGame();
 	}
 
 	public void HideDeathBonusesButtons()
 	{
 		StopCoroutine("DeathBonusesTimeOut_Coroutine");
 		RemoveButtons(deathBonusesButtons);
-
-		if (deathBonuses_DeclineButtonGameObject != null)
-		{
-			deathBonuses_DeclineButtonGameObject.SetActive(false);
-		}
+		deathBonuses_DeclineButtonGameObject.SetActive(false);
 	}
 
 	#endregion
@@ -161,21 +147,9 @@ public class PowerUpConsommableScreenManager : MonoBehaviour
 	{
 		for (int i = 0; i < buttons.Count; i++)
 		{
-			RemoveButton(buttons[i], false);
+			buttons[i].StartDisappearing(false);
 		}
 		buttons.Clear();
-	}
-
-	private void RemoveButton(BonusInGameButton button, bool withCheck)
-	{
-		if (button.gameObject.activeInHierarchy)
-		{
-			button.StartDisappearing(withCheck);
-		}
-		else
-		{
-			GameObjectPoolManager.manager.DestroyGameObject(button.gameObject);
-		}
 	}
 
 	private void OnBonusUsed(Bonus bonus, BonusInGameButton usedButton)
@@ -189,18 +163,11 @@ public class PowerUpConsommableScreenManager : MonoBehaviour
 			buttons = startBonusesButtons;
 			StopCoroutine("HideStartBonusesButtonsAfterDelay");
 		}
-		else if (deathBonusesButtons.Contains(usedButton))
+		else
 		{
 			buttons = deathBonusesButtons;
 			StopCoroutine("DeathBonusesTimeOut_Coroutine");
-			if (deathBonuses_DeclineButtonGameObject != null)
-			{
-				deathBonuses_DeclineButtonGameObject.SetActive(false);
-			}
-		}
-		else
-		{
-			return;
+			deathBonuses_DeclineButtonGameObject.SetActive(false);
 		}
 
 		BonusManager.manager.BonusHasBeenConsumed(bonus.name);
@@ -208,7 +175,7 @@ public class PowerUpConsommableScreenManager : MonoBehaviour
 
 		for (int i = 0; i < buttons.Count; i++)
 		{
-			RemoveButton(buttons[i], buttons[i] == usedButton);
+			buttons[i].StartDisappearing(buttons[i] == usedButton);
 		}
 		buttons.Clear();
 
@@ -223,21 +190,21 @@ public class PowerUpConsommableScreenManager : MonoBehaviour
 	{
 		string bonusName = bonus.name;
 
+		// the HUD shows the doubling marks of the x2 bonuses at once
 		if (bonusName == bonusName_ADNx2)
 		{
 			GameManager.manager.bonus_ADNx2 = true;
+			HUDManager.manager.Refresh();
 			if (StatisticsManager.manager != null)
 				StatisticsManager.manager.UseStartBonus_ADN_X2();
 		}
 		else if (bonusName == bonusName_COINSx2)
 		{
 			GameManager.manager.bonus_COINSx2 = true;
+			HUDManager.manager.Refresh();
 			if (StatisticsManager.manager != null)
 				StatisticsManager.manager.UseStartBonus_COINS_X2();
 		}
-		// the HUD shows the doubling marks of the new state
-		if (bonusName == bonusName_ADNx2 || bonusName == bonusName_COINSx2)
-			HUDManager.manager.Refresh();
 		else if (bonusName == bonusName_CHICKSx2)
 		{
 			GameManager.manager.bonus_CHICKSx2 = true;
@@ -264,10 +231,6 @@ public class PowerUpConsommableScreenManager : MonoBehaviour
 			if (StatisticsManager.manager != null)
 				StatisticsManager.manager.UseDeathBonus_CHICK_LAST_CHANCE();
 			GameManager.manager.UseChickOfLastChance();
-		}
-		else
-		{
-			Debug.LogWarning("PowerUpConsommableScreenManager : no effect for bonus " + bonusName);
 		}
 	}
 

@@ -18,30 +18,13 @@ public class PrefabsManager : MonoBehaviour
 
 	public List<PrefabEntry> prefabs = new List<PrefabEntry>();
 
-	private Dictionary<string, GameObject> prefabsByCode;
-
 	void Awake()
 	{
 		manager = this;
-
-		prefabsByCode = new Dictionary<string, GameObject>();
-		foreach (PrefabEntry entry in prefabs)
-		{
-			if (prefabsByCode.ContainsKey(entry.code))
-				Debug.LogWarning("PrefabsManager : code " + entry.code + " is registered twice, the first one is used");
-			else
-				prefabsByCode.Add(entry.code, entry.prefab);
-		}
 	}
 
 	public GameObject GetPrefab(string code)
 	{
-		GameObject prefab;
-		if (code == null || !prefabsByCode.TryGetValue(code, out prefab))
-		{
-			Debug.LogError("PrefabsManager : no prefab registered under code " + code);
-			return null;
-		}
-		return prefab;
+		return prefabs.Find(entry => entry.code == code).prefab;
 	}
 }

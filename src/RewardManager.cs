@@ -102,8 +102,7 @@ public class RewardManager : MonoBehaviour
 
 	public void DisplayRewards()
 	{
-		if (!isDisplayingRewards)
-			StartCoroutine(DisplayRewards_Coroutine());
+		StartCoroutine(DisplayRewards_Coroutine());
 	}
 
 	IEnumerator DisplayRewards_Coroutine()

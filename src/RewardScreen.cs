@@ -1,6 +1,6 @@
 /*
  * The screen that shows one reward (prefab REWARD_SCREEN, instantiated by RewardManager). Its OK
- * button destroys it, and manager is null again once it is gone.
+ * button destroys it.
  */
 using UnityEngine;
 
@@ -23,11 +23,5 @@ public class RewardScreen : MonoBehaviour
 	void OkButtonHasBeenHit()
 	{
 		Destroy(gameObject);
-	}
-
-	void OnDestroy()
-	{
-		if (manager == this)
-			manager = null;
 	}
 }

@@ -52,53 +52,33 @@ public class SQLiteDBManager : MonoBehaviour
 
 	void OpenDatabase()
 	{
-		try
-		{
-			// the working copy starts from the last saved database (none on first launch)
-			if (File.Exists(savedDatabasePath))
-				File.Copy(savedDatabasePath, workingDatabasePath, true);
-			else if (File.Exists(workingDatabasePath))
-				File.Delete(workingDatabasePath);
+		// the working copy starts from the last saved database (none on first launch)
+		if (File.Exists(savedDatabasePath))
+			File.Copy(savedDatabasePath, workingDatabasePath, true);
+		else if (File.Exists(workingDatabasePath))
+			File.Delete(workingDatabasePath);
 
-			db = new SQLiteDB();
-			db.Open(workingDatabasePath);
-			isReady = true;
-		}
-		catch (Exception e)
-		{
-			Debug.LogError("IMPOSSIBLE TO OPEN DATABASE " + e.ToString());
-		}
+		db = new SQLiteDB();
+		db.Open(workingDatabasePath);
+		isReady = true;
 	}
 
 	void OnDestroy()
 	{
-		if (manager == this && db != null)
-		{
-			isReady = false;
+		if (db != null)
 			db.Close();
-			db = null;
-		}
-	}
-
-	private void BindQuery(SQLiteQuery qr, params object[] parms)
-	{
-		for (int i = 0; i < parms.Length; i++)
-		{
-			if (parms[i] is string) { qr.Bind(Convert.ToString(parms[i])); }
-			else if (parms[i] is float) { qr.Bind(Convert.ToDouble(parms[i])); }
-			else if (parms[i] is double) { qr.Bind(Convert.ToDouble(parms[i])); }
-			else if (parms[i] is Int32) { qr.Bind(Convert.ToInt32(parms[i])); }
-			else if (parms[i] is char) { qr.Bind((int)Convert.ToChar(parms[i])); }
-			else if (parms[i] is byte[]) { qr.Bind((byte[])parms[i]); }
-			else { Debug.LogError("SQLiteDBManager : cannot bind argument " + i + " of type " + (parms[i] == null ? "null" : parms[i].GetType().ToString())); }
-		}
 	}
 
 	public SQLiteQuery QUERY(string strQuery, bool stepAndRelease, params object[] parms)
 	{
 		SQLiteQuery qr = new SQLiteQuery(db, strQuery);
-		if (parms != null && parms.Length > 0)
-			BindQuery(qr, parms);
+		// the arguments are bound in order, by type (the callers pass strings, floats and ints)
+		for (int i = 0; i < parms.Length; i++)
+		{
+			if (parms[i] is string) { qr.Bind(Convert.ToString(parms[i])); }
+			else if (parms[i] is float) { qr.Bind(Convert.ToDouble(parms[i])); }
+			else { qr.Bind(Convert.ToInt32(parms[i])); }
+		}
 
 		if (stepAndRelease)
 		{
@@ -122,15 +102,6 @@ public class SQLiteDBManager : MonoBehaviour
 	/// </summary>
 	public void SaveDatabaseToFile()
 	{
-		if (!isReady)
-			return;
-		try
-		{
-			File.Copy(workingDatabasePath, savedDatabasePath, true);
-		}
-		catch (Exception e)
-		{
-			Debug.LogError("IMPOSSIBLE TO SAVE DATABASE " + e.ToString());
-		}
+		File.Copy(workingDatabasePath, savedDatabasePath, true);
 	}
 }

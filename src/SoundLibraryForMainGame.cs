@@ -15,7 +15,7 @@ public class SoundLibraryForMainGame : MonoBehaviour
 
 		public AudioClip GetRandomClip()
 		{
-			if (clips == null || clips.Length == 0)
+			if (clips.Length == 0)
 				return null;
 			return clips[Random.Range(0, clips.Length)];
 		}

@@ -1,8 +1,8 @@
 /*
  * Menu sounds and music. Clips are registered in the inspector by code. They play on named audio
  * sources: "MUSIC" (music, looped), "AMBIENT" (ambience, looped) and "SOUNDS" (one-shot sounds).
- * Each source follows an option of OptionsManager (by default "MUSIC" for the music and the
- * ambience, "SOUNDS" for the sounds): when the option is off the source is muted.
+ * Each source follows an option of OptionsManager (its optionName): when the option is off the
+ * source is muted.
  * RefreshSoundSourceState(option) applies an option change to the sources that follow it.
  */
 using UnityEngine;
@@ -46,10 +46,7 @@ public class SoundsManager : MonoBehaviour
 		manager = this;
 
 		foreach (SoundSource soundSource in soundSources)
-		{
-			if (soundSource.source != null)
-				soundSource.initVolume = soundSource.source.volume;
-		}
+			soundSource.initVolume = soundSource.source.volume;
 	}
 
 	void Start()
@@ -69,9 +66,6 @@ public class SoundsManager : MonoBehaviour
 	public void PlaySound(string code, float delay)
 	{
 		AudioClip clip = GetAudioClip(code);
-		if (clip == null)
-			return;
-
 		if (delay > 0f)
 			StartCoroutine(PlaySoundDelayed(clip, delay));
 		else
@@ -86,9 +80,7 @@ public class SoundsManager : MonoBehaviour
 
 	void PlayOneShot(AudioClip clip)
 	{
-		AudioSource source = GetSource(SOURCE_SOUNDS);
-		if (source != null)
-			source.PlayOneShot(clip);
+		GetSource(SOURCE_SOUNDS).PlayOneShot(clip);
 	}
 
 	public void PlayMusic(string code)
@@ -103,9 +95,7 @@ public class SoundsManager : MonoBehaviour
 
 	public void StopMusic()
 	{
-		AudioSource source = GetSource(SOURCE_MUSIC);
-		if (source != null)
-			source.Stop();
+		GetSource(SOURCE_MUSIC).Stop();
 	}
 
 	public void PlayAmbiantSound()
@@ -117,8 +107,6 @@ public class SoundsManager : MonoBehaviour
 	{
 		AudioSource source = GetSource(sourceName);
 		AudioClip clip = GetAudioClip(code);
-		if (source == null || clip == null)
-			return;
 
 		// already playing this clip : keep it going
 		if (source.clip == clip && source.isPlaying)
@@ -143,51 +131,32 @@ public class SoundsManager : MonoBehaviour
 
 	void RefreshSoundSourceState(SoundSource soundSource)
 	{
-		if (soundSource.source == null)
-			return;
-		bool isOn = (OptionsManager.manager == null || string.IsNullOrEmpty(soundSource.optionName) || OptionsManager.manager.IsOptionOn(soundSource.optionName));
-		soundSource.source.mute = !isOn;
+		soundSource.source.mute = !OptionsManager.manager.IsOptionOn(soundSource.optionName);
 	}
 
 	public AudioClip GetAudioClip(string code)
 	{
-		Sound sound = sounds.Find(s => s.code == code);
-		if (sound == null)
-		{
-			Debug.LogWarning("SoundsManager : no sound registered under code " + code);
-			return null;
-		}
-		return sound.clip;
+		return sounds.Find(s => s.code == code).clip;
 	}
 
 	public float GetSoundSourceVolume(string sourceName)
 	{
-		AudioSource source = GetSource(sourceName);
-		return (source != null ? source.volume : 0f);
+		return GetSource(sourceName).volume;
 	}
 
 	public void SetSoundSourceVolume(string sourceName, float volume)
 	{
-		AudioSource source = GetSource(sourceName);
-		if (source != null)
-			source.volume = volume;
+		GetSource(sourceName).volume = volume;
 	}
 
 	public void SetSoundSourceInitVolume(string sourceName)
 	{
 		SoundSource soundSource = soundSources.Find(s => s.name == sourceName);
-		if (soundSource != null && soundSource.source != null)
-			soundSource.source.volume = soundSource.initVolume;
+		soundSource.source.volume = soundSource.initVolume;
 	}
 
 	AudioSource GetSource(string sourceName)
 	{
-		SoundSource soundSource = soundSources.Find(s => s.name == sourceName);
-		if (soundSource == null)
-		{
-			Debug.LogWarning("SoundsManager : no audio source named " + sourceName);
-			return null;
-		}
-		return soundSource.source;
+		return soundSources.Find(s => s.name == sourceName).source;
 	}
 }

@@ -1,8 +1,8 @@
 // Stand-in for iTween (tweening library): ScaleTo adds an iTween component to the target that moves its
 // localScale to the given value over "time" seconds (scaled game time) with the given ease, then sends
-// "oncomplete" to "oncompletetarget" (or the target). A new ScaleTo replaces a running scale tween on the same
-// object. Without "easetype" the ease is easeOutExpo. Stop(go) / Stop() end tweens, Pause() / Resume() hold and
-// release all of them.
+// "oncomplete" to "oncompletetarget" (or the target). A new ScaleTo replaces a running tween (a scale: the only
+// kind here) on the same object. Without "easetype" the ease is easeOutExpo. Stop(go) / Stop() end tweens,
+// Pause() / Resume() hold and release all of them.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -11,8 +11,6 @@ public class iTween : MonoBehaviour
 {
 	public enum EaseType { linear, easeOutExpo }
 
-	public string tweenName;
-	public string type;
 	public float time = 1f;
 	public EaseType easeType = EaseType.easeOutExpo;
 	public bool isPaused;
@@ -25,15 +23,12 @@ public class iTween : MonoBehaviour
 
 	public static void ScaleTo(GameObject target, Hashtable args)
 	{
-		foreach (iTween old in target.GetComponents<iTween>())
-			if (old.type == "scale") old.Halt();
+		foreach (iTween old in target.GetComponents<iTween>()) old.Halt();
 
 		iTween t = target.AddComponent<iTween>();
-		t.type = "scale";
 		t.to = (Vector3)args["scale"];
 		if (args.Contains("time")) t.time = Convert.ToSingle(args["time"]);
-		if (args.Contains("easetype")) t.easeType = args["easetype"] is string ? (EaseType)Enum.Parse(typeof(EaseType), (string)args["easetype"]) : (EaseType)args["easetype"];
-		if (args.Contains("name")) t.tweenName = (string)args["name"];
+		if (args.Contains("easetype")) t.easeType = (EaseType)args["easetype"];
 		if (args.Contains("oncomplete")) t.onComplete = (string)args["oncomplete"];
 		if (args.Contains("oncompletetarget")) t.onCompleteTarget = (GameObject)args["oncompletetarget"];
 	}
@@ -92,7 +87,7 @@ public class iTween : MonoBehaviour
 			if (!string.IsNullOrEmpty(onComplete))
 			{
 				GameObject receiver = onCompleteTarget != null ? onCompleteTarget : gameObject;
-				receiver.SendMessage(onComplete, SendMessageOptions.DontRequireReceiver);
+				receiver.SendMessage(onComplete, null, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}

@@ -40,6 +40,21 @@ public class ServicesTests
 	}
 
 	[Fact]
+	public void TheRunsBillboardShowsTheInGameAdAndATapOnItOpensItsUrl()
+	{
+		StringWriter log = World.Log();
+		Player player = World.Home(World.Fresh());
+		player.Press("playButton");
+		World.Until(() => Application.loadedLevelName == "Main" && GameObject.Find("Billboard"), 5f);
+		player.Seconds(0.5f);
+		Renderer billboard = GameObject.Find("Billboard").renderer;
+		Assert.True(billboard.enabled);
+		Assert.Same(PubMaterialsManager.manager.GetPubMaterial("PUB_INGAME").material, billboard.material);
+		player.Click("Billboard");
+		Assert.Contains("[Application.OpenURL] " + GameServers.baseUrl + "ads/click?ad=starterpack&placeId=InGame", log.ToString());
+	}
+
+	[Fact]
 	public void TheServersLaunchGiftIsAppliedWithItsAlert()
 	{
 		StringWriter log = World.Log();

@@ -10,10 +10,8 @@ public class GooglePurchase
 {
 	public string orderId;
 	public string productId;
-	public long purchaseTime;
 	public int purchaseState;
 	public string purchaseToken;
-	public string developerPayload;
 
 	public override string ToString()
 	{
@@ -28,11 +26,6 @@ public class GoogleSkuInfo
 	public string type;
 	public string description;
 	public string productId;
-
-	public override string ToString()
-	{
-		return "<GoogleSkuInfo> productId: " + productId + ", title: " + title + ", price: " + price + ", type: " + type;
-	}
 }
 
 public static class GoogleIABManager
@@ -61,9 +54,8 @@ public static class GoogleIAB
 	// Tests only: when true, purchases are paid and succeed.
 	public static bool testPurchasesSucceed;
 
-	// Store catalogue prices by sku (a sku not listed costs defaultPrice).
-	public static Dictionary<string, string> prices = new Dictionary<string, string>();
-	public static string defaultPrice = "$0.99";
+	// The store catalogue's price, the same for every sku.
+	const string price = "$0.99";
 
 	static bool initialized;
 	static int orderCount;
@@ -91,8 +83,6 @@ public static class GoogleIAB
 			List<GooglePurchase> purchases = new List<GooglePurchase>();
 			foreach (string sku in skus)
 			{
-				string price;
-				if (!prices.TryGetValue(sku, out price)) price = defaultPrice;
 				infos.Add(new GoogleSkuInfo { productId = sku, title = sku, description = sku, price = price, type = "inapp" });
 				GooglePurchase p;
 				if (owned.TryGetValue(sku, out p)) purchases.Add(p);
@@ -111,10 +101,8 @@ public static class GoogleIAB
 			GooglePurchase p = new GooglePurchase {
 				orderId = "local." + orderCount,
 								productId = sku,
-				purchaseTime = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond,
 				purchaseState = 0,
-				purchaseToken = "token." + orderCount,
-				developerPayload = string.Empty
+				purchaseToken = "token." + orderCount
 			};
 			owned[sku] = p;
 			GoogleIABManager.PurchaseSucceeded(p);

@@ -1,7 +1,7 @@
 // Stand-in for EZ GUI (Above and Beyond Software) controls: AutoSpriteControlBase (what a tap does), UIButton,
 // UITextField. SimulateClick() is the host's tap: on an active, enabled control (with its collider enabled,
 // while the UIManager is enabled) the input delegates get PRESS then TAP, the control's own action runs,
-// scriptWithMethodToInvoke gets methodToInvoke (MonoBehaviour.Invoke, after delay seconds), and a UIScrollList
+// scriptWithMethodToInvoke gets methodToInvoke (through MonoBehaviour.Invoke), and a UIScrollList
 // above the control records it as LastClickedControl and calls its own methodToInvoke.
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,7 +10,6 @@ public class AutoSpriteControlBase : SpriteBase, IUIObject
 {
 	public MonoBehaviour scriptWithMethodToInvoke;
 	public string methodToInvoke = "";
-	public float delay;
 	[SerializeField] bool m_controlIsEnabled = true;
 
 	List<EZInputDelegate> inputDelegates = new List<EZInputDelegate>();
@@ -18,14 +17,6 @@ public class AutoSpriteControlBase : SpriteBase, IUIObject
 	public bool controlIsEnabled
 	{
 		get { return m_controlIsEnabled; }
-		set { m_controlIsEnabled = value; }
-	}
-
-	// The control's label: the first SpriteText on it or below it.
-	public virtual string Text
-	{
-		get { SpriteText t = GetComponentInChildren<SpriteText>(); return t != null ? t.Text : ""; }
-		set { SpriteText t = GetComponentInChildren<SpriteText>(); if (t != null) t.Text = value; }
 	}
 
 	public void AddInputDelegate(EZInputDelegate del)
@@ -39,7 +30,6 @@ public class AutoSpriteControlBase : SpriteBase, IUIObject
 		{
 			POINTER_INFO ptr = new POINTER_INFO();
 			ptr.evt = evt;
-			ptr.targetObj = this;
 			del(ref ptr);
 		}
 	}
@@ -53,7 +43,7 @@ public class AutoSpriteControlBase : SpriteBase, IUIObject
 		SendInput(POINTER_INFO.INPUT_EVENT.TAP);
 		OnTapped();
 		if (scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke))
-			scriptWithMethodToInvoke.Invoke(methodToInvoke, delay);
+			scriptWithMethodToInvoke.Invoke(methodToInvoke, 0f);
 
 		UIScrollList list = FindAbove<UIScrollList>(transform);
 		if (list != null) list.ControlClicked(this);

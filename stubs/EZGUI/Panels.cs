@@ -1,6 +1,7 @@
 // Stand-in for EZ GUI (Above and Beyond Software) panels: UIPanelBase / UIPanel (a numbered panel),
 // UIPanelManager (shows one of its child panels at a time: BringIn activates it and deactivates the others)
-// and UIPanelTab (a tab control: a tap brings its panel in, then calls its methodToInvoke).
+// and UIPanelTab (a tab control: a tap has the UIPanelManager above it bring its panel in, then calls its
+// methodToInvoke).
 using UnityEngine;
 
 public class UIPanelBase : MonoBehaviour
@@ -45,12 +46,11 @@ public class UIPanelManager : MonoBehaviour
 
 public class UIPanelTab : AutoSpriteControlBase
 {
-	public UIPanelManager panelManager;
 	public UIPanelBase panel;
 
 	protected override void OnTapped()
 	{
-		UIPanelManager manager = panelManager != null ? panelManager : FindAbove<UIPanelManager>(transform);
+		UIPanelManager manager = FindAbove<UIPanelManager>(transform);
 		if (manager != null && panel != null) manager.BringIn(panel);
 	}
 }

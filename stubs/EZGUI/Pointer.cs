@@ -4,10 +4,9 @@ using UnityEngine;
 
 public struct POINTER_INFO
 {
-	public enum INPUT_EVENT { NO_CHANGE, PRESS, RELEASE, TAP, MOVE, MOVE_OFF, RELEASE_OFF, DRAG }
+	public enum INPUT_EVENT { PRESS, TAP }
 
 	public INPUT_EVENT evt;
-	public IUIObject targetObj;
 }
 
 public delegate void EZInputDelegate(ref POINTER_INFO ptr);
@@ -16,7 +15,7 @@ public interface IUIObject
 {
 	GameObject gameObject { get; }
 	Transform transform { get; }
-	string name { get; set; }
+	string name { get; }
 }
 
 public interface IUIListObject : IUIObject

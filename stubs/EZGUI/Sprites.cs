@@ -5,20 +5,14 @@ using UnityEngine;
 
 public class SpriteBase : MonoBehaviour
 {
-	public Color color = Color.white;
-	public float width = 1f;
 	public float height = 1f;
 	public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
 
-	public Color Color
-	{
-		get { return color; }
-		set { SetColor(value); }
-	}
+	public Color Color { get; set; } = Color.white;
 
 	public void SetColor(Color c)
 	{
-		color = c;
+		Color = c;
 	}
 
 	public void SetUVs(Rect uv)
@@ -39,7 +33,6 @@ public class PackedSprite : SpriteBase
 public class SpriteText : MonoBehaviour
 {
 	public string text = "";
-	public Color color = Color.white;
 	public float maxWidth;
 	public float characterSize = 1f;
 
@@ -56,14 +49,10 @@ public class SpriteText : MonoBehaviour
 		set { text = value ?? ""; }
 	}
 
-	public Color Color
-	{
-		get { return color; }
-		set { SetColor(value); }
-	}
+	public Color Color { get; set; } = Color.white;
 
 	public void SetColor(Color c)
 	{
-		color = c;
+		Color = c;
 	}
 }

@@ -13,9 +13,9 @@ using UnityEngine;
 
 namespace Prime31
 {
-	public enum HTTPVerb { GET, POST }
+	public enum HTTPVerb { GET }
 
-	public enum FacebookSessionDefaultAudience { None, OnlyMe, Friends, Everyone }
+	public enum FacebookSessionDefaultAudience { Everyone }
 
 	public static class FacebookManager
 	{
@@ -26,7 +26,6 @@ namespace Prime31
 		public static event Action<object> graphRequestCompletedEvent;
 
 		internal static void SessionOpened() { if (sessionOpenedEvent != null) sessionOpenedEvent(); }
-		internal static void LoginFailed(string e) { if (loginFailedEvent != null) loginFailedEvent(e); }
 		internal static void ReauthorizationSucceeded() { if (reauthorizationSucceededEvent != null) reauthorizationSucceededEvent(); }
 		internal static void ReauthorizationFailed(string e) { if (reauthorizationFailedEvent != null) reauthorizationFailedEvent(e); }
 		internal static void GraphRequestCompleted(object o) { if (graphRequestCompletedEvent != null) graphRequestCompletedEvent(o); }
@@ -309,30 +308,24 @@ namespace Prime31
 			else if (obj is string) sb.Append('"').Append((string)obj).Append('"');
 			else if (obj is IDictionary)
 			{
-				sb.Append('{');
-				bool first = true;
-				foreach (DictionaryEntry e in (IDictionary)obj)
-				{
-					if (!first) sb.Append(", ");
-					first = false;
-					sb.Append(e.Key).Append(": ");
-					Write(sb, e.Value);
-				}
-				sb.Append('}');
+				IDictionary d = (IDictionary)obj;
+				WriteAll(sb, '{', d.Keys, k => { sb.Append(k).Append(": "); Write(sb, d[k]); }, '}');
 			}
-			else if (obj is IList)
-			{
-				sb.Append('[');
-				bool first = true;
-				foreach (object o in (IList)obj)
-				{
-					if (!first) sb.Append(", ");
-					first = false;
-					Write(sb, o);
-				}
-				sb.Append(']');
-			}
+			else if (obj is IList) WriteAll(sb, '[', (IList)obj, o => Write(sb, o), ']');
 			else sb.Append(obj);
+		}
+
+		static void WriteAll(StringBuilder sb, char open, IEnumerable items, Action<object> write, char close)
+		{
+			sb.Append(open);
+			bool first = true;
+			foreach (object o in items)
+			{
+				if (!first) sb.Append(", ");
+				first = false;
+				write(o);
+			}
+			sb.Append(close);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Helper of the plugin stand-ins (Prime31 Facebook, Google IAB): runs plugin callbacks on the next frame,
+// Helper of the plugin stand-ins (Prime31 Facebook, Google IAB, push notifications): runs plugin callbacks on the next frame,
 // the way the native plugins answer asynchronously. A hidden object that survives scene loads.
 using System;
 using System.Collections.Generic;

@@ -56,7 +56,6 @@ public class SQLiteQuery
 	public void BindAt(string value, int index) { Set(index, value); }
 	public void BindAt(double value, int index) { Set(index, value); }
 	public void BindAt(int value, int index) { Set(index, value); }
-	public void BindAt(byte[] value, int index) { Set(index, value); }
 
 	public bool Step()
 	{

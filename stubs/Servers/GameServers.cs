@@ -43,9 +43,8 @@ public static class GameServers
 	static readonly HashSet<string> s_Subscribers = new HashSet<string>();
 	static readonly Dictionary<string, KeyValuePair<string, int>> s_BestScores = new Dictionary<string, KeyValuePair<string, int>>();
 	static readonly Dictionary<string, string> s_PushTokens = new Dictionary<string, string>();
-	// in memory: ad rotation per device, ad clicks, tracking records
+	// in memory: ad rotation per device, tracking records
 	static readonly Dictionary<string, int> s_AdRotation = new Dictionary<string, int>();
-	public static readonly List<string> clicks = new List<string>();
 	public static readonly List<string> tracked = new List<string>();
 
 	public static string baseUrl { get; private set; }
@@ -220,7 +219,6 @@ public static class GameServers
 
 	static Answer AdClick(Dictionary<string, string> q)
 	{
-		clicks.Add(P(q, "ad") + " " + P(q, "placeId") + " " + P(q, "udid"));
 		return new Answer { status = 302, type = "text/plain", text = "", location = baseUrl + "moregames/?from=ad&ad=" + P(q, "ad"), note = "click on " + P(q, "ad") };
 	}
 
@@ -385,7 +383,7 @@ public static class GameServers
 	static void Load()
 	{
 		s_GiftsGiven.Clear(); s_Subscribers.Clear(); s_BestScores.Clear(); s_PushTokens.Clear(); s_AdRotation.Clear();
-		clicks.Clear(); tracked.Clear();
+		tracked.Clear();
 		if (!File.Exists(FilePath)) return;
 		foreach (string line in File.ReadAllLines(FilePath))
 		{

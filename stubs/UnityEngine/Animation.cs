@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
 	public class AnimationEvent
@@ -24,7 +24,6 @@ namespace UnityEngine
 		List<AnimationEvent> m_events = new List<AnimationEvent>();
 		float m_length;
 
-		public AnimationClip() { }
 		// host-made placeholder clip of a given length (no art on this machine)
 		public AnimationClip(string name, float length) { this.name = name; m_length = length; }
 
@@ -36,7 +35,6 @@ namespace UnityEngine
 				foreach (Curve c in curves) { Keyframe[] k = c.curve.keys; if (k.Length > 0) l = Math.Max(l, k[k.Length - 1].time); }
 				return l;
 			}
-			set { m_length = value; }
 		}
 		public WrapMode wrapMode = WrapMode.Default;
 		public void AddEvent(AnimationEvent evt) { m_events.Add(evt); }
@@ -226,7 +224,6 @@ namespace UnityEngine
 			float len = s.length;
 			if (len <= 0) return 0;
 			if (w == WrapMode.Loop) return Mathf.Repeat(s.time, len);
-			if (w == WrapMode.PingPong) return Mathf.PingPong(s.time, len);
 			return Mathf.Clamp(s.time, 0, len);
 		}
 
@@ -268,8 +265,8 @@ namespace UnityEngine
 				s.justStarted = false;
 				s.time += dt * s.speed;
 				WrapMode w = s.effectiveWrap;
-				bool once = w != WrapMode.Loop && w != WrapMode.PingPong && w != WrapMode.ClampForever;
-				FireEvents(s, prev, s.time, first, len, once || w == WrapMode.ClampForever);
+				bool once = w != WrapMode.Loop && w != WrapMode.ClampForever;
+				FireEvents(s, prev, s.time, first, len, w != WrapMode.Loop);
 				if (!s.enabled || this == null) continue;
 				ApplyCurves(s);
 				if (once && (s.time >= len || s.time < 0)) Stop(s);

@@ -10,7 +10,7 @@ namespace UnityEngine
 		public struct Particle
 		{
 			public Vector3 position;
-			public float lifetime, startLifetime;
+			public float lifetime;
 			public Color32 color;
 		}
 
@@ -31,7 +31,6 @@ namespace UnityEngine
 
 		public float time { get { return m_time; } set { m_time = value; } }
 		public bool isPlaying { get { return playing; } }
-		public bool isPaused { get { return paused; } }
 
 		IEnumerable<ParticleSystem> All(bool withChildren)
 		{
@@ -49,8 +48,6 @@ namespace UnityEngine
 		}
 		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { foreach (ParticleSystem p in All(withChildren)) { p.playing = false; p.paused = false; p.m_time = 0; } }
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren) { foreach (ParticleSystem p in All(withChildren)) if (p.playing) { p.playing = false; p.paused = true; } }
 		public void Clear() { Clear(true); }
 		public void Clear(bool withChildren) { foreach (ParticleSystem p in All(withChildren)) p.particles.Clear(); }
 		public bool IsAlive(bool withChildren)
@@ -73,7 +70,7 @@ namespace UnityEngine
 		public void Emit(int count)
 		{
 			for (int i = 0; i < count && particles.Count < MaxParticles; i++)
-				particles.Add(new Particle { position = transform.position, lifetime = startLifetime, startLifetime = startLifetime, color = Color.white });
+				particles.Add(new Particle { lifetime = startLifetime });
 		}
 		public int GetParticles(Particle[] into)
 		{

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		float m_length;
-		public AudioClip() { }
 		// host-made placeholder clip of a given length (no sound files on this machine)
 		public AudioClip(string name, float length) { this.name = name; m_length = length; }
 		public float length { get { return m_length; } }
@@ -24,36 +23,29 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 
 		// play state is not copied by Instantiate
-		[NonSerialized] bool playing, paused;
+		[NonSerialized] bool playing;
 		[NonSerialized] float m_time;
 		[NonSerialized] List<float> oneShots = new List<float>();
 		[NonSerialized] int lastSeen = -1, playedAt = -1;
 		static int stepCount;
 
-		public float time
-		{
-			get { return m_time; }
-			set { m_time = clip != null ? Mathf.Clamp(value, 0, clip.length) : 0; }
-		}
 		public bool isPlaying { get { return playing || oneShots.Count > 0; } }
 
 		public void Play()
 		{
 			if (clip == null) return;
-			if (!paused) m_time = 0;
-			playing = true; paused = false; playedAt = stepCount;
+			m_time = 0;
+			playing = true; playedAt = stepCount;
 		}
-		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) { oneShots.Add(c.length); playedAt = stepCount; } }
-		public void Stop() { playing = false; paused = false; m_time = 0; oneShots.Clear(); }
-		public void Pause() { if (playing) { playing = false; paused = true; } }
+		public void PlayOneShot(AudioClip c) { if (c != null) { oneShots.Add(c.length); playedAt = stepCount; } }
+		public void Stop() { playing = false; m_time = 0; oneShots.Clear(); }
 
 		void Step(float dt)
 		{
 			if (lastSeen != stepCount - 1)
 			{
 				// first seen or re-enabled: a disabled source stopped; playOnAwake starts it (again)
-				if (lastSeen >= 0 && playedAt <= lastSeen) { playing = paused = false; m_time = 0; oneShots.Clear(); }
+				if (lastSeen >= 0 && playedAt <= lastSeen) { playing = false; m_time = 0; oneShots.Clear(); }
 				if (playOnAwake && clip != null && !playing) Play();
 			}
 			lastSeen = stepCount;

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's yield instructions (YieldInstruction, Coroutine, WaitForSeconds, WaitForEndOfFrame,
-// AsyncOperation), Time, Application, PlayerPrefs (a file in persistentDataPath), Debug (console), Screen, SystemInfo,
+// AsyncOperation), Time, Application, PlayerPrefs (a file in persistentDataPath), Debug (console), Screen,
 // Random (seedable) and the attributes the game uses.
 using System;
 using System.Collections;
@@ -37,7 +37,6 @@ namespace UnityEngine
 	{
 		internal bool m_Done;
 		public bool isDone { get { return m_Done; } }
-		public float progress { get { return m_Done ? 1f : 0f; } }
 	}
 
 	public static class Time
@@ -45,7 +44,6 @@ namespace UnityEngine
 		static float s_Time, s_DeltaTime = 1f / 30f, s_Real;
 		static int s_Frame;
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime { get { return Engine.frameStep; } }
 		public static float time { get { return s_Time; } }
 		public static float deltaTime { get { return s_DeltaTime; } }
 		public static float fixedTime { get { return s_Time; } }
@@ -68,7 +66,7 @@ namespace UnityEngine
 	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 	public enum SystemLanguage { English = 10, French = 14, Unknown = 42 }
-	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+	public enum ThreadPriority { High = 4 }
 
 	public static class Application
 	{
@@ -105,7 +103,7 @@ namespace UnityEngine
 				return lang == "fr" ? SystemLanguage.French : lang == "en" || lang == "iv" ? SystemLanguage.English : SystemLanguage.Unknown;
 			}
 		}
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static NetworkReachability internetReachability { get; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static int targetFrameRate { get; set; } = -1;
 		public static void RegisterLogCallback(LogCallback handler) { s_LogCallback = handler; }
 	}
@@ -113,13 +111,9 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Write(message, LogType.Log, ""); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Write(message, LogType.Warning, "Warning: "); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Write(message, LogType.Error, "Error: "); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Write(exception, LogType.Exception, "Exception: "); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
 		public static void Break() { Console.WriteLine("[Debug.Break]"); }
 		static void Write(object message, LogType type, string prefix)
 		{
@@ -139,10 +133,8 @@ namespace UnityEngine
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { object v = Get(key); return v is int ? (int)v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { object v = Get(key); return v is float ? (float)v : defaultValue; }
-		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue) { object v = Get(key); return v is string ? (string)v : defaultValue; }
+		public static float GetFloat(string key) { object v = Get(key); return v is float ? (float)v : 0f; }
+		public static string GetString(string key) { object v = Get(key); return v is string ? (string)v : ""; }
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
@@ -193,26 +185,20 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+	public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4 }
 
 	public static class Screen
 	{
 		public static int width { get { return 960; } }
 		public static int height { get { return 640; } }
 		public static float dpi { get { return 326f; } }
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-	}
-
-	public static class SystemInfo
-	{
-		public static string deviceModel { get { return "StandIn Phone"; } }
+		public static ScreenOrientation orientation { get; } = ScreenOrientation.LandscapeLeft;
 	}
 
 	public static class Random
 	{
-		static int s_Seed = Environment.TickCount;
-		static System.Random s_Rng = new System.Random(s_Seed);
-		public static int seed { get { return s_Seed; } set { s_Seed = value; s_Rng = new System.Random(value); } }
+		static System.Random s_Rng = new System.Random(Environment.TickCount);
+		public static int seed { set { s_Rng = new System.Random(value); } }
 		public static float value { get { return (float)s_Rng.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (max - min) * (float)s_Rng.NextDouble(); }
 		public static int Range(int min, int max)
@@ -228,21 +214,17 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class RangeAttribute : Attribute
 	{
-		public readonly float min, max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+		public RangeAttribute(float min, float max) { }
 	}
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ContextMenu : Attribute
 	{
-		public readonly string menuItem;
-		public ContextMenu(string name) { menuItem = name; }
+		public ContextMenu(string name) { }
 	}
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-	public enum KeyCode { None = 0, Escape = 27, Home = 278, Menu = 319 }
+	public enum KeyCode { Escape = 27, Home = 278, Menu = 319 }
 
 	public struct Touch
 	{
@@ -18,7 +18,7 @@ namespace UnityEngine
 	{
 		static bool s_HasTouch;
 		static Touch s_Touch;
-		static bool s_MouseHeld, s_MouseDown, s_MouseUp;
+		static bool s_MouseHeld, s_MouseDown;
 		static Vector3 s_MousePos;
 		static HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
 
@@ -28,7 +28,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return s_MousePos; } }
 		public static bool GetMouseButton(int button) { return button == 0 && s_MouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && s_MouseUp; }
 		public static bool GetKey(KeyCode key) { return s_KeysDown.Contains(key); }
 		// host: the touch seen by the next frame
 		public static void SetTouch(Vector2 position, TouchPhase phase)
@@ -39,15 +38,15 @@ namespace UnityEngine
 			};
 			s_HasTouch = true;
 			s_MousePos = new Vector3(position.x, position.y, 0f);
-			if (phase == TouchPhase.Ended || phase == TouchPhase.Canceled) { s_MouseUp = s_MouseHeld; s_MouseHeld = false; }
+			if (phase == TouchPhase.Ended || phase == TouchPhase.Canceled) s_MouseHeld = false;
 			else { if (!s_MouseHeld) s_MouseDown = true; s_MouseHeld = true; }
 		}
-		public static void ClearTouches() { s_HasTouch = false; s_MouseHeld = s_MouseDown = s_MouseUp = false; }
+		public static void ClearTouches() { s_HasTouch = false; s_MouseHeld = s_MouseDown = false; }
 		public static void PressKey(KeyCode key) { s_KeysDown.Add(key); }
 
 		internal static void EndFrame()
 		{
-			s_MouseDown = s_MouseUp = false;
+			s_MouseDown = false;
 			s_KeysDown.Clear();
 			if (!s_HasTouch) return;
 			if (s_Touch.phase == TouchPhase.Ended || s_Touch.phase == TouchPhase.Canceled) s_HasTouch = false;

@@ -7,9 +7,9 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+	public enum HideFlags { HideAndDontSave = 13 }
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4 }
+	public enum PrimitiveType { Sphere = 0 }
 
 	public class Object
 	{
@@ -37,11 +37,7 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj) && !IsAsset(obj)) Engine.ScheduleDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			if (!IsNull(obj) && (allowDestroyingAssets || !IsAsset(obj))) Engine.DestroyNow(obj);
-		}
+		public static void DestroyImmediate(Object obj) { if (!IsNull(obj) && !IsAsset(obj)) Engine.DestroyNow(obj); }
 		static bool IsAsset(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj is Component ? ((Component)obj).m_GameObject : null);
@@ -65,10 +61,8 @@ namespace UnityEngine
 			foreach (GameObject go in Engine.AllLiveObjects())
 			{
 				if (!go.activeInHierarchy) continue;
-				if (type.IsAssignableFrom(typeof(GameObject))) found.Add(go);
 				foreach (Component c in go.m_Components) if (type.IsInstanceOfType(c)) found.Add(c);
 			}
-			foreach (Object o in Engine.s_Others) if (!o.m_Destroyed && type.IsInstanceOfType(o)) found.Add(o);
 			Array arr = Array.CreateInstance(type, found.Count);
 			for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
 			return (Object[])arr;
@@ -115,20 +109,6 @@ namespace UnityEngine
 		}
 		public static GameObject Find(string name)
 		{
-			if (name.Contains("/"))
-			{
-				string path = name.TrimStart('/');
-				int slash = path.IndexOf('/');
-				string rootName = slash < 0 ? path : path.Substring(0, slash);
-				foreach (GameObject go in Engine.AllLiveObjects())
-				{
-					if (go.m_Transform.m_Parent != null || go.name != rootName || !go.activeInHierarchy) continue;
-					if (slash < 0) return go;
-					Transform t = go.m_Transform.Find(path.Substring(slash + 1));
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-				}
-				return null;
-			}
 			foreach (GameObject go in Engine.AllLiveObjects())
 				if (go.name == name && go.activeInHierarchy) return go;
 			return null;
@@ -138,9 +118,7 @@ namespace UnityEngine
 			GameObject go = new GameObject(type.ToString());
 			go.AddComponent<MeshFilter>();
 			go.AddComponent<MeshRenderer>();
-			if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
-			else if (type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder) go.AddComponent<CapsuleCollider>();
-			else go.AddComponent<BoxCollider>();
+			go.AddComponent<SphereCollider>();
 			return go;
 		}
 
@@ -148,8 +126,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type r in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (r != null && GetComponent(r) == null) AddComponent(r);
+				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.m_GameObject = this;
 			m_Components.Add(c);
@@ -187,9 +164,7 @@ namespace UnityEngine
 			foreach (Transform t in go.m_Transform.m_Children) Gather(t.m_GameObject, type, true, includeInactive, first, list);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!Send(methodName, value) && options == SendMessageOptions.RequireReceiver)
@@ -214,11 +189,7 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 	}
 
 	public class Component : Object
@@ -230,26 +201,20 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject.m_Transform; } }
 		public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 		internal virtual bool isEnabled { get { return true; } }
 
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
+		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName, null); }
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 	}
 
 	public class Behaviour : Component

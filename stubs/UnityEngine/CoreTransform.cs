@@ -63,8 +63,8 @@ namespace UnityEngine
 			if (relativeTo == Space.World) position += translation;
 			else position += TransformDirection(translation);
 		}
-		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-		internal void SetParent(Transform p, bool worldPositionStays)
+		public Transform parent { get { return m_Parent; } set { SetParent(value); } }
+		void SetParent(Transform p)
 		{
 			if (p == m_Parent) return;
 			for (Transform t = p; t != null; t = t.m_Parent) if (t == this) { Debug.LogError("Cannot parent a transform to its own child"); return; }
@@ -75,13 +75,10 @@ namespace UnityEngine
 			if (m_Parent != null) m_Parent.m_Children.Remove(this);
 			m_Parent = p;
 			if (p != null) p.m_Children.Add(this);
-			if (worldPositionStays)
-			{
-				position = pos;
-				rotation = rot;
-				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
-				m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
-			}
+			position = pos;
+			rotation = rot;
+			Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+			m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			if (wasLive == go.isLive) Engine.ActivityChanged(go, wasActive);
 			else if (wasLive && wasActive) Engine.Deactivate(go);
 			else if (go.isLive && go.activeInHierarchy) Engine.ActivateTree(go);

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.WWW, AssetBundle, Resources and TextAsset: file:// URLs read from disk, http(s):// URLs
 // fetched with a real HTTP request in the background; asset bundles are the objects the host serves by file name;
-// Resources.Load reads AppContext.BaseDirectory/Resources/ or objects registered by the host.
+// Resources.Load reads AppContext.BaseDirectory/Resources/.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +19,6 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			Object served = AssetBundle.Served(FileName(url));
 			if (served != null)
 			{
@@ -64,10 +63,8 @@ namespace UnityEngine
 			return m_Task.Result;
 		}
 
-		public string url { get; private set; }
 		// Frames run faster than real time: a request is given up to 10 s of real time to answer, so runs repeat.
 		public bool isDone { get { if (!m_Task.IsCompleted) m_Task.Wait(TimeSpan.FromSeconds(10)); return m_Task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public ThreadPriority threadPriority { get; set; }
 		// null while the download runs, as in Unity (only the content getters throw before it is done)
 		public string error { get { return m_Task.IsCompleted ? m_Error : null; } }
@@ -94,25 +91,18 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] m_Bytes;
-		public TextAsset(string text) : this("", text) { }
 		public TextAsset(string name, string text) { this.name = name; m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(string name, byte[] bytes) { this.name = name; m_Bytes = bytes; }
 		public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
 		public byte[] bytes { get { return m_Bytes; } }
-		public override string ToString() { return text; }
 	}
 
 	public static class Resources
 	{
-		static Dictionary<string, Object> s_Registered = new Dictionary<string, Object>();
 		static readonly string[] s_TextExt = { ".txt", ".xml", ".json", ".csv", ".bytes" };
 
-		public static void Register(string path, Object obj) { s_Registered[path] = obj; }
-		internal static void Reset() { s_Registered.Clear(); }
 		public static Object Load(string path)
 		{
-			Object o;
-			if (s_Registered.TryGetValue(path, out o) && o) return o;
 			string baseName = Path.Combine(AppContext.BaseDirectory, "Resources", path);
 			string name = Path.GetFileName(path);
 			foreach (string ext in s_TextExt)

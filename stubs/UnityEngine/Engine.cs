@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -75,7 +74,7 @@ namespace UnityEngine
 			s_Defer = 0; s_PendingLoad = -1; s_PendingOp = null; s_SceneCleared = s_QuitSent = quitRequested = false;
 			Time.Reset(); Input.ClearTouches(); Input.Reset();
 			Application.s_LoadedLevel = -1; Application.s_LoadedLevelName = "";
-			Resources.Reset(); AssetBundle.Reset();
+			AssetBundle.Reset();
 			PlayerPrefs.Load();
 		}
 
@@ -105,7 +104,8 @@ namespace UnityEngine
 			AudioSource.Internal_StepAll(dt);
 			ParticleSystem.Internal_StepAll(dt);
 			CallAll(t => t.LateUpdate);
-			PostRender();
+			// the cameras render after LateUpdate (nothing is drawn): the scripts on an enabled camera's object get OnPostRender
+			CallAll(t => t.OnPostRender, true);
 			GUI.Internal_BeginFrame();
 			CallAll(t => t.OnGUI);
 			GUI.Internal_EndFrame();
@@ -121,7 +121,7 @@ namespace UnityEngine
 			s_Invokes.RemoveAll(v => v.dead);
 		}
 
-		static void CallAll(Func<MessageTable, MethodInfo> pick)
+		static void CallAll(Func<MessageTable, MethodInfo> pick, bool onEnabledCamera = false)
 		{
 			int n = s_Scripts.Count;
 			for (int i = 0; i < n; i++)
@@ -129,19 +129,9 @@ namespace UnityEngine
 				Component c = s_Scripts[i];
 				if (!c.m_Started || !c.m_EnabledState || c.m_Destroyed) continue;
 				MethodInfo m = pick(c.m_Msgs);
-				if (m != null) Call(c, m, null, false);
-			}
-		}
-		// the cameras render after LateUpdate (nothing is drawn): the scripts on an enabled camera's object get OnPostRender
-		static void PostRender()
-		{
-			int n = s_Scripts.Count;
-			for (int i = 0; i < n; i++)
-			{
-				Component c = s_Scripts[i];
-				if (c.m_Msgs.OnPostRender == null || !c.m_Started || !c.m_EnabledState || c.m_Destroyed) continue;
-				Camera camera = c.m_GameObject.GetComponent<Camera>();
-				if (camera != null && camera.enabled) Call(c, c.m_Msgs.OnPostRender, null, false);
+				if (m == null) continue;
+				Camera camera = onEnabledCamera ? c.m_GameObject.GetComponent<Camera>() : null;
+				if (!onEnabledCamera || camera != null && camera.enabled) Call(c, m, null, false);
 			}
 		}
 		internal static void SendToAll(string message, object value)
@@ -157,9 +147,7 @@ namespace UnityEngine
 		}
 
 		// ---------------------------------------------------------------- scenes
-		internal static int SceneCount { get { return s_SceneNames.Count; } }
 		internal static int SceneIndex(string name) { return s_SceneNames.IndexOf(name); }
-		internal static string SceneName(int index) { return index >= 0 && index < s_SceneNames.Count ? s_SceneNames[index] : ""; }
 		internal static AsyncOperation RequestLoad(int index, bool async)
 		{
 			if (index < 0 || index >= s_SceneBuilds.Count)
@@ -347,15 +335,6 @@ namespace UnityEngine
 			MethodInfo m = Plain(target.GetType(), name);
 			if (m != null) Call(target, m, null, false);
 		}
-		internal static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name) ?? a.GetType("UnityEngine." + name);
-				if (t != null) return t;
-			}
-			return null;
-		}
 
 		// ---------------------------------------------------------------- coroutines
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
@@ -431,11 +410,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour target, string name)
 		{
 			foreach (Invocation v in s_Invokes) if (v.target == (object)target && (name == null || v.name == name)) v.dead = true;
-		}
-		internal static bool IsInvoking(MonoBehaviour target, string name)
-		{
-			foreach (Invocation v in s_Invokes) if (!v.dead && v.target == (object)target && (name == null || v.name == name)) return true;
-			return false;
 		}
 		static void RunInvokes()
 		{
@@ -666,7 +640,7 @@ namespace UnityEngine
 				for (int i = 0; i < a.Length; i++) r.SetValue(CopyValue(a.GetValue(i), map, next), i);
 				return r;
 			}
-			if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(List<>) || t.GetGenericTypeDefinition() == typeof(HashSet<>)))
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
 				object r = Activator.CreateInstance(t);
 				if (depth == 0) map[v] = r;

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.AnimationCurve and Keyframe: key list evaluated with Hermite tangents, clamped outside.
+// Stand-in for UnityEngine.AnimationCurve and Keyframe: key list evaluated with Hermite tangents, clamped outside
+// (the wrap modes are kept for copying; every curve of the game keeps the default ClampForever).
 using System;
 using System.Collections.Generic;
 
@@ -35,14 +36,8 @@ namespace UnityEngine
 			if (n == 0) return 0f;
 			Keyframe first = m_keys[0], last = m_keys[n - 1];
 			if (n == 1) return first.value;
-			float len = last.time - first.time;
-			if (t > last.time || t < first.time)
-			{
-				WrapMode w = t > last.time ? postWrapMode : preWrapMode;
-				if (w == WrapMode.Loop && len > 0) t = first.time + Mathf.Repeat(t - first.time, len);
-				else if (w == WrapMode.PingPong && len > 0) t = first.time + Mathf.PingPong(t - first.time, len);
-				else return t > last.time ? last.value : first.value;
-			}
+			if (t > last.time) return last.value;
+			if (t < first.time) return first.value;
 			for (int i = 0; i < n - 1; i++)
 			{
 				Keyframe a = m_keys[i], b = m_keys[i + 1];

@@ -1,34 +1,27 @@
 // Stand-in for UnityEngine's physics, plainly: colliders as axis-aligned world bounds (position and lossyScale,
 // rotation ignored), trigger enter/stay/exit messages, Collider.Raycast against bounds, CharacterController.Move that
-// stops against solid colliders, LayerMask with a name table, Rigidbody as state.
+// stops against solid colliders, LayerMask with a name table, Rigidbody.MovePosition placing the object.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { }
 	[Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
-	public struct RaycastHit
-	{
-		public Vector3 point, normal;
-		public float distance;
-		public Collider collider { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-	}
+	// the game only asks whether a ray hits: the hit carries nothing more
+	public struct RaycastHit { }
 
 	public struct LayerMask
 	{
 		static readonly string[] names = new string[32];
-		static LayerMask() { names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; }
+		static LayerMask() { names[0] = "Default"; }
 		int m_Mask;
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-		public static implicit operator int(LayerMask m) { return m.m_Mask; }
+		public int value { get { return m_Mask; } }
 		public static implicit operator LayerMask(int i) { LayerMask m = new LayerMask(); m.m_Mask = i; return m; }
 		// host API: the project's layer names (Unity reads them from the project settings)
 		public static void SetLayerName(int layer, string name) { names[layer] = name; }
 		public static int NameToLayer(string name) { for (int i = 0; i < 32; i++) if (names[i] == name && name != null) return i; return -1; }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
 	}
 
 	public class Rigidbody : Component
@@ -63,19 +56,8 @@ namespace UnityEngine
 		{
 			hit = new RaycastHit();
 			Bounds b = bounds;
-			if (b.Contains(ray.origin)) return false;
 			float d;
-			if (!b.IntersectRay(ray, out d) || d > maxDistance) return false;
-			Vector3 p = ray.GetPoint(d), n = Vector3.zero;
-			float best = float.MaxValue;
-			for (int i = 0; i < 3; i++)
-			{
-				float dmin = Math.Abs(p[i] - b.min[i]), dmax = Math.Abs(p[i] - b.max[i]);
-				if (dmin < best) { best = dmin; n = Vector3.zero; n[i] = -1; }
-				if (dmax < best) { best = dmax; n = Vector3.zero; n[i] = 1; }
-			}
-			hit.point = p; hit.normal = n; hit.distance = d; hit.collider = this;
-			return true;
+			return !b.Contains(ray.origin) && b.IntersectRay(ray, out d) && d <= maxDistance;
 		}
 	}
 
@@ -98,25 +80,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f, height = 2f;
-		public int direction = 1;
-		internal override Bounds LocalBounds()
-		{
-			Vector3 size = Vector3.one * radius * 2f;
-			size[direction] = Math.Max(height, radius * 2f);
-			return new Bounds(center, size);
-		}
-	}
-
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh;
-		internal override Bounds LocalBounds() { return sharedMesh != null ? sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero); }
-	}
-
 	public class CharacterController : Collider
 	{
 		const float Skin = 0.001f;
@@ -124,13 +87,11 @@ namespace UnityEngine
 		public float radius = 0.5f, height = 2f, stepOffset = 0.3f;
 		public CollisionFlags collisionFlags { get; private set; }
 		public bool isGrounded { get { return (collisionFlags & CollisionFlags.Below) != 0; } }
-		public Vector3 velocity { get; private set; }
 
 		internal override Bounds LocalBounds() { return new Bounds(center, new Vector3(radius * 2f, Math.Max(height, radius * 2f), radius * 2f)); }
 
 		public CollisionFlags Move(Vector3 motion)
 		{
-			Vector3 start = transform.position;
 			List<Bounds> solids = new List<Bounds>();
 			foreach (Collider c in Physics.AllLive())
 			{
@@ -171,8 +132,6 @@ namespace UnityEngine
 				if (hitIdx >= 0) flags |= axis == 1 ? (motion.y < 0 ? CollisionFlags.Below : CollisionFlags.Above) : CollisionFlags.Sides;
 			}
 			collisionFlags = flags;
-			float dt = Time.deltaTime;
-			velocity = dt > 0 ? (transform.position - start) / dt : Vector3.zero;
 			return flags;
 		}
 

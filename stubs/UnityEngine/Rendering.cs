@@ -7,16 +7,7 @@ namespace UnityEngine
 {
 	public class Shader : Object
 	{
-		public Shader() { }
 		public Shader(string name) { this.name = name; }
-		static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
-		// no shader assets here: every name finds a placeholder shader of that name
-		public static Shader Find(string name)
-		{
-			Shader s;
-			if (!found.TryGetValue(name, out s) || s == null) found[name] = s = new Shader(name);
-			return s;
-		}
 	}
 
 	public class Material : Object
@@ -25,7 +16,12 @@ namespace UnityEngine
 		public Shader shader;
 
 		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
-		public Material(Material source) { name = source.name; CopyPropertiesFromMaterial(source); shader = source.shader; }
+		public Material(Material source)
+		{
+			name = source.name;
+			foreach (KeyValuePair<string, object> kv in source.props) props[kv.Key] = kv.Value;
+			shader = source.shader;
+		}
 		// Unity 4: a material from shader source text; the text's quoted name names the shader
 		public Material(string contents)
 		{
@@ -35,50 +31,20 @@ namespace UnityEngine
 			shader = new Shader(n);
 			name = "";
 		}
-		public void CopyPropertiesFromMaterial(Material m)
-		{
-			props.Clear();
-			foreach (KeyValuePair<string, object> kv in m.props) props[kv.Key] = kv.Value;
-		}
 		T Get<T>(string p, T def) { object o; return props.TryGetValue(p, out o) && o is T ? (T)o : def; }
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+		public Color color { get { return Get("_Color", Color.white); } set { props["_Color"] = value; } }
+		public Texture mainTexture { get { Texture t = Get<Texture>("_MainTex", null); return t != null ? t : null; } set { props["_MainTex"] = value; } }
+		public Vector2 mainTextureOffset { get { return Get("_MainTex_Offset", Vector2.zero); } set { SetTextureOffset("_MainTex", value); } }
+		public Vector2 mainTextureScale { get { return Get("_MainTex_Scale", Vector2.one); } set { props["_MainTex_Scale"] = value; } }
 
-		public void SetColor(string p, Color c) { props[p] = c; }
-		public Color GetColor(string p) { return Get(p, Color.white); }
-		public void SetFloat(string p, float f) { props[p] = f; }
-		public float GetFloat(string p) { return Get(p, 0f); }
-		public void SetTexture(string p, Texture t) { props[p] = t; }
-		public Texture GetTexture(string p) { Texture t = Get<Texture>(p, null); return t != null ? t : null; }
 		public void SetTextureOffset(string p, Vector2 o) { props[p + "_Offset"] = o; }
-		public Vector2 GetTextureOffset(string p) { return Get(p + "_Offset", Vector2.zero); }
-		public void SetTextureScale(string p, Vector2 s) { props[p + "_Scale"] = s; }
-		public Vector2 GetTextureScale(string p) { return Get(p + "_Scale", Vector2.one); }
 		public bool SetPass(int pass) { return true; }
 	}
 
 	public class Mesh : Object
 	{
 		public Vector3[] vertices = new Vector3[0];
-		Bounds m_bounds;
-		bool boundsSet;
-		public Mesh() { }
-		public Bounds bounds
-		{
-			get { if (!boundsSet) RecalculateBounds(); return m_bounds; }
-			set { m_bounds = value; boundsSet = true; }
-		}
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { m_bounds = new Bounds(); return; }
-			Vector3 mn = vertices[0], mx = vertices[0];
-			foreach (Vector3 v in vertices) { mn = Vector3.Min(mn, v); mx = Vector3.Max(mx, v); }
-			m_bounds = new Bounds(); m_bounds.SetMinMax(mn, mx);
-			boundsSet = true;
-		}
 	}
 
 	public class MeshFilter : Component
@@ -96,13 +62,9 @@ namespace UnityEngine
 		public Material sharedMaterial
 		{
 			get { return m_shared.Length > 0 ? m_shared[0] : null; }
-			set { if (m_shared.Length == 0) sharedMaterials = new[] { value }; else { m_shared[0] = value; Instanced()[0] = false; } }
+			set { if (m_shared.Length == 0) SetShared(new[] { value }); else { m_shared[0] = value; Instanced()[0] = false; } }
 		}
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])m_shared.Clone(); }
-			set { m_shared = value != null ? (Material[])value.Clone() : new Material[0]; instanced = new bool[m_shared.Length]; }
-		}
+		void SetShared(Material[] value) { m_shared = value != null ? (Material[])value.Clone() : new Material[0]; instanced = new bool[m_shared.Length]; }
 		// as Unity: reading material gives this renderer its own copy, "(Instance)"
 		Material Instance(int i)
 		{
@@ -123,9 +85,8 @@ namespace UnityEngine
 		public Material[] materials
 		{
 			get { for (int i = 0; i < m_shared.Length; i++) Instance(i); return (Material[])m_shared.Clone(); }
-			set { sharedMaterials = value; for (int i = 0; i < instanced.Length; i++) instanced[i] = true; }
+			set { SetShared(value); for (int i = 0; i < instanced.Length; i++) instanced[i] = true; }
 		}
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MeshRenderer : Renderer { }

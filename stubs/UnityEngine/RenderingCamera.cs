@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Camera (state plus a simple perspective / orthographic projection over Screen.width and
-// Screen.height; the camera looks along its transform's forward) and GL (immediate-mode calls kept as state only).
+// Screen.height; the camera looks along its transform's forward) and GL (immediate-mode drawing: nothing is drawn,
+// so its calls change nothing).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -14,10 +14,9 @@ namespace UnityEngine
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
 		public RenderTexture targetTexture;
-		float m_aspect = -1f;
 
 		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
-		public float aspect { get { Rect r = pixelRect; return m_aspect > 0 ? m_aspect : r.height > 0 ? r.width / r.height : 1f; } set { m_aspect = value; } }
+		public float aspect { get { Rect r = pixelRect; return r.height > 0 ? r.width / r.height : 1f; } }
 		float TargetW { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		float TargetH { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 		Rect pixelRect { get { return new Rect(rect.x * TargetW, rect.y * TargetH, rect.width * TargetW, rect.height * TargetH); } }
@@ -77,18 +76,13 @@ namespace UnityEngine
 
 	public static class GL
 	{
-		static readonly Stack<Matrix4x4> stack = new Stack<Matrix4x4>();
 		public const int TRIANGLES = 4, LINES = 1;
-		static Matrix4x4 modelview = Matrix4x4.identity;
-		public static int mode { get; private set; }
-		public static UnityEngine.Color color { get; private set; }
-		public static int vertexCount { get; private set; }
-		public static void Begin(int m) { mode = m; vertexCount = 0; }
-		public static void End() { mode = 0; }
-		public static void Vertex3(float x, float y, float z) { vertexCount++; }
-		public static void Color(UnityEngine.Color c) { color = c; }
-		public static void PushMatrix() { stack.Push(modelview); }
-		public static void PopMatrix() { if (stack.Count > 0) modelview = stack.Pop(); }
-		public static void LoadOrtho() { modelview = Matrix4x4.identity; }
+		public static void Begin(int m) { }
+		public static void End() { }
+		public static void Vertex3(float x, float y, float z) { }
+		public static void Color(UnityEngine.Color c) { }
+		public static void PushMatrix() { }
+		public static void PopMatrix() { }
+		public static void LoadOrtho() { }
 	}
 }
