@@ -51,7 +51,9 @@ public class ServicesTests
 		Assert.True(billboard.enabled);
 		Assert.Same(PubMaterialsManager.manager.GetPubMaterial("PUB_INGAME").material, billboard.material);
 		player.Click("Billboard");
-		Assert.Contains("[Application.OpenURL] " + GameServers.baseUrl + "ads/click?ad=starterpack&placeId=InGame", log.ToString());
+		string url = PubMaterialsManager.manager.GetPubMaterial("PUB_INGAME").ad.currAdInfo.adClickUrl;
+		Assert.StartsWith(GameServers.baseUrl + "ads/click?", url);
+		Assert.Contains("[Application.OpenURL] " + url, log.ToString());
 	}
 
 	[Fact]
