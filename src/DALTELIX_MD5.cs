@@ -17,33 +17,22 @@ namespace MD5
 
 		public void init()
 		{
-			if (hash != null)
-				hash.Dispose();
 			hash = System.Security.Cryptography.IncrementalHash.CreateHash(System.Security.Cryptography.HashAlgorithmName.MD5);
-			digest = null;
 		}
 
 		public void update(char[] data, ulong length)
 		{
-			if (hash == null)
-				init();
-			byte[] bytes = System.Text.Encoding.UTF8.GetBytes(data, 0, (int)length);
-			hash.AppendData(bytes);
+			hash.AppendData(System.Text.Encoding.UTF8.GetBytes(data, 0, (int)length));
 		}
 
 		public void md5final()
 		{
-			if (hash == null)
-				init();
 			digest = hash.GetHashAndReset();
 			hash.Dispose();
-			hash = null;
 		}
 
 		public string toHexString()
 		{
-			if (digest == null)
-				return string.Empty;
 			System.Text.StringBuilder sb = new System.Text.StringBuilder(digest.Length * 2);
 			foreach (byte b in digest)
 				sb.Append(b.ToString("x2"));
