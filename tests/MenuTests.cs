@@ -15,16 +15,16 @@ public class MenuTests
 		Assert.Contains("button playButton", shown);
 	}
 
-	// The partner portal's activation and the interstitial fail or time out: the launch moves on without them.
+	// The partner portal's activation and the interstitial fail or time out: the launch moves on to the menu scene
+	// without them (which then waits for the asset bundles, served by the same servers).
 	[Fact]
-	public void WithoutItsServersTheLaunchStillReachesTheHomeMenu()
+	public void WithoutItsServersTheSplashScreensStillMoveOnToTheMenu()
 	{
 		Player player = Player.Boot(World.Fresh());
 		GameServers.Stop();
-		World.Until(() => Menu.manager, 10f);
-		player.Frames(1);
+		World.Until(() => Application.loadedLevelName == "Menu", 10f);
+		player.Seconds(1);
 		string shown = player.Show();
-		Assert.Contains("text   credits: " + CreditsManager.manager.initCredits.ToString("N0", LANG.manager.cultureInfo), shown);
 		Assert.DoesNotContain("gui texture", shown);
 		Assert.DoesNotContain("garlezoButton", shown);
 	}

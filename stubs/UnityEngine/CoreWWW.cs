@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.WWW, AssetBundle, Resources and TextAsset: file:// URLs read from disk, http(s):// URLs
-// fetched with a real HTTP request in the background; asset bundles are the objects the host serves by file name;
+// fetched with a real HTTP request in the background; a downloaded asset bundle's mainAsset is the object that the
+// host serves under the URL's file name (AssetBundle.Serve), which the asset-bundle server stand-in sends;
 // Resources.Load reads AppContext.BaseDirectory/Resources/.
 using System;
 using System.Collections.Generic;
@@ -15,17 +16,12 @@ namespace UnityEngine
 		static readonly HttpClient s_Http = new HttpClient();
 		readonly Task<byte[]> m_Task;
 		string m_Error;
-		AssetBundle m_Bundle;
+		readonly string m_Url;
 
 		public WWW(string url)
 		{
-			Object served = AssetBundle.Served(FileName(url));
-			if (served != null)
-			{
-				m_Bundle = new AssetBundle { mainAsset = served };
-				m_Task = Task.FromResult(served is TextAsset ? ((TextAsset)served).bytes : new byte[0]);
-			}
-			else if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+			m_Url = url;
+			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 			{
 				byte[] data = null;
 				try { data = File.ReadAllBytes(Uri.UnescapeDataString(url.Substring(7))); }
@@ -74,7 +70,10 @@ namespace UnityEngine
 			get { Texture2D t = new Texture2D(2, 2); t.LoadImage(Result()); return t; }
 		}
 		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(Result()); }
-		public AssetBundle assetBundle { get { Result(); return m_Bundle; } }
+		public AssetBundle assetBundle
+		{
+			get { Result(); Object served = AssetBundle.Served(FileName(m_Url)); return m_Error == null && served != null ? new AssetBundle { mainAsset = served } : null; }
+		}
 	}
 
 	public class UnityException : Exception { public UnityException(string message) : base(message) { } }
