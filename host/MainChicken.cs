@@ -3,6 +3,7 @@
 // detectors, its magnet trigger, its placeholder graphics with the bone its effects hang on, and the effects,
 // sounds and robot parts of its power-ups; the camera rig with its neutral position placeholder.
 // The chicken is one unit tall, its feet at its origin; the camera looks along +z from 15 units in front.
+using System.Collections.Generic;
 using UnityEngine;
 using K = MainKit;
 
@@ -18,6 +19,8 @@ public static class MainChicken
 		rig.tag = "MainCamera";
 		ChickenCamera chickenCamera = K.Add<ChickenCamera>(rig);
 		chickenCamera._camera = camera;
+		// 500 m of headstart in 8 s: less than the level's leftLimit between two pattern checks
+		chickenCamera.headstartMovementDuration = 8;
 		chickenCamera.neutralPositionPlaceholder = Build.Obj("NeutralPositionPlaceholder", rig, new Vector3(-5, -3, 15)).transform;
 		chickenCamera.endGameScreen_Ash_ChickenShout = K.Ash(rig);
 		cameraWithoutChicken = Build.Obj("CameraWithoutChicken", rig);
@@ -114,6 +117,7 @@ public static class MainChicken
 		armor.boneNameToAttach = BoneBody;
 		armor.localScale = Vector3.one;
 		armor.minimumHitPointsToDisplay = 1;
+		armor.bonesToNullify = new List<Transform>();
 		chicken.chickenatorGraphicalParts.Add(armor);
 
 		return chicken;

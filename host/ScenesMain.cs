@@ -55,7 +55,7 @@ public static partial class Scenes
 		LevelPatternManager levelPatterns = K.Add<LevelPatternManager>(levelObject);
 		levelPatterns.patternInstancesParent = Build.Obj("Patterns", levelObject).transform;
 		levelPatterns.initialPatternSpawn = Build.Obj("InitialPatternSpawn", levelObject, new Vector3(-20, 0, 0)).transform;
-		levelPatterns.leftLimit = 30;
+		levelPatterns.leftLimit = 40;
 		levelPatterns.rightLimit = 60;
 		MainLevels.Fill(levelPatterns, mainPatternLoop);
 

@@ -117,6 +117,12 @@ public class ChickenMotor : MonoBehaviour
 		touchingCeiling = false;
 	}
 
+	// a motor switched on again (ChickenController.Activate, after a death) starts with no contact
+	void OnEnable()
+	{
+		Init();
+	}
+
 	void Update()
 	{
 		if (updateMode == UpdateMode.USE_UPDATE)

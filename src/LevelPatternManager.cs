@@ -337,7 +337,7 @@ public class LevelPatternManager : MonoBehaviour
 				{
 						LevelPattern oldInstance			=		patternInstances[ 0 ];
 						patternInstances.RemoveAt( 0 );
-						if( currentLevelPatternIndex > 0 ) currentLevelPatternIndex--;
+						currentLevelPatternIndex--;
 						GameObjectPoolManager.manager.DestroyGameObject( oldInstance._gameObject );
 				}
 		}

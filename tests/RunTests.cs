@@ -1,13 +1,29 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using State = GameManager.GameState;
 
 // The run (issues 4 and 7), through the host's Main scene frame by frame with the stand-in's touches.
-public class RunTests
+public class RunTests : IDisposable
 {
 	static GameManager game { get { return GameManager.manager; } }
 	static ChickenMotor motor { get { return GameManager.manager.chickenMotor; } }
+
+	// a run test fails when the game logs an exception
+	readonly List<string> exceptions = new List<string>();
+
+	public RunTests()
+	{
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text + "\n" + stack); });
+	}
+
+	public void Dispose()
+	{
+		Application.RegisterLogCallback(null);
+		Assert.Empty(exceptions);
+	}
 
 	// ---------------------------------------------------------------- issue 4: the motor, the deaths
 
@@ -63,10 +79,13 @@ public class RunTests
 		Assert.DoesNotContain("CHICK_LAST_CHANCE", player.Show());
 	}
 
-	[Fact]
-	public void AChickTakesTheDeadChickensPlaceAndTheRunGoesOn()
+	// fallen into a gap, or crushed under the diplodocus's foot
+	[Theory]
+	[InlineData("GAP")]
+	[InlineData("DIPLO")]
+	public void AChickTakesTheDeadChickensPlaceAndTheRunGoesOn(string pattern)
 	{
-		Player player = RunWorld.Run("GAP");
+		Player player = RunWorld.Run(pattern);
 		PoussinsManager.manager.AddPoussin();
 		PoussinsManager.manager.AddPoussin();
 		RunWorld.UntilState(State.WAITING_FOR_NEUTRAL_PATTERN);
