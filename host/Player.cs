@@ -88,6 +88,13 @@ public class Player
 		return false;
 	}
 
+	// the player closes the application: the scripts get OnApplicationQuit
+	public void Quit()
+	{
+		Application.Quit();
+		Engine.Step();
+	}
+
 	public void Key(string name)
 	{
 		Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));

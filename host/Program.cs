@@ -17,9 +17,7 @@ public static class Program
 		{
 			if (line.Trim() == "quit")
 			{
-				// the player closes the application: the scripts get OnApplicationQuit
-				Application.Quit();
-				Engine.Step();
+				player.Quit();
 				break;
 			}
 			try { player.Command(line); }

@@ -226,12 +226,13 @@ public class MissionsManager : MonoBehaviour
 		}
 	}
 
-	// Records the achieved set and gives its reward: the big one every nMissionsSetBigReward sets,
-	// the medium one every nMissionsSetMediumReward sets, the small one otherwise.
+	// Records the achieved set, gives a medal and the set's reward: the big one every nMissionsSetBigReward
+	// sets, the medium one every nMissionsSetMediumReward sets, the small one otherwise.
 	public void UpdateDBAchievedMissions()
 	{
 		UpdateDBCurrMissions();
 		SQLiteDBManager.manager.QUERY(queryInsertMissionSet, true, missionSetNumber);
+		MedalsManager.manager.GiveMedal();
 
 		int nSetsAchieved = missionSetNumber + 1;
 		if (nSetsAchieved % nMissionsSetBigReward == 0)

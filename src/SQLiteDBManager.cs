@@ -1,7 +1,8 @@
 /*
  * The game's SQLite database (statistics, missions). The saved file lives in
  * Application.persistentDataPath; the game works on a copy of it beside it, which
- * SaveDatabaseToFile writes back over the saved file (at the end of each game).
+ * SaveDatabaseToFile writes back over the saved file (at the end of each game, and when the
+ * application is paused or quits).
  * QUERY prepares a statement and binds its arguments in order by type; with stepAndRelease it also
  * runs it and releases it at once, otherwise the caller steps, reads and releases it.
  * The tables are created by their users (StatisticsManager, MissionsManager).
@@ -61,6 +62,18 @@ public class SQLiteDBManager : MonoBehaviour
 		db = new SQLiteDB();
 		db.Open(workingDatabasePath);
 		isReady = true;
+	}
+
+	// a mobile app's data must survive its suspension or its end
+	void OnApplicationPause(bool pause)
+	{
+		if (pause)
+			SaveDatabaseToFile();
+	}
+
+	void OnApplicationQuit()
+	{
+		SaveDatabaseToFile();
 	}
 
 	void OnDestroy()

@@ -77,10 +77,10 @@ public class InfrastructureTests
 		Assert.Equal(300f, credits.highscoreDistance);
 	}
 
-	// The game works on a copy of its database: what the end of a game saved is read back at the next start,
-	// what came after it is not.
+	// The game works on a copy of its database, saved at the end of a game and when the app quits: what came after
+	// the end of a game is read back after a quit and a restart.
 	[Fact]
-	public void AStatisticSavedAtTheEndOfAGameIsReadBackAfterARestart()
+	public void WhatCameAfterTheEndOfAGameIsReadBackAfterAQuitAndARestart()
 	{
 		string dir = World.Fresh();
 		Player player = World.Home(dir);
@@ -89,10 +89,10 @@ public class InfrastructureTests
 		SQLiteDBManager.manager.SaveDatabaseToFile();
 		StatisticsManager.manager.DistanceHasBeenRun(8f);
 		player.Frames(3);
-		Assert.Equal(50f, StatisticsManager.manager.GetStatistics("STAT_DIST_RUN_GLOBAL"));
+		player.Quit();
 
 		Player.Boot(dir);
 		World.Until(() => StatisticsManager.manager.isReady);
-		Assert.Equal(42f, StatisticsManager.manager.GetStatistics("STAT_DIST_RUN_GLOBAL"));
+		Assert.Equal(50f, StatisticsManager.manager.GetStatistics("STAT_DIST_RUN_GLOBAL"));
 	}
 }

@@ -352,6 +352,29 @@ public class RunTests : IDisposable
 		Assert.Equal(dna, PlayerPrefs.GetInt("DNA_STRAND"));
 	}
 
+	// The last mission of the set achieved in the run: after the game, the missions popup, the rewards, then the
+	// medals screen with one medal more.
+	[Fact]
+	public void AGameThatAchievesTheLastMissionOfItsSetEndsOnTheMedalsScreenWithOneMedalMore()
+	{
+		Player player = RunWorld.Run("COINS", "KILL");
+		int medals = MedalsManager.manager.nMedals;
+		MissionsManager.manager.SkipCurrentMission(0);
+		MissionsManager.manager.SkipCurrentMission(2);
+		StatisticsManager.manager.CoinsHaveBeenCollected(95);
+		RunWorld.UntilState(State.END_GAME, 20);
+		World.Until(() => MissionsPopup.manager, 5);
+		player.Click("okButton");
+		World.Until(() => RewardScreen.manager, 5);
+		player.Click("okButton");
+		player.Frames(1);
+		player.Click("okButton");
+		World.Until(() => MedalsScreen.manager, 5);
+		player.Frames(1);
+		Assert.Equal(medals + 1, MedalsManager.manager.nMedals);
+		Assert.Contains("text   medalsText: " + (medals + 1) + " / 16", player.Show());
+	}
+
 	// Replay from the end screen starts a new run in the same scene.
 	[Fact]
 	public void ReplayFromTheEndScreenStartsANewRun()
