@@ -1,4 +1,5 @@
-// The typed commands of the start program, as a player uses them: frames, seconds, tap, hold, swipe, click, key, show.
+// The typed commands of the start program, as a player uses them: frames, seconds, tap, hold, swipe, click, key, show,
+// suspend, resume.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -34,6 +35,15 @@ public class Player
 		Touch(center, TouchPhase.Began);
 		Touch(center, TouchPhase.Ended);
 		Input.ClearTouches();
+	}
+
+	// a right click at the screen's centre (a desktop's mouse, not a touch)
+	public void TapRight()
+	{
+		Input.PressMouseButton(center, 1);
+		Engine.Step();
+		Input.ClearTouches();
+		Engine.Step();
 	}
 
 	public void Hold(float s)
@@ -88,12 +98,20 @@ public class Player
 		return false;
 	}
 
-	// the player closes the application: the scripts get OnApplicationQuit
+	// the player closes the application (unless the game did): the scripts get OnApplicationQuit, then the loaded
+	// objects are destroyed
 	public void Quit()
 	{
-		Application.Quit();
-		Engine.Step();
+		if (!Engine.quitRequested)
+		{
+			Application.Quit();
+			Engine.Step();
+		}
+		Engine.DestroyAll();
 	}
+
+	// the user leaves the application (suspended, the phone runs no frame of it) or comes back to it
+	public void Suspend(bool suspended) { Engine.ApplicationPause(suspended); }
 
 	public void Key(string name)
 	{
@@ -130,13 +148,15 @@ public class Player
 		{
 			case "frames": Frames(int.Parse(arg)); break;
 			case "seconds": Seconds(float.Parse(arg, CultureInfo.InvariantCulture)); break;
-			case "tap": Tap(); break;
+			case "tap": if (arg == "right") TapRight(); else Tap(); break;
 			case "hold": Hold(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 			case "swipe": Swipe(arg == "up"); break;
 			case "click": Click(arg); break;
 			case "key": Key(arg); break;
 			case "show": Console.Write(Show()); break;
-			default: Console.WriteLine("! commands: frames N, seconds S, tap, hold S, swipe up|down, click NAME, key NAME, show, quit"); break;
+			case "suspend": Suspend(true); break;
+			case "resume": Suspend(false); break;
+			default: Console.WriteLine("! commands: frames N, seconds S, tap [right], hold S, swipe up|down, click NAME, key NAME, show, suspend, resume, quit"); break;
 		}
 	}
 }

@@ -12,17 +12,17 @@ public static class Program
 		if (string.IsNullOrEmpty(dataPath))
 			dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ChickenRun");
 		Player player = Player.Boot(dataPath, args.Length > 0 ? args[0] : null);
-		string line;
+		string line = null;
 		while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
 		{
 			if (line.Trim() == "quit")
-			{
-				player.Quit();
 				break;
-			}
 			try { player.Command(line); }
 			catch (Exception e) { Console.WriteLine("! " + e.Message); }
 		}
+		// typed quit, or the game quit by itself
+		if (line != null || Engine.quitRequested)
+			player.Quit();
 		Scenes.StopServices();
 		return 0;
 	}

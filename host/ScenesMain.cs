@@ -122,7 +122,7 @@ public static partial class Scenes
 		stepScale.originalAnimClip = MainPrefabs.diploLoopClip;
 		game.diplodocusStepLoopScale = stepScale;
 		game.spawnForChicken = spawn;
-		game.pouletGameObject = chicken.gameObject; // not read by the game; the tests reach the chicken through it
+		game.pouletGameObject = chicken.gameObject;
 		game.pouletTransform = chicken.transform;
 		game.chickenController = chicken;
 		game.chickenCamera = chickenCamera;

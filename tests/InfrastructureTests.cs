@@ -39,7 +39,7 @@ public class InfrastructureTests
 		AppSettings settings = World.Add<AppSettings>();
 		settings.hmacMd5Key = "c";
 		// md5("ab_c")
-		Assert.Equal(System.Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes("ab_c"))).ToLowerInvariant(), settings.getMd5Hash("ab"));
+		Assert.Equal("b729e657a1c56541d587f2fb7bc81b51", settings.getMd5Hash("ab"));
 		Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Md5Of("abc"));
 	}
 

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using State = GameManager.GameState;
 
-// The run (issues 4 and 7), through the host's Main scene frame by frame with the stand-in's touches.
+// The run, through the host's Main scene frame by frame with the stand-in's touches.
 public class RunTests : IDisposable
 {
 	static GameManager game { get { return GameManager.manager; } }
@@ -25,7 +25,7 @@ public class RunTests : IDisposable
 		Assert.Empty(exceptions);
 	}
 
-	// ---------------------------------------------------------------- issue 4: the motor, the deaths
+	// ---------------------------------------------------------------- the motor, the deaths
 
 	[Fact]
 	public void AJumpRisesToItsBaseHeightAndLandsBackOnTheGround()
@@ -97,7 +97,7 @@ public class RunTests : IDisposable
 		Assert.True(motor.IsGrounded());
 	}
 
-	// ---------------------------------------------------------------- issue 7: the run, job by job
+	// ---------------------------------------------------------------- the run, job by job
 
 	// 1. The chicken runs, the camera follows, patterns come ahead and the passed ones go back to the pool.
 	[Fact]
@@ -280,6 +280,22 @@ public class RunTests : IDisposable
 		Assert.Contains("text   CountdownLabel: Go !", player.Show());
 		player.Seconds(1);
 		Assert.True(RunWorld.chicken.x > x + 3);
+	}
+
+	// The user leaves the app during a run and comes back: the run stands paused on the pause screen.
+	[Fact]
+	public void LeavingTheAppDuringARunPausesIt()
+	{
+		Player player = RunWorld.Run("NEUTRAL");
+		player.Seconds(1);
+		player.Command("suspend");
+		player.Command("resume");
+		player.Frames(1);
+		Assert.Equal(State.PAUSE, game.gameState);
+		float x = RunWorld.chicken.x;
+		player.Seconds(1);
+		Assert.Equal(x, RunWorld.chicken.x);
+		Assert.Contains("button Resume", player.Show());
 	}
 
 	// Restart from the pause screen starts a new run; quit keeps the run's coins and goes back to the menu.

@@ -1,8 +1,9 @@
 // Stand-in for the Prime31 Facebook plugin for Android (FacebookAndroid, FacebookManager, Facebook, HTTPVerb,
 // FacebookSessionDefaultAudience, Utils): a plain local sign-in. Login and permission requests succeed locally
 // for a local user (id "me"); posted scores, the session and posted photos are kept in a small text file in
-// Application.persistentDataPath, so they survive restarts. Friends' scores come from the same kept list
-// (the host or a test adds friends with Facebook.AddFriendScore). Answers arrive on the next frame.
+// Application.persistentDataPath, so they survive restarts. Friends' scores come from the same kept list: a test
+// adds them with Facebook.AddFriendScore, a user writes their lines into the file (see the README). Answers arrive on
+// the next frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;

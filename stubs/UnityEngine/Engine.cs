@@ -42,6 +42,13 @@ namespace UnityEngine
 			if (index < 0 || index >= s_SceneBuilds.Count) throw new ArgumentException("No scene " + (name ?? "0"));
 			BuildScene(index);
 		}
+		// the phone suspends the application or brings it back: every live script gets OnApplicationPause
+		public static void ApplicationPause(bool paused) { SendToAll("OnApplicationPause", paused); }
+		// the application has quit: the loaded objects are destroyed (OnDisable, OnDestroy)
+		public static void DestroyAll()
+		{
+			foreach (GameObject go in s_Objects.ToArray()) if (go.isLive && go.m_Transform.m_Parent == null) DestroyNow(go);
+		}
 		public static void Run(int frames) { for (int i = 0; i < frames && !quitRequested; i++) Step(); }
 		public static void SetDataPath(string persistentDataPath, string temporaryCachePath)
 		{
