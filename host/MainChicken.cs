@@ -1,7 +1,8 @@
 // The chicken of the run and its camera rig, as the "Main" scene holds them: the chicken (CharacterController,
 // ChickenMotor, ChickenController, ChickenAnimationManager) with its trigger collider, its mud and stand-up
-// detectors, its magnet trigger, its placeholder graphics with the bone its effects hang on, and the effects,
-// sounds and robot parts of its power-ups; the camera rig with its neutral position placeholder.
+// detectors, its magnet trigger, its placeholder graphics with the bone its effects hang on and the feet that smoke
+// on landing, and the effects, sounds and robot parts of its power-ups; the camera rig with its neutral position
+// placeholder.
 // The chicken is one unit tall, its feet at its origin; the camera looks along +z from 15 units in front.
 using System.Collections.Generic;
 using UnityEngine;
@@ -55,6 +56,12 @@ public static class MainChicken
 		chicken.pouletDebugGFX = debugGfx;
 		Build.Obj(BoneBody, debugGfx, new Vector3(0, 0.5f, 0));
 		chicken.objectToDesactivateWhenDisablingChicken = new GameObject[] { gfxParent };
+		// the feet: a puff of smoke where they land on the ground
+		GameObject feet = Build.Obj("Feet", gfxParent);
+		K.Box(feet, Vector3.zero, new Vector3(0.4f, 0.2f, 0.4f), true);
+		FootSmokeEffect footSmoke = K.Add<FootSmokeEffect>(feet);
+		footSmoke.layerToDetect = 1 << K.LayerGround;
+		footSmoke.prefab = Build.Cached("FOOT_SMOKE", FootSmoke);
 
 		ChickenAnimationManager animations = K.Add<ChickenAnimationManager>(poulet);
 		Animations(animations, debugGfx, poulet);
@@ -130,6 +137,14 @@ public static class MainChicken
 		LayerMaskCollidingDetector detector = K.Add<LayerMaskCollidingDetector>(go);
 		detector.layerMask = 1 << layer;
 		return detector;
+	}
+
+	// a puff that plays once as it appears
+	static GameObject FootSmoke()
+	{
+		GameObject p = Build.Prefab("FootSmoke");
+		K.Particles(p).playOnAwake = true;
+		return p;
 	}
 
 	static GraphicalOnlyGameObject Effect(string name, GameObject parent)

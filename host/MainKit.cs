@@ -8,8 +8,8 @@ using UnityEngine;
 
 public static class MainKit
 {
-	// Layer numbers of the run: the detectors' masks and LayerLibraryForMainGame's sets.
-	public const int LayerObstacle = 21, LayerMud = 22, LayerPoussins = 23, LayerDestructible = 24;
+	// Layer numbers of the run: the detectors' masks, LayerLibraryForMainGame's sets and the ground the feet smoke on.
+	public const int LayerObstacle = 21, LayerMud = 22, LayerPoussins = 23, LayerDestructible = 24, LayerGround = 25;
 
 	public static T Add<T>(GameObject go) where T : Component
 	{

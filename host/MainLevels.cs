@@ -161,6 +161,27 @@ public static class MainLevels
 		return El("COIN_GROUP", x, y, p.ToArray());
 	}
 
+	// A stone, upright (two times in three) or tilted.
+	static LPM.LevelPatternConfigElement[] RandomStone(float x)
+	{
+		List<object> p = new List<object> { "numberOfElements", 2 };
+		float[] weights = { 2f, 1f }, tilts = { 0f, 20f };
+		for (int i = 0; i < 2; i++)
+			p.AddRange(new object[] { "spawnWeight_" + i, weights[i], "poolabledObjectID_" + i, "KILL_STONE",
+				"localPositionX_" + i, 0f, "localPositionY_" + i, 0f, "localPositionZ_" + i, 0f,
+				"localEulerAnglesX_" + i, 0f, "localEulerAnglesY_" + i, 0f, "localEulerAnglesZ_" + i, tilts[i] });
+		return El("RANDOM_SPAWN_GROUP", x, 0, p.ToArray());
+	}
+
+	// Pieces of scenery behind the chicken's lane, every step units from x.
+	static LPM.LevelPatternConfigElement[] Decorations(float x, int count, float step)
+	{
+		List<object> p = new List<object> { "numberOfElements", count };
+		for (int i = 0; i < count; i++)
+			p.AddRange(new object[] { "poolabledObjectID_" + i, "DECORATION", "localPositionX_" + i, i * step, "localPositionY_" + i, 0f, "localPositionZ_" + i, 2.5f });
+		return El("ELEMENTS_GROUP", x, 0, p.ToArray());
+	}
+
 	static LPM.LevelPatternConfigElement[] CollapsingChain(float x, int pieces)
 	{
 		List<object> p = new List<object> { "collapseDelay", 0.5f, "collapseSpeed", 1f, "numberOfElements", pieces,
@@ -213,7 +234,7 @@ public static class MainLevels
 			Pattern("START_WITH_BONUSES", 60, Ground(0, 60), El("INITIAL_PORTAL", 20)),
 			// plain ground: every other pattern, where a chick takes the chicken's place
 			Pattern("NEUTRAL", 20, Ground(0, 20)),
-			Pattern("TRANSITION", 30, Ground(0, 30)),
+			Pattern("TRANSITION", 30, Ground(0, 30), Decorations(5, 3, 10)),
 
 			Pattern("TUTO_JUMP", 30, Ground(0, 14), Ground(17, 30), Tutorial(TutorialManager.TutorialID.JUMP, 6, 19)),
 			Pattern("TUTO_CROUCH", 30, Ground(0, 30), El("CROUCH_BAR", 14), Tutorial(TutorialManager.TutorialID.CROUCH, 6, 20)),
@@ -224,7 +245,7 @@ public static class MainLevels
 			Pattern("HEN", 30, Ground(0, 30), El("HEN", 15)),
 			Pattern("GAP", 30, Ground(0, 12), Ground(16, 30)),
 			Pattern("CROUCH", 30, Ground(0, 30), El("CROUCH_BAR", 14)),
-			Pattern("KILL", 30, Ground(0, 30), El("KILL_STONE", 15)),
+			Pattern("KILL", 30, Ground(0, 30), RandomStone(15)),
 			Pattern("MUD", 40, Ground(0, 40), Scaled("MUD", 5, 30)),
 			Pattern("EPINEUX", 30, Ground(0, 30), El("EPINEUX", 15)),
 			Pattern("COLLAPSE", 32, Ground(0, 8), CollapsingChain(8, 4), Ground(24, 32)),
@@ -237,7 +258,7 @@ public static class MainLevels
 			Pattern("PTERO_ANNONCE", 30, Ground(0, 30), El("PTERO_ANNONCE", 5)),
 			Pattern("PTERO_HORIZONTAL", 40, Ground(0, 40), El("PTERO_HORIZONTAL", 5)),
 			Pattern("PTERO_SUIVEUR", 60, Ground(0, 60), PteroSuiveur(5, 25, 45)),
-			Pattern("TREX", 90, Ground(0, 90), El("TREX_ANNONCE", 2), TRex(10, 70)),
+			Pattern("TREX", 90, Ground(0, 90), El("TREX_ANNONCE", 2), TRex(10, 70), El("CAMERA_SHAKE", 10)),
 
 			Pattern("POWERUP_MAGNET", 40, Ground(0, 40), El("POWERUP_MAGNET", 10), CoinGroup(25, 3, 5, 1.5f)),
 			Pattern("POWERUP_GLIDER", 40, Ground(0, 40), El("POWERUP_GLIDER", 10)),

@@ -1,5 +1,6 @@
 // The run's prefabs, as GameObjectPoolManager.templates holds them: every pattern element the level data names
-// (ground, coins, hens, rifts, spiky plants, collapsing ground, dinosaurs, portals, tutorial parts), the effects
+// (ground and its decorations, coins, hens, stones, rifts, spiky plants, collapsing ground, dinosaurs, portals,
+// tutorial parts, a camera shake, groups of elements), the effects
 // that code spawns by pool id, the in-run bonus button and the friends' score marker. Each is a template asset
 // built once (prefabs survive scene loads) with the children, colliders and inspector values its component reads.
 // The run goes along +x, the ground's top is y = 0, the chicken (one unit tall) runs at z = 0.
@@ -20,10 +21,14 @@ public static class MainPrefabs
 		Add("LEVEL_PATTERN_TEMPLATE", LevelPatternTemplate(), 6);
 		Add("COLLIDER_DELEGATE", ColliderDelegate());
 		Add("GROUND", Ground(), 12);
+		Add("DECORATION", Decoration(), 6);
+		Add("ELEMENTS_GROUP", Only<NonConfigurablePatternElementsGroup>("ElementsGroup"));
+		Add("RANDOM_SPAWN_GROUP", Only<NonConfigurablePatternElementsWithRandomSpawnGroup>("RandomSpawnGroup"));
+		Add("CAMERA_SHAKE", CameraShake());
 		Add("CROUCH_BAR", CrouchBar());
 		Add("MUD", Mud());
 		Add("COIN", Coin(), 10);
-		Add("COIN_GROUP", CoinGroup());
+		Add("COIN_GROUP", Only<CollectibleGroup>("CoinGroup"));
 		Add("HEN", Hen());
 		Add("KILL_STONE", KillStone());
 		Add("FAILLE_FIXE", FailleFixe());
@@ -45,7 +50,7 @@ public static class MainPrefabs
 		Add("POWERUP_ROBOT", PowerUp("PowerUpRobot", PowerUpWithPortal.PowerUpType.CHICKENATOR));
 		Add("HEADSTART_ENTER_PORTAL", HeadstartEnterPortal());
 		Add("HEADSTART_EXIT_PORTAL", HeadstartExitPortal());
-		Add("INITIAL_PORTAL", InitialPortal());
+		Add("INITIAL_PORTAL", Only<InitialPortal>("InitialPortal"));
 		Add("TUTORIAL_PART", TutorialPart());
 		Add("COLLECT_PARTICLES", Effect<AutodestructibleParticleSystemWithSoundForCollectible>("CollectParticles"));
 		Add("CARCASSE_PARTICLES", Effect<AutodestructibleParticleSystemWithSoundForCarcasse>("CarcasseParticles"));
@@ -87,13 +92,41 @@ public static class MainPrefabs
 		return p;
 	}
 
-	// 10 units of ground from its origin along x (patterns scale x for other lengths), top at y = 0.
+	// 10 units of ground from its origin along x (patterns scale x for other lengths), top at y = 0, on the ground's
+	// layer; now and then a decoration stands in its slot, behind the chicken's lane.
 	static GameObject Ground()
 	{
 		GameObject p = Build.Prefab("Ground");
-		GroundForEnvironment ground = K.Add<GroundForEnvironment>(p);
+		p.layer = K.LayerGround;
+		DecoratedGround ground = K.Add<DecoratedGround>(p);
 		K.Box(p, V(5, -0.5f), V(10, 1, 4));
 		ground._renderers = new Renderer[] { Build.Art(p) };
+		DecoratedGround.DecoratedSlotConfiguration slot = new DecoratedGround.DecoratedSlotConfiguration();
+		slot.transformToSpawn = Build.Obj("DecorationSlot", p, V(5, 0, 2.5f)).transform;
+		DecoratedGround.DecoratedSlotConfiguration.DecorationElementConfiguration decoration = new DecoratedGround.DecoratedSlotConfiguration.DecorationElementConfiguration();
+		decoration.name = "DECORATION";
+		decoration.localScale = Vector3.one;
+		slot.decorationElements = new List<DecoratedGround.DecoratedSlotConfiguration.DecorationElementConfiguration> { decoration };
+		slot.decorationInstances = new List<GameObject>();
+		slot.spawnChance = 0.3f;
+		ground.decoratedSlots.Add(slot);
+		return p;
+	}
+
+	// A piece of scenery that takes the environment's decoration material.
+	static GameObject Decoration()
+	{
+		GameObject p = Build.Prefab("Decoration");
+		K.Add<DecorationForEnvironment>(p)._renderers = new Renderer[] { Build.Art(p) };
+		return p;
+	}
+
+	// A prefab with just one component, which the pattern parameters set up (such as a group of elements placed
+	// together: all of them, or one picked by weight).
+	static GameObject Only<T>(string name) where T : Component
+	{
+		GameObject p = Build.Prefab(name);
+		K.Add<T>(p);
 		return p;
 	}
 
@@ -127,13 +160,11 @@ public static class MainPrefabs
 		coin.rotationCurve = K.Curve(0, 0, 0.7f, 180);
 		coin.transformToAnimate = Build.Obj("Visual", p).transform;
 		coin.nameOfParticleEffectInGameObjectPoolManager = "COLLECT_PARTICLES";
-		return p;
-	}
-
-	static GameObject CoinGroup()
-	{
-		GameObject p = Build.Prefab("CoinGroup");
-		K.Add<CollectibleGroup>(p);
+		// it jumps as the chicken takes it
+		AnimateOnChickenEnter jump = K.Add<AnimateOnChickenEnter>(p);
+		jump.animationToPlay = K.Anim(coin.transformToAnimate.gameObject);
+		jump.animationClipToPlay = K.Clip("coin_jump", 0.5f);
+		jump.animationSpeedRelativeToNormalChickenSpeed = 1f / 6f;
 		return p;
 	}
 
@@ -147,16 +178,39 @@ public static class MainPrefabs
 		hen.reproductionTrigger = K.Trigger(p, "ReproductionTrigger", V(0, 0.5f), V(1, 1, 2));
 		hen.checkForMaxPoussinsTrigger = K.Trigger(p, "CheckForMaxPoussinsTrigger", V(-4, 0.5f), V(1, 2, 2));
 		hen.poufReproductionParticles = K.Particles("PoufParticles", p);
+		// she looks at the chicken that comes through her, over her idle loop
+		K.Box(p, V(0, 0.5f), V(1, 1, 2), true);
+		AnimateMixingOnChickenEnter look = K.Add<AnimateMixingOnChickenEnter>(p);
+		look.animationToPlay = K.Anim(hen.pouletForReproductionGameObject, K.Clip("hen_idle", 1, WrapMode.Loop));
+		look.animationToPlay.playAutomatically = true;
+		look.animationClipToMix = K.Clip("hen_look", 1);
+		look.transformsForMixing.Add(Build.Obj("Head", hen.pouletForReproductionGameObject, V(0, 0.4f)).transform);
+		look.newClipName = "hen_look_mixed";
+		look.animationSpeedRelativeToNormalChickenSpeed = 1f / 6f;
 		return p;
 	}
 
 	// ---------------------------------------------------------------- hazards
 
+	// A stone that may stand tilted (the pattern's rotation); its kill zone stays upright.
 	static GameObject KillStone()
 	{
 		GameObject p = Build.Prefab("KillStone");
-		K.Box(p, V(0, 0.5f), V(1, 1, 1), true);
-		K.Add<KillOnTouch>(p).shouldKillPoussins = true;
+		PoolableObjectWithCollidersWithWorldFixedRotation stone = K.Add<PoolableObjectWithCollidersWithWorldFixedRotation>(p);
+		Build.ArtObj("Stone", p, V(0, 0.5f));
+		GameObject killZone = Build.Obj("KillZone", p);
+		K.Box(killZone, V(0, 0.5f), V(1, 1, 1), true);
+		K.Add<KillOnTouch>(killZone).shouldKillPoussins = true;
+		stone.collidersToRotate.Add(killZone.transform);
+		return p;
+	}
+
+	// The ground shakes under the chicken that enters it.
+	static GameObject CameraShake()
+	{
+		GameObject p = Build.Prefab("CameraShake");
+		K.Box(p, V(0, 1), V(1, 4, 4), true);
+		K.Add<ShakeCameraOnChickenEnter>(p);
 		return p;
 	}
 
@@ -472,13 +526,6 @@ public static class MainPrefabs
 		portal.hidingChickenGraphicalOnlyObject = K.Add<GraphicalOnlyGameObject>(hiding);
 		portal.noJumpTrigger = K.Trigger(p, "NoJumpTrigger", V(1, 0), V(3, 4, 4));
 		portal.exitPortalTrigger = K.Trigger(p, "ExitPortalTrigger", V(0, 0), V(1, 4, 4));
-		return p;
-	}
-
-	static GameObject InitialPortal()
-	{
-		GameObject p = Build.Prefab("InitialPortal");
-		K.Add<InitialPortal>(p);
 		return p;
 	}
 

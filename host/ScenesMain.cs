@@ -1,8 +1,8 @@
 // The "Main" scene: the run. Its objects with the project's components and their inspector values: the
 // managers (GameManager and the run's singletons, the pool with its templates, the level patterns with their
-// configurations, environments, background, middle ground, music, chicks, tutorial), the chicken and its camera,
-// the GUI camera with the HUD, the bonus buttons and the friends' scores. The run's prefabs are in MainPrefabs,
-// the level data in MainLevels, the chicken in MainChicken, the screens in MainHud.
+// configurations, environments, background, middle ground, music, chicks, tutorial, garbage collection), the chicken
+// and its camera, the GUI camera with the HUD, the bonus buttons and the friends' scores. The run's prefabs are in
+// MainPrefabs, the level data in MainLevels, the chicken in MainChicken, the screens in MainHud.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -37,6 +37,7 @@ public static partial class Scenes
 		K.Add<ChickenParameters>(managers);
 		K.Add<ChickenParametersVariables>(managers);
 		K.Add<InputManager>(managers);
+		K.Add<GarbageCollectManager>(managers);
 		LayerLibraryForMainGame layers = K.Add<LayerLibraryForMainGame>(managers);
 		layers.poussinsLayer.layers = 1 << K.LayerPoussins;
 		layers.destructibleLayer.layers = 1 << K.LayerDestructible;

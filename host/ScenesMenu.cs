@@ -1,7 +1,7 @@
 // The splash scenes, the home menu and the loading scene, built in code with the project's components and the
 // inspector values they need. "Garlezo" asks the partner portal for activation (GarlezoManager then loads the next
 // scene); "Intersticiel" shows the interstitial ad (AdManager moves on after its display time or its time-out);
-// "Menu" is the home menu; "LoadingScene" is shown while AsyncSceneLoader loads the target scene.
+// "Menu" is the home menu; "LoadingScene" shows its picture while AsyncSceneLoader loads the target scene.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -78,6 +78,11 @@ public static partial class Scenes
 	{
 		PersistentManagers();
 		MenuSceneCamera("LoadingCamera");
+		GUIDisplayPictureOnScreen picture = Build.Obj<GUIDisplayPictureOnScreen>("LoadingPicture");
+		picture.textureIphone = Build.Picture();
+		picture.textureIphone5 = Build.Picture();
+		picture.textureIpad = Build.Picture();
+		picture.textureAndroid = Build.Picture();
 	}
 
 	// ---------------------------------------------------------------- home menu

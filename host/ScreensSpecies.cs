@@ -1,5 +1,6 @@
 // The species tree screen (MENU_SPECIES_TREE) and what it instantiates: the node buttons, the links, the description
-// block, the saved custom chickens, the "new" label, and the egg-crack cinematic of a species unlock. The camera
+// block, the saved custom chickens, the "new" label, and the egg-crack cinematic of a species unlock (the chick
+// floating in the egg). The camera
 // "CameraSpeciesTree" that the tree and its node buttons look up is an object of the Menu scene.
 using UnityEngine;
 
@@ -107,6 +108,11 @@ public static class SpeciesScreens
 		eggManager.taptapGO = Build.Obj("taptap", egg);
 		eggManager.taptapGO.SetActive(false);
 		cinematics.eggManager = eggManager;
+		// the chick inside, floating gently
+		Foetus foetus = Build.ArtObj("foetus", egg).AddComponent<Foetus>();
+		foetus.amplitude = new Vector3(0.05f, 0.1f, 0f);
+		foetus.speed = new Vector3(1.5f, 2f, 0f);
+		foetus.phase = new Vector3(0f, 1f, 0f);
 
 		Mesh piece = new Mesh();
 		piece.vertices = new Vector3[] { new Vector3(-1f, -1f, 0f), new Vector3(1f, -1f, 0f), new Vector3(1f, 1f, 0f), new Vector3(-1f, 1f, 0f) };

@@ -103,7 +103,7 @@ public class RunTests : IDisposable
 	[Fact]
 	public void ARunMovesOnWithTheCameraNewPatternsAheadAndTheDistanceOnTheHud()
 	{
-		Player player = RunWorld.Run();
+		Player player = RunWorld.Run("NEUTRAL", "COINS");
 		LevelPatternManager levels = LevelPatternManager.manager;
 		GameObject first = levels.patternInstances[0]._gameObject;
 		float offset = game.chickenCamera._transform.position.x - RunWorld.chicken.x;
