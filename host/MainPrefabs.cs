@@ -1,8 +1,8 @@
 // The run's prefabs, as GameObjectPoolManager.templates holds them: every pattern element the level data names
 // (ground and its decorations, coins, hens, stones, rifts, spiky plants, collapsing ground, dinosaurs, portals,
-// tutorial parts, a camera shake, groups of elements), the effects
-// that code spawns by pool id, the in-run bonus button and the friends' score marker. Each is a template asset
-// built once (prefabs survive scene loads) with the children, colliders and inspector values its component reads.
+// tutorial parts, a camera shake, groups of elements), the effects that code spawns by pool id, the in-run bonus
+// button and the friends' score marker. Each is a template asset built once (prefabs survive scene loads) with the
+// children, colliders and inspector values its component reads.
 // The run goes along +x, the ground's top is y = 0, the chicken (one unit tall) runs at z = 0.
 using System.Collections.Generic;
 using UnityEngine;
@@ -107,7 +107,6 @@ public static class MainPrefabs
 		decoration.name = "DECORATION";
 		decoration.localScale = Vector3.one;
 		slot.decorationElements = new List<DecoratedGround.DecoratedSlotConfiguration.DecorationElementConfiguration> { decoration };
-		slot.decorationInstances = new List<GameObject>();
 		slot.spawnChance = 0.3f;
 		ground.decoratedSlots.Add(slot);
 		return p;

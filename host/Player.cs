@@ -110,9 +110,6 @@ public class Player
 		Engine.DestroyAll();
 	}
 
-	// the user leaves the application (suspended, the phone runs no frame of it) or comes back to it
-	public void Suspend(bool suspended) { Engine.ApplicationPause(suspended); }
-
 	public void Key(string name)
 	{
 		Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
@@ -154,8 +151,9 @@ public class Player
 			case "click": Click(arg); break;
 			case "key": Key(arg); break;
 			case "show": Console.Write(Show()); break;
-			case "suspend": Suspend(true); break;
-			case "resume": Suspend(false); break;
+			// the user leaves the application (the phone runs no frame of it) or comes back to it
+			case "suspend": Engine.ApplicationPause(true); break;
+			case "resume": Engine.ApplicationPause(false); break;
 			default: Console.WriteLine("! commands: frames N, seconds S, tap [right], hold S, swipe up|down, click NAME, key NAME, show, suspend, resume, quit"); break;
 		}
 	}

@@ -1,7 +1,7 @@
 // The species tree screen (MENU_SPECIES_TREE) and what it instantiates: the node buttons, the links, the description
 // block, the saved custom chickens, the "new" label, and the egg-crack cinematic of a species unlock (the chick
-// floating in the egg). The camera
-// "CameraSpeciesTree" that the tree and its node buttons look up is an object of the Menu scene.
+// floating in the egg). The camera "CameraSpeciesTree" that the tree and its node buttons look up is an object of
+// the Menu scene.
 using UnityEngine;
 
 public static class SpeciesScreens
