@@ -147,7 +147,7 @@ public static class MainChicken
 		return p;
 	}
 
-	static GraphicalOnlyGameObject Effect(string name, GameObject parent)
+	public static GraphicalOnlyGameObject Effect(string name, GameObject parent)
 	{
 		GameObject go = Build.ArtObj(name, parent);
 		go.renderer.enabled = false;

@@ -134,6 +134,9 @@ public static partial class Scenes
 		GameObject detector = Build.Obj("SlowerDownDetector", poulet);
 		detector.AddComponent<BoxCollider>().isTrigger = true;
 		chicken.slowerDownDetector = detector.AddComponent<LayerMaskCollidingDetector>();
+		chicken.magneticChicken_visualEffect = MainChicken.Effect("MagnetEffect", poulet);
+		chicken.moonGravity_visualEffect = MainChicken.Effect("GliderEffect", poulet);
+		chicken.chickenatorGraphicalParts = new List<ChickenController.ChickenatorGraphicalPart>();
 
 		GameManager game = Build.Obj<GameManager>("GameManager");
 		game.enabled = false;
