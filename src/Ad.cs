@@ -384,13 +384,12 @@ public abstract class Ad : MonoBehaviour {
 			yield return wwwMain;
 			
 			//Bon il faut parser l'xml qui arrive
-			if( string.IsNullOrEmpty( wwwMain.error ) && wwwMain.text.Contains( "<Ad>" ) )
+			if( string.IsNullOrEmpty( wwwMain.error ) && wwwMain.text.Contains( "<Ad>" ) && nextAdInfo.InitDicoAdWithXML( wwwMain.text ) )
 			{
 				Debug.Log( "Ad request NO ERROR: " + wwwMain.text );
 				DEBUG( "Ad request NO ERROR: " + wwwMain.text );
 				
 				//si on arrive ici on a un message XML bien formé or mieux vaut pas trop s'y habituer
-				nextAdInfo.InitDicoAdWithXML( wwwMain.text );
 				
 				//but wait maybe it contains errors ......
 				if( ! string.IsNullOrEmpty( nextAdInfo.adError ) ) //not a good ad because some error has been specified in the xml message
@@ -521,13 +520,17 @@ public abstract class Ad : MonoBehaviour {
 		}
 		
 		//X fonction pour initialiser le xmlDictionnary
-		public void InitDicoAdWithXML( string xmlText )
+		/// <summary>
+		/// Returns false when the text is not well-formed XML or has no second child.
+		/// </summary>
+		public bool InitDicoAdWithXML( string xmlText )
 		{
 			//Déclaration XML
 			XmlDocument xmlDoc = new XmlDocument();
 			// With no resolver, external DTDs and entities are not fetched.
 			xmlDoc.XmlResolver = null;
-			xmlDoc.LoadXml( xmlText );
+			try { xmlDoc.LoadXml( xmlText ); }
+			catch( XmlException ) { return false; }
 			
 			//Utilisation DOm XML
 			if( xmlDoc != null )
@@ -537,6 +540,8 @@ public abstract class Ad : MonoBehaviour {
 				// The root element must be the document's second child, so the reply is expected
 				// to start with an XML declaration.
 				XmlNode rootNode = xmlDoc.ChildNodes[1];
+				if( rootNode == null )
+					return false;
 				
 				foreach( XmlNode nodeLvl1 in rootNode.ChildNodes )
 				{
@@ -551,6 +556,7 @@ public abstract class Ad : MonoBehaviour {
 			string s = ( adPixUrl ?? string.Empty ).ToUpper();
 			if( !s.Contains( ".PNG" ) && !s.Contains( ".JPG" ) && !s.Contains( ".JPEG" ) )
 				adPixUrl = string.Empty;
+			return true;
 		}
 		
 		//permet de calculer un rectangle depuis les coordonnées de l'homothétie et la taille de l'écran

@@ -732,11 +732,6 @@ public class FacebookCustomManager : MonoBehaviour {
 			                              delegate( string resultError, object resultObject) {
 				if( resultError != null || resultObject == null)
 				{
-					isScoreRefreshing = false;
-					if( onScoresLoadFailed != null )
-					{
-						onScoresLoadFailed();
-					}
 					return;
 				}
 
@@ -775,21 +770,11 @@ public class FacebookCustomManager : MonoBehaviour {
 					}
 					else
 					{
-						isScoreRefreshing = false;
-						if( onScoresLoadFailed != null )
-						{
-							onScoresLoadFailed();
-						}
 						return;
 					}
 				}
 				else
 				{
-					isScoreRefreshing = false;
-					if( onScoresLoadFailed != null )
-					{
-						onScoresLoadFailed();
-					}
 					return;
 				}
 				
@@ -897,6 +882,10 @@ public class FacebookCustomManager : MonoBehaviour {
 				}
 				
 				string pictureLinkToSource = string.Empty;
+				if( getPictureResultDictionary.Contains("source") && (getPictureResultDictionary["source"] is string) )
+				{
+					pictureLinkToSource = (string)getPictureResultDictionary["source"];
+				}
 				if( string.IsNullOrEmpty(pictureLinkToSource) && getPictureResultDictionary.Contains("picture") && (getPictureResultDictionary["picture"] is string) )
 				{
 					pictureLinkToSource = (string)getPictureResultDictionary["picture"];

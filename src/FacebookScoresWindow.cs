@@ -7,6 +7,7 @@ public class FacebookScoresWindow : MonoBehaviour
 
 	public UIScrollList list;
 	private Dictionary<string,GameObject> dicoListItems = new Dictionary<string,GameObject>();
+	private List<Material> pictureMaterials = new List<Material>();
 	public GameObject spiralWaitingGO;
 	
 	public SpriteText sprTxtTitle;
@@ -16,8 +17,9 @@ public class FacebookScoresWindow : MonoBehaviour
 		MeshRenderer meshRendererPicture = icone.GetComponent<MeshRenderer>();
 		PackedSprite packedSpritePicture = icone.GetComponent<PackedSprite>();
 		
-		Material materialPicture = new Material(meshRendererPicture.material);
+		Material materialPicture = new Material(meshRendererPicture.sharedMaterial);
 		materialPicture.mainTexture = picture;
+		pictureMaterials.Add(materialPicture);
 		meshRendererPicture.material = materialPicture;
 		
 		packedSpritePicture.SetMaterial(materialPicture);
@@ -113,6 +115,8 @@ public class FacebookScoresWindow : MonoBehaviour
 		FacebookCustomManager.manager.onScoresLoadSucceeded -= ScoresLoadSucceeded;
 		FacebookCustomManager.manager.onScoresLoadFailed -= ScoresLoadFailed;
 		FacebookCustomManager.manager.onFriendPictureHasBeenLoaded -= FriendPictureHasBeenLoaded;
+		foreach (Material materialPicture in pictureMaterials)
+			Destroy(materialPicture);
 	}
 	
 	private void HomeButtonHasBeenHit()

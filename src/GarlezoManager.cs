@@ -401,6 +401,19 @@ public class GarlezoManager : MonoBehaviour
 	#endregion
 	
 	#region GARLEZO REQUESTS
+	private bool TryLoadXml(XmlDocument xmlDoc,string xml)
+	{
+		try
+		{
+			xmlDoc.LoadXml(xml);
+			return true;
+		}
+		catch(XmlException)
+		{
+			return false;
+		}
+	}
+	
 	private IEnumerator ActivateGarlezo()
 	{
 		string url=this.urlGarlezoAccessRequest
@@ -408,11 +421,10 @@ public class GarlezoManager : MonoBehaviour
 		WWW www=new WWW(url);
 		
 		yield return www;
-		if(string.IsNullOrEmpty(www.error)&&www.text.Contains("<GARLEZO>"))
+		XmlDocument xmlDoc=new XmlDocument();
+		xmlDoc.XmlResolver=null;
+		if(string.IsNullOrEmpty(www.error)&&www.text.Contains("<GARLEZO>")&&this.TryLoadXml(xmlDoc,www.text))
 		{
-			XmlDocument xmlDoc=new XmlDocument();
-			xmlDoc.XmlResolver=null;
-			xmlDoc.LoadXml(www.text);
 			XmlNodeList rootList=xmlDoc.GetElementsByTagName("GARLEZO");
 			int activate;
 			
@@ -464,11 +476,10 @@ public class GarlezoManager : MonoBehaviour
 		WWW www=new WWW(url);
 		
 		yield return www;
-		if(string.IsNullOrEmpty(www.error)&&www.text.Contains("<GARLEZO>"))
+		XmlDocument xmlDoc=new XmlDocument();
+		xmlDoc.XmlResolver=null;
+		if(string.IsNullOrEmpty(www.error)&&www.text.Contains("<GARLEZO>")&&this.TryLoadXml(xmlDoc,www.text))
 		{
-			XmlDocument xmlDoc=new XmlDocument();
-			xmlDoc.XmlResolver=null;
-			xmlDoc.LoadXml(www.text);
 			XmlNodeList rootList=xmlDoc.GetElementsByTagName("GARLEZO");
 			if(rootList.Count!=0)
 			{
@@ -545,11 +556,10 @@ public class GarlezoManager : MonoBehaviour
 		WWW www=new WWW(url);
 		
 		yield return www;
-		if(string.IsNullOrEmpty(www.error)&&www.text.Contains("<GARLEZO>"))
+		XmlDocument xmlDoc=new XmlDocument();
+		xmlDoc.XmlResolver=null;
+		if(string.IsNullOrEmpty(www.error)&&www.text.Contains("<GARLEZO>")&&this.TryLoadXml(xmlDoc,www.text))
 		{
-			XmlDocument xmlDoc=new XmlDocument();
-			xmlDoc.XmlResolver=null;
-			xmlDoc.LoadXml(www.text);
 			XmlNodeList rootList=xmlDoc.GetElementsByTagName("GARLEZO");
 			if(rootList.Count!=0)
 			{
@@ -576,6 +586,7 @@ public class GarlezoManager : MonoBehaviour
 			}
 		}
 		this.infosGarlezoPresent=false;
+		this.strInfosGarlezoFormated=string.Empty;
 	}
 	
 	[HideInInspector]
@@ -609,6 +620,7 @@ public class GarlezoManager : MonoBehaviour
 		if(xmlDoc!=null && rootList.Count>0)
 		{
 			XmlNode root=rootList[0];
+			this.strInfosGarlezoFormated=string.Empty;
 			for(int i=0;i<root.ChildNodes.Count;i++)
 			{
 				this.infosGarlezoPresent=true;

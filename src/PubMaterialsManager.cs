@@ -49,8 +49,12 @@ public class PubMaterialsManager : MonoBehaviour
 
     void Awake()
     {
-        if (!manager)
-        	manager = this;
+        if (manager)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        manager = this;
 
         DontDestroyOnLoad(gameObject);
 

@@ -17,10 +17,17 @@ public class TestFacebookIndiana : MonoBehaviour {
 		indianaLogs = new List<string>(LOG_LIST_SIZE);
 		Application.RegisterLogCallback(DebugCustomLog);
 		
-		FacebookManager.graphRequestCompletedEvent += (result) =>
+		me = (result) =>
 		{
 			Prime31.Utils.logObject(result);
 		};
+		FacebookManager.graphRequestCompletedEvent += me;
+	}
+	
+	void OnDestroy()
+	{
+		Application.RegisterLogCallback(null);
+		FacebookManager.graphRequestCompletedEvent -= me;
 	}
 	
 	public void DebugCustomLog(string log, string stack, LogType logType)

@@ -48,9 +48,11 @@ public class UrbanAirship : MonoBehaviour {
 
 	#region Unity Awake/Start/Update/Destroy
 	private void Awake() {
-		if (!manager) {
-			manager = this;
+		if (manager) {
+			Destroy(gameObject);
+			return;
 		}
+		manager = this;
 		DontDestroyOnLoad (gameObject);
 	}
 	

@@ -39,6 +39,21 @@ public class ServicesTests
 		Assert.Contains("[Application.OpenURL] " + url, log.ToString());
 	}
 
+	[Theory]
+	[InlineData("<?xml version=\"1.0\"?><Ad><Text>Hello</Ad>")]
+	[InlineData("<Ad><Text>Hello</Text></Ad>")]
+	public void AnAdReplyThatIsNotWellFormedOrHasNoDeclarationFailsTheInterstitial(string reply)
+	{
+		string dir = World.Fresh();
+		File.WriteAllText(Path.Combine(dir, "ad.xml"), reply);
+		Player.Boot(dir, "Intersticiel");
+		AdManager.manager.baseURL = "file://" + Path.Combine(dir, "ad.xml");
+		AdManager.manager.formatStringParametersAdRequest = string.Empty;
+		int failed = 0;
+		AdManager.manager.adIntersticiel.onAdFailedToLoadAD += (ad, timeNext, param) => failed++;
+		World.Until(() => failed == 1, 1f);
+	}
+
 	[Fact]
 	public void TheRunsBillboardShowsTheInGameAdAndATapOnItOpensItsUrl()
 	{
@@ -81,6 +96,21 @@ public class ServicesTests
 
 		GarlezoManager.manager.UpdateScore(420, 60);
 		World.Until(() => GarlezoManager.manager.GameOverPopupContent().Contains("Challenge score: 420."), 5f);
+	}
+
+	[Theory]
+	[InlineData("<GARLEZO><Activate>1</GARLEZO>")]
+	[InlineData("<GARLEZO><Activate>1</Activate><url>CONFIG</url></GARLEZO>")]
+	public void APartnerPortalReplyThatIsNotWellFormedIsTakenAsNotReceived(string access)
+	{
+		string dir = World.Fresh();
+		File.WriteAllText(Path.Combine(dir, "access.xml"), access.Replace("CONFIG", "file://" + Path.Combine(dir, "config.xml")));
+		File.WriteAllText(Path.Combine(dir, "config.xml"), "<GARLEZO><Subscriber>1</GARLEZO>");
+		Player.Boot(dir);
+		GarlezoManager.manager.urlGarlezoAccessRequest = "file://" + Path.Combine(dir, "access.xml");
+		GarlezoManager.manager.formatStringParametersAccessRequest = string.Empty;
+		GarlezoManager.manager.formatStringParametersConfigRequest = string.Empty;
+		World.Until(() => GarlezoManager.manager.canDisplayMenuButton, 1f);
 	}
 
 	[Fact]
