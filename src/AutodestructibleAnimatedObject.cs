@@ -36,7 +36,7 @@ public class AutodestructibleAnimatedObject : PoolableObject
 	/// <summary>
 	/// Computes animationDuration once after pool setup. The leading 0 keeps the duration at zero
 	/// when no curve is enabled. For example, an X position curve keyed at 0.2 and 1.2 with an
-	/// alpha curve keyed from 0 to 0.5 gives max(1.0, 0.5) = 1.0.
+	/// alpha curve keyed from 0 to 0.5 gives max(1.2, 0.5) = 1.2.
 	/// </summary>
 	public override void Init(string __gameObjectReferencedName)
 	{
@@ -110,17 +110,17 @@ public class AutodestructibleAnimatedObject : PoolableObject
 		base.Desactivate();
 	}
 
-	/*Returns the duration of the animation curve based on the first and last keys (ie: could return 0)*/
+	/*Returns the duration of the animation curve based on its last key, as the cursor starts at 0 (ie: could return 0)*/
 	public static float GetCustomAnimationCurveDuration(CustomAnimationCurve customAnimationCurve)
 	{
 		if (customAnimationCurve.useCurve)
 		{
 			AnimationCurve animationCurve = customAnimationCurve.animationCurve;
-			// Duration is the last key time minus the first key time, so a curve keyed from 0.3 to
-			// 0.8 counts as 0.5 even though the cursor starts at 0.
+			// Duration is the last key time, since the cursor starts at 0: a curve keyed from 0.3 to
+			// 0.8 counts as 0.8.
 			if (animationCurve.keys.Length >= 2)
 			{
-				return animationCurve.keys[animationCurve.keys.Length - 1].time - animationCurve.keys[0].time;
+				return animationCurve.keys[animationCurve.keys.Length - 1].time;
 			}
 			else
 			{

@@ -188,7 +188,7 @@ public class ChickenAnimationManager : MonoBehaviour
     void Update()
     {
         float currentSpeed = GameManager.manager.chickenMotor.movement.velocity.x;
-        if (currentChickenAnimationState == ChickenAnimationState.WALKING || currentChickenAnimationState == ChickenAnimationState.RUNNING || currentChickenAnimationState == ChickenAnimationState.FLYING)
+        if (currentChickenAnimationState == ChickenAnimationState.WALKING || currentChickenAnimationState == ChickenAnimationState.RUNNING)
         {
             _animation[currentAnimationClip_Name].speed = Mathf.Max(1,currentSpeed / (speedScale * GetAnimationGroundSpeedForState(currentChickenAnimationState)));
         }

@@ -72,6 +72,7 @@ public class FailleSuivantScrolling : PoolableObject
 		failleTransform.parent = _transform;
 		incommingTransform.parent = _transform;
 		iTween.Stop(failleGameObject);
+		CancelInvoke("StartIncommingMovement");
 		StopCoroutine("IncommingMovement");
 		base.Desactivate();
 	}

@@ -394,8 +394,8 @@ public class GameManager : MonoBehaviour
 		}
 
 		frameCounterForStatisticUpdate++;
-		if ( AppSettings.manager != null && frameCounterForStatisticUpdate >= AppSettings.manager.targetFrameRate
-			|| frameCounterForStatisticUpdate >= 30 )
+		if ( AppSettings.manager != null ? frameCounterForStatisticUpdate >= AppSettings.manager.targetFrameRate
+			: frameCounterForStatisticUpdate >= 30 )
 		{
 			UpdateGameStatisticsForDatabase();
 		}

@@ -322,7 +322,6 @@ public class HUDManager : MonoBehaviour {
 				cameraEventRelay = endGameScreen_poulet_AnimationComponent.gameObject.AddComponent<ChickenAnimationManager_AnimationEventRelay>();
 			}
 			
-			cameraEventRelay = endGameScreen_poulet_AnimationComponent.gameObject.AddComponent<ChickenAnimationManager_AnimationEventRelay>();
 			cameraEventRelay.onShout += PlaySound_Shout;
 			
 			for( int i=0; i<eventsOnIdleChickenAnimation.Count; i++ ) {

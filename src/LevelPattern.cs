@@ -91,7 +91,8 @@ public class LevelPattern : PoolableObject
     {
         base.Activate();
 
-        endTransform.parent = _transform;
+        if ( endTransform != null )
+            endTransform.parent = _transform;
     }
 
     public override void Desactivate()

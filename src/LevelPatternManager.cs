@@ -393,6 +393,7 @@ public class LevelPatternManager : MonoBehaviour
 
 				if( !neutralPatternFound )
 				{
+						shouldSpawnNeutralPattern	=		true;
 						SpawnNextPattern();
 						searchIndex			=		( patternInstances.Count > 0 ? patternInstances.Count - 1 : 0 );
 				}
@@ -420,8 +421,9 @@ public class LevelPatternManager : MonoBehaviour
 						{
 						case GenerationMethod.LOOP_ON_DEBUG_LIST:
 								if( debugPatternConfig[ debugLevelPatternConfigIndex ] < 0
-																				&& debugPatternConfig[ debugLevelPatternConfigIndex ] >= levelPatternConfigsLoaded.Count )
+																				|| debugPatternConfig[ debugLevelPatternConfigIndex ] >= levelPatternConfigsLoaded.Count )
 								{
+										GameObjectPoolManager.manager.DestroyGameObject( patternInstance );
 										return;
 								}
 
@@ -438,12 +440,14 @@ public class LevelPatternManager : MonoBehaviour
 								break;
 
 						case GenerationMethod.RANDOM_ON_DEBUG_CONFIGS:
-								if( debugPatternConfig[ debugLevelPatternConfigIndex ] < 0 &&
+								debugLevelPatternConfigIndex					=		Random.Range( 0 , debugPatternConfig.Length );
+								if( debugPatternConfig[ debugLevelPatternConfigIndex ] < 0 ||
 										debugPatternConfig[ debugLevelPatternConfigIndex ] >= levelPatternConfigsLoaded.Count )
 								{
+										GameObjectPoolManager.manager.DestroyGameObject( patternInstance );
 										return;
 								}
-								levelPatternConfigToLoad						=		levelPatternConfigsLoaded[ debugPatternConfig[ Random.Range( 0 , debugPatternConfig.Length ) ] ];
+								levelPatternConfigToLoad						=		levelPatternConfigsLoaded[ debugPatternConfig[ debugLevelPatternConfigIndex ] ];
 								break;
 
 						case GenerationMethod.LEVEL_BASED_GENERATION:
@@ -455,8 +459,11 @@ public class LevelPatternManager : MonoBehaviour
 								if( lastLevelIndex == currentLevelIndex )
 								{
 										FillListOfPatternToSpawn();
-										levelPatternConfigToLoad							=		listOfPatternToSpawn[ 0 ];
-										listOfPatternToSpawn.RemoveAt( 0 );
+										if( listOfPatternToSpawn.Count > 0 )
+										{
+												levelPatternConfigToLoad							=		listOfPatternToSpawn[ 0 ];
+												listOfPatternToSpawn.RemoveAt( 0 );
+										}
 								}
 								else
 								{

@@ -137,7 +137,7 @@ public class MainMusicManager : MonoBehaviour
 			// share of its start volume.
 			float easeCompletion = Mathf.Clamp01 ((Time.time - startTransitionTime) / transitionDuration);
 			currentMusic.audioSource.volume = Easing.Circular.easeOut (easeCompletion) * currentMusic.targetVolume * volumeMultiplier;
-			otherMusic.audioSource.volume = (1f - Easing.Circular.easeOut (easeCompletion)) * otherMusicStartVolume * volumeMultiplier ;
+			otherMusic.audioSource.volume = (1f - Easing.Circular.easeOut (easeCompletion)) * otherMusicStartVolume;
 			yield return null;
 		}
 		// Sets the exact final volume, since the last loop frame usually stops short of completion

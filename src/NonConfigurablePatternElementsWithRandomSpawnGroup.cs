@@ -58,7 +58,7 @@ public class NonConfigurablePatternElementsWithRandomSpawnGroup : PoolableObject
 			
 			for(int i = 0; i < numberOfElements; i++)
 			{
-				probs[i] = float.Parse( parameters["spawnWeight_" + i] );
+				probs[i] = parameters.ContainsKey("spawnWeight_" + i) ? float.Parse( parameters["spawnWeight_" + i] ) : 0;
 			}
 			SpawnElementFromParameters(ChooseElement(probs), parameters);
 		}

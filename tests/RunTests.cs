@@ -117,6 +117,52 @@ public class RunTests : IDisposable
 		Assert.Contains("text   DistanceValue: " + game.distanceReached.ToString("### ### ##0. m"), player.Show());
 	}
 
+	// A pattern without its end transform is handed out as the pool does (Init, Activate) and gets one when loaded.
+	[Fact]
+	public void APatternWithoutAnEndTransformGetsOneOnLoading()
+	{
+		RunWorld.Boot(true);
+		LevelPattern pattern = World.Add<LevelPattern>();
+		pattern.Init("LEVEL_PATTERN_TEMPLATE");
+		pattern.Activate();
+		LevelPatternManager.LevelPatternConfig config = new LevelPatternManager.LevelPatternConfig();
+		config.endPatternLocalPosition = new Vector3(12, 0, 0);
+		pattern.LoadPattern(config);
+		Assert.Equal(12f, pattern.endTransform.localPosition.x);
+	}
+
+	// While every pattern of the level is held back (its diplodocus is still about), neutral ground comes ahead.
+	[Fact]
+	public void NeutralPatternsComeAheadWhileEveryPatternOfTheLevelIsHeldBack()
+	{
+		Player player = RunWorld.Boot(true);
+		LevelPatternManager levels = LevelPatternManager.manager;
+		levels.levelConfigs[0].levelConfigPatterns = new List<LevelPatternManager.LevelConfigPattern> { new LevelPatternManager.LevelConfigPattern("DIPLO", levels.GetPatternIndexWithName("DIPLO")) };
+		levels.NotifyDiploSpawn();
+		RunWorld.UntilState(State.PLAYING, 1);
+		player.Seconds(5);
+		Assert.Equal(State.PLAYING, game.gameState);
+		Assert.True(levels.patternInstances.Last().endPosition.x > game.chickenCamera._transform.position.x + levels.rightLimit);
+		Assert.DoesNotContain(levels.patternInstances, p => p.patternName == "DIPLO");
+	}
+
+	// A random group saved with a choice whose instance was not linked loads back, spawning the linked choice.
+	[Fact]
+	public void ARandomGroupSavedWithAnUnlinkedChoiceLoadsItsLinkedOne()
+	{
+		RunWorld.Boot(true);
+		GameObjectPoolManager pool = GameObjectPoolManager.manager;
+		NonConfigurablePatternElementsWithRandomSpawnGroup group = pool.CreateNewInstanceOf("RANDOM_SPAWN_GROUP").GetComponent<NonConfigurablePatternElementsWithRandomSpawnGroup>();
+		group.spawnConfigurations = new List<NonConfigurablePatternElementsWithRandomSpawnGroup.SpawnConfiguration>
+		{
+			new NonConfigurablePatternElementsWithRandomSpawnGroup.SpawnConfiguration(),
+			new NonConfigurablePatternElementsWithRandomSpawnGroup.SpawnConfiguration { poolableObjectInstance = PoolableObject.GetComponentIn(pool.CreateNewInstanceOf("KILL_STONE")) },
+		};
+		group.LoadParameters(group.SaveParameters());
+		Assert.Equal(1, group._transform.childCount);
+		Assert.Equal("KILL_STONE", group._transform.GetChild(0).name);
+	}
+
 	// 2. Holding speeds the chicken up; a swipe up before the gap carries it over onto the ground beyond.
 	[Fact]
 	public void HoldingSpeedsUpAndASwipeUpJumpsOverTheGap()
