@@ -11,6 +11,7 @@ using System.Reflection;
 
 using System;
 using System.Xml;
+using System.Globalization;
 
 public class CharacterSetup : MonoBehaviour
 {
@@ -112,11 +113,11 @@ public class CharacterSetup : MonoBehaviour
                 {
                     // The chosen element needs both bodyPart and value attributes; a missing one
                     // throws.
-                    dicoVariables.Add(child.Name, new Variable(child.Name, children[0].Attributes["bodyPart"].Value, float.Parse(children[0].Attributes["value"].Value)));
+                    dicoVariables.Add(child.Name, new Variable(child.Name, children[0].Attributes["bodyPart"].Value, float.Parse(children[0].Attributes["value"].Value, CultureInfo.InvariantCulture)));
                 }
                 else
                 {
-                    dicoVariables.Add(child.Name, new Variable(child.Name, child.Attributes["bodyPart"].Value, float.Parse(child.Attributes["value"].Value)));
+                    dicoVariables.Add(child.Name, new Variable(child.Name, child.Attributes["bodyPart"].Value, float.Parse(child.Attributes["value"].Value, CultureInfo.InvariantCulture)));
                 }
             }
         }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CollapsingElementChain : PoolableObject
 {
@@ -55,7 +56,7 @@ public class CollapsingElementChain : PoolableObject
 
 		if (parameters.ContainsKey("collapseDelay"))
 		{
-			collapseDelay = float.Parse(parameters["collapseDelay"]);
+			collapseDelay = float.Parse(parameters["collapseDelay"], CultureInfo.InvariantCulture);
 		}
 		else
 		{
@@ -64,7 +65,7 @@ public class CollapsingElementChain : PoolableObject
 
 		if (parameters.ContainsKey("collapseSpeed"))
 		{
-			collapseSpeedCoefToMultiplyToNormalChickenSpeed = float.Parse(parameters["collapseSpeed"]);
+			collapseSpeedCoefToMultiplyToNormalChickenSpeed = float.Parse(parameters["collapseSpeed"], CultureInfo.InvariantCulture);
 		}
 		else
 		{
@@ -99,15 +100,15 @@ public class CollapsingElementChain : PoolableObject
 				   )
 				{
 					Vector3 localPosition = new Vector3(
-						float.Parse(parameters["localPositionX_"+i]),
-						float.Parse(parameters["localPositionY_"+i]),
-						float.Parse(parameters["localPositionZ_"+i])
+						float.Parse(parameters["localPositionX_"+i], CultureInfo.InvariantCulture),
+						float.Parse(parameters["localPositionY_"+i], CultureInfo.InvariantCulture),
+						float.Parse(parameters["localPositionZ_"+i], CultureInfo.InvariantCulture)
 						);
 
 					Vector3 localEulerAngles = new Vector3(
-						float.Parse(parameters["localEulerAnglesX_"+i]),
-						float.Parse(parameters["localEulerAnglesY_"+i]),
-						float.Parse(parameters["localEulerAnglesZ_"+i])
+						float.Parse(parameters["localEulerAnglesX_"+i], CultureInfo.InvariantCulture),
+						float.Parse(parameters["localEulerAnglesY_"+i], CultureInfo.InvariantCulture),
+						float.Parse(parameters["localEulerAnglesZ_"+i], CultureInfo.InvariantCulture)
 						);
 
 					GameObject newInstance = GameObjectPoolManager.manager.CreateNewInstanceOf(parameters["poolabledObjectID_"+i],localPosition,localEulerAngles,Vector3.one,_transform);
@@ -121,9 +122,9 @@ public class CollapsingElementChain : PoolableObject
 					}
 
 					CollapsingElement ce = CollapsingElement.GetComponentIn(newInstance);
-					ce.propagationSpeedOffset = float.Parse(parameters["speedOffset_"+i]);
-					ce.fallingSpeed = float.Parse(parameters["fallingSpeed_"+i]);
-					ce.fallingDistance = float.Parse(parameters["fallingDistance_"+i]);
+					ce.propagationSpeedOffset = float.Parse(parameters["speedOffset_"+i], CultureInfo.InvariantCulture);
+					ce.fallingSpeed = float.Parse(parameters["fallingSpeed_"+i], CultureInfo.InvariantCulture);
+					ce.fallingDistance = float.Parse(parameters["fallingDistance_"+i], CultureInfo.InvariantCulture);
 					ce.AdaptRenderersMaterialToCurrentLevel();
 
 					collapsingElements.Add(ce);
@@ -148,9 +149,9 @@ public class CollapsingElementChain : PoolableObject
 		)
 		{
 			triggerTranform.localPosition = new Vector3(
-				float.Parse(parameters["triggerTransformLocalPositionX"]),
-				float.Parse(parameters["triggerTransformLocalPositionY"]),
-				float.Parse(parameters["triggerTransformLocalPositionZ"])
+				float.Parse(parameters["triggerTransformLocalPositionX"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["triggerTransformLocalPositionY"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["triggerTransformLocalPositionZ"], CultureInfo.InvariantCulture)
 				);
 		}
 		else
@@ -167,9 +168,9 @@ public class CollapsingElementChain : PoolableObject
 		    )
 		{
 			cameraShakeTriggerTransform.localPosition = new Vector3(
-				float.Parse(parameters["cameraShakeTriggerTransformLocalPositionX"]),
-				float.Parse(parameters["cameraShakeTriggerTransformLocalPositionY"]),
-				float.Parse(parameters["cameraShakeTriggerTransformLocalPositionZ"])
+				float.Parse(parameters["cameraShakeTriggerTransformLocalPositionX"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["cameraShakeTriggerTransformLocalPositionY"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["cameraShakeTriggerTransformLocalPositionZ"], CultureInfo.InvariantCulture)
 				);
 		}
 		else
@@ -181,34 +182,34 @@ public class CollapsingElementChain : PoolableObject
 	public override Dictionary<string, string> SaveParameters ()
 	{
 		Dictionary<string, string> parameters = base.SaveParameters ();
-		parameters.Add("collapseDelay" ,collapseDelay.ToString());
-		parameters.Add("collapseSpeed" ,collapseSpeedCoefToMultiplyToNormalChickenSpeed.ToString());
+		parameters.Add("collapseDelay" ,collapseDelay.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("collapseSpeed" ,collapseSpeedCoefToMultiplyToNormalChickenSpeed.ToString(CultureInfo.InvariantCulture));
 		parameters.Add("numberOfElements",collapsingElements.Count.ToString());
 		for (int i=0; i<collapsingElements.Count ; i++)
 		{
 			CollapsingElement ce = collapsingElements[i];
 			
 			parameters.Add("name_"+i, ce._gameObject.name);
-			parameters.Add("localPositionX_"+i, ce._transform.localPosition.x.ToString());
-			parameters.Add("localPositionY_"+i, ce._transform.localPosition.y.ToString());
-			parameters.Add("localPositionZ_"+i, ce._transform.localPosition.z.ToString());
-			parameters.Add("localEulerAnglesX_"+i, ce._transform.localEulerAngles.x.ToString());
-			parameters.Add("localEulerAnglesY_"+i, ce._transform.localEulerAngles.y.ToString());
-			parameters.Add("localEulerAnglesZ_"+i, ce._transform.localEulerAngles.z.ToString());
+			parameters.Add("localPositionX_"+i, ce._transform.localPosition.x.ToString(CultureInfo.InvariantCulture));
+			parameters.Add("localPositionY_"+i, ce._transform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+			parameters.Add("localPositionZ_"+i, ce._transform.localPosition.z.ToString(CultureInfo.InvariantCulture));
+			parameters.Add("localEulerAnglesX_"+i, ce._transform.localEulerAngles.x.ToString(CultureInfo.InvariantCulture));
+			parameters.Add("localEulerAnglesY_"+i, ce._transform.localEulerAngles.y.ToString(CultureInfo.InvariantCulture));
+			parameters.Add("localEulerAnglesZ_"+i, ce._transform.localEulerAngles.z.ToString(CultureInfo.InvariantCulture));
 			parameters.Add("poolabledObjectID_"+i, ce.gameObjectIDForPool);
 			
-			parameters.Add("speedOffset_"+i, ce.propagationSpeedOffset.ToString());
-			parameters.Add("fallingSpeed_"+i, ce.fallingSpeed.ToString());
-			parameters.Add("fallingDistance_"+i, ce.fallingDistance.ToString());
+			parameters.Add("speedOffset_"+i, ce.propagationSpeedOffset.ToString(CultureInfo.InvariantCulture));
+			parameters.Add("fallingSpeed_"+i, ce.fallingSpeed.ToString(CultureInfo.InvariantCulture));
+			parameters.Add("fallingDistance_"+i, ce.fallingDistance.ToString(CultureInfo.InvariantCulture));
 		}
 
-		parameters.Add("triggerTransformLocalPositionX",triggerTranform.localPosition.x.ToString());	
-		parameters.Add("triggerTransformLocalPositionY",triggerTranform.localPosition.y.ToString());
-		parameters.Add("triggerTransformLocalPositionZ",triggerTranform.localPosition.z.ToString());
+		parameters.Add("triggerTransformLocalPositionX",triggerTranform.localPosition.x.ToString(CultureInfo.InvariantCulture));	
+		parameters.Add("triggerTransformLocalPositionY",triggerTranform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("triggerTransformLocalPositionZ",triggerTranform.localPosition.z.ToString(CultureInfo.InvariantCulture));
 		
-		parameters.Add("cameraShakeTriggerTransformLocalPositionX",cameraShakeTriggerTransform.localPosition.x.ToString());	
-		parameters.Add("cameraShakeTriggerTransformLocalPositionY",cameraShakeTriggerTransform.localPosition.y.ToString());
-		parameters.Add("cameraShakeTriggerTransformLocalPositionZ",cameraShakeTriggerTransform.localPosition.z.ToString());
+		parameters.Add("cameraShakeTriggerTransformLocalPositionX",cameraShakeTriggerTransform.localPosition.x.ToString(CultureInfo.InvariantCulture));	
+		parameters.Add("cameraShakeTriggerTransformLocalPositionY",cameraShakeTriggerTransform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("cameraShakeTriggerTransformLocalPositionZ",cameraShakeTriggerTransform.localPosition.z.ToString(CultureInfo.InvariantCulture));
 		
 		return parameters;
 	}

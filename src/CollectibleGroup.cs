@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CollectibleGroup : PoolableObject
 {
@@ -48,9 +49,9 @@ public class CollectibleGroup : PoolableObject
 					)
 				{
 					Vector3 localPosition = new Vector3(
-						float.Parse(parameters["localPositionX_"+i]),
-						float.Parse(parameters["localPositionY_"+i]),
-						float.Parse(parameters["localPositionZ_"+i])
+						float.Parse(parameters["localPositionX_"+i], CultureInfo.InvariantCulture),
+						float.Parse(parameters["localPositionY_"+i], CultureInfo.InvariantCulture),
+						float.Parse(parameters["localPositionZ_"+i], CultureInfo.InvariantCulture)
 						);
 
 					GameObject newInstance = GameObjectPoolManager.manager.CreateNewInstanceOf(parameters["poolabledObjectID_"+i],localPosition,Vector3.zero,Vector3.one,_transform);
@@ -90,9 +91,9 @@ public class CollectibleGroup : PoolableObject
 			Collectible c = collectibles[i];
 			
 			parameters.Add("name_"+i, c._gameObject.name);
-			parameters.Add("localPositionX_"+i, c._transform.localPosition.x.ToString());
-			parameters.Add("localPositionY_"+i, c._transform.localPosition.y.ToString());
-			parameters.Add("localPositionZ_"+i, c._transform.localPosition.z.ToString());
+			parameters.Add("localPositionX_"+i, c._transform.localPosition.x.ToString(CultureInfo.InvariantCulture));
+			parameters.Add("localPositionY_"+i, c._transform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+			parameters.Add("localPositionZ_"+i, c._transform.localPosition.z.ToString(CultureInfo.InvariantCulture));
 			parameters.Add("poolabledObjectID_"+i, c.gameObjectIDForPool);
 		}
 		

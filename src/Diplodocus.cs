@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class Diplodocus : PoolableObject {
 	
@@ -200,19 +201,19 @@ public class Diplodocus : PoolableObject {
 		}
 
 		if (parameters.ContainsKey("fakeDistanceForDelay")) {
-			fakeDistanceForDelay = float.Parse(parameters["fakeDistanceForDelay"]);
+			fakeDistanceForDelay = float.Parse(parameters["fakeDistanceForDelay"], CultureInfo.InvariantCulture);
 		} else {
 			Debug.LogWarning("No fakeDistanceForDelay for component");
 		}
 
 		if (parameters.ContainsKey("speedRelativeToChickenSpeedBeforeFirstStep")) {
-			speedRelativeToChickenSpeedBeforeFirstStep = float.Parse(parameters["speedRelativeToChickenSpeedBeforeFirstStep"]);
+			speedRelativeToChickenSpeedBeforeFirstStep = float.Parse(parameters["speedRelativeToChickenSpeedBeforeFirstStep"], CultureInfo.InvariantCulture);
 		} else {
 			Debug.LogWarning("No speedRelativeToChickenSpeedBeforeFirstStep for component");
 		}
 
 		if (parameters.ContainsKey("distanceBeforeFirstStep")) {
-			distanceBeforeFirstStep = float.Parse(parameters["distanceBeforeFirstStep"]);
+			distanceBeforeFirstStep = float.Parse(parameters["distanceBeforeFirstStep"], CultureInfo.InvariantCulture);
 			if (distanceOfInitialTranslation < distanceBeforeFirstStep || distanceBeforeFirstStep < 0) {
 				Debug.LogWarning("distanceBeforeFirstStep ("+distanceBeforeFirstStep+") is greater than  distanceOfInitialTranslation ("+distanceOfInitialTranslation+") or negative but should not be : Clamp distanceBeforeFirstStep between 0 and distanceOfInitialTranslation");
 				distanceBeforeFirstStep = Mathf.Clamp(distanceBeforeFirstStep, 0, distanceOfInitialTranslation);
@@ -222,19 +223,19 @@ public class Diplodocus : PoolableObject {
 		}
 			
 		if (parameters.ContainsKey("fallAnimationSpeed")) {
-			fallAnimationSpeed = float.Parse(parameters["fallAnimationSpeed"]);
+			fallAnimationSpeed = float.Parse(parameters["fallAnimationSpeed"], CultureInfo.InvariantCulture);
 		} else {
 			Debug.LogWarning("No fallAnimationSpeed for component");
 		}
 
 		if (parameters.ContainsKey("liftAnimationSpeed")) {
-			liftAnimationSpeed = float.Parse(parameters["liftAnimationSpeed"]);
+			liftAnimationSpeed = float.Parse(parameters["liftAnimationSpeed"], CultureInfo.InvariantCulture);
 		} else {
 			Debug.LogWarning("No liftAnimationSpeed for component");
 		}
 
 		if (parameters.ContainsKey("pauseTimeBeforeLiftAnimation")) {
-			pauseTimeBeforeLiftAnimation = float.Parse(parameters["pauseTimeBeforeLiftAnimation"]);
+			pauseTimeBeforeLiftAnimation = float.Parse(parameters["pauseTimeBeforeLiftAnimation"], CultureInfo.InvariantCulture);
 		} else {
 			Debug.LogWarning("No pauseTimeBeforeLiftAnimation for component");
 		}
@@ -247,11 +248,11 @@ public class Diplodocus : PoolableObject {
 			for (int i = 0; i < numberOfSteps; i++) {
 				if (parameters.ContainsKey("animationSpeed_"+i) && parameters.ContainsKey("pauseTimeBeforeAnimation_" + i)) {
 					DiploStep step = new DiploStep();
-					step.animationSpeed = float.Parse(parameters["animationSpeed_"+i]);
-					step.pauseTimeBeforeAnimation = float.Parse(parameters["pauseTimeBeforeAnimation_"+i]);
+					step.animationSpeed = float.Parse(parameters["animationSpeed_"+i], CultureInfo.InvariantCulture);
+					step.pauseTimeBeforeAnimation = float.Parse(parameters["pauseTimeBeforeAnimation_"+i], CultureInfo.InvariantCulture);
 
 					if (parameters.ContainsKey("distance_" + i)) {
-						step.distance = float.Parse(parameters["distance_"+i]);
+						step.distance = float.Parse(parameters["distance_"+i], CultureInfo.InvariantCulture);
 					} else {
 						step.distance = distanceBetweenTwoSteps;
 					}
@@ -269,13 +270,13 @@ public class Diplodocus : PoolableObject {
 		if (parameters.ContainsKey("triggerTransformLocalPositionX") && parameters.ContainsKey("triggerTransformLocalPositionY") && parameters.ContainsKey("triggerTransformLocalPositionZ") &&
 			parameters.ContainsKey("triggerTransformLocalEulerAnglesX") && parameters.ContainsKey("triggerTransformLocalEulerAnglesY") && parameters.ContainsKey("triggerTransformLocalEulerAnglesZ")) {
 
-			triggerTranform.localPosition = new Vector3(float.Parse(parameters["triggerTransformLocalPositionX"]),
-			                                                  float.Parse(parameters["triggerTransformLocalPositionY"]),
-			                                                  float.Parse(parameters["triggerTransformLocalPositionZ"]));
+			triggerTranform.localPosition = new Vector3(float.Parse(parameters["triggerTransformLocalPositionX"], CultureInfo.InvariantCulture),
+			                                                  float.Parse(parameters["triggerTransformLocalPositionY"], CultureInfo.InvariantCulture),
+			                                                  float.Parse(parameters["triggerTransformLocalPositionZ"], CultureInfo.InvariantCulture));
 
-			triggerTranform.localEulerAngles = new Vector3(float.Parse(parameters["triggerTransformLocalEulerAnglesX"]),
-			                                                     float.Parse(parameters["triggerTransformLocalEulerAnglesY"]),
-			                                                     float.Parse(parameters["triggerTransformLocalEulerAnglesZ"]));
+			triggerTranform.localEulerAngles = new Vector3(float.Parse(parameters["triggerTransformLocalEulerAnglesX"], CultureInfo.InvariantCulture),
+			                                                     float.Parse(parameters["triggerTransformLocalEulerAnglesY"], CultureInfo.InvariantCulture),
+			                                                     float.Parse(parameters["triggerTransformLocalEulerAnglesZ"], CultureInfo.InvariantCulture));
 
 		} else {
 			Debug.LogWarning("No triggerTransform informations for component");
@@ -286,13 +287,13 @@ public class Diplodocus : PoolableObject {
 			parameters.ContainsKey("diploTransformLocalEulerAnglesX") && parameters.ContainsKey("diploTransformLocalEulerAnglesY") && parameters.ContainsKey("diploTransformLocalEulerAnglesZ")) {
 
 			// Note : diploTransform child of triggerTransform
-			diploTransform.localPosition = new Vector3(float.Parse(parameters["diploTransformLocalPositionX"]),
-			                                                  float.Parse(parameters["diploTransformLocalPositionY"]),
-			                                                  float.Parse(parameters["diploTransformLocalPositionZ"]));
+			diploTransform.localPosition = new Vector3(float.Parse(parameters["diploTransformLocalPositionX"], CultureInfo.InvariantCulture),
+			                                                  float.Parse(parameters["diploTransformLocalPositionY"], CultureInfo.InvariantCulture),
+			                                                  float.Parse(parameters["diploTransformLocalPositionZ"], CultureInfo.InvariantCulture));
 
-			diploTransform.localEulerAngles = new Vector3(float.Parse(parameters["diploTransformLocalEulerAnglesX"]),
-			                                                     float.Parse(parameters["diploTransformLocalEulerAnglesY"]),
-			                                                     float.Parse(parameters["diploTransformLocalEulerAnglesZ"]));
+			diploTransform.localEulerAngles = new Vector3(float.Parse(parameters["diploTransformLocalEulerAnglesX"], CultureInfo.InvariantCulture),
+			                                                     float.Parse(parameters["diploTransformLocalEulerAnglesY"], CultureInfo.InvariantCulture),
+			                                                     float.Parse(parameters["diploTransformLocalEulerAnglesZ"], CultureInfo.InvariantCulture));
 
 		} else {
 			Debug.LogWarning("No diploTransform informations for component");
@@ -305,42 +306,42 @@ public class Diplodocus : PoolableObject {
 		parameters.Add("useFirstStep", useFirstStep.ToString());
 		parameters.Add("activateOnlyWhenTriggered", activateOnlyWhenTriggered.ToString());
 
-		parameters.Add("fakeDistanceForDelay", fakeDistanceForDelay.ToString());
+		parameters.Add("fakeDistanceForDelay", fakeDistanceForDelay.ToString(CultureInfo.InvariantCulture));
 
-		parameters.Add("speedRelativeToChickenSpeedBeforeFirstStep", speedRelativeToChickenSpeedBeforeFirstStep.ToString());
-		parameters.Add("distanceBeforeFirstStep", distanceBeforeFirstStep.ToString());
+		parameters.Add("speedRelativeToChickenSpeedBeforeFirstStep", speedRelativeToChickenSpeedBeforeFirstStep.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("distanceBeforeFirstStep", distanceBeforeFirstStep.ToString(CultureInfo.InvariantCulture));
 		if (distanceOfInitialTranslation < distanceBeforeFirstStep || distanceBeforeFirstStep < 0) {
 			Debug.LogWarning("distanceBeforeFirstStep ("+distanceBeforeFirstStep+") is greater than  distanceOfInitialTranslation ("+distanceOfInitialTranslation+") or negative but should not be. Please correct value and export again.");
 		}
-		parameters.Add("fallAnimationSpeed", fallAnimationSpeed.ToString());
-		parameters.Add("liftAnimationSpeed", liftAnimationSpeed.ToString());
-		parameters.Add("pauseTimeBeforeLiftAnimation", pauseTimeBeforeLiftAnimation.ToString());
+		parameters.Add("fallAnimationSpeed", fallAnimationSpeed.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("liftAnimationSpeed", liftAnimationSpeed.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("pauseTimeBeforeLiftAnimation", pauseTimeBeforeLiftAnimation.ToString(CultureInfo.InvariantCulture));
 
 		parameters.Add("numberOfSteps", steps.Count.ToString());
 
 		for (int i = 0; i < steps.Count; i++) {
 			DiploStep step = steps[i];
-			parameters.Add("animationSpeed_" + i, step.animationSpeed.ToString());
-			parameters.Add("pauseTimeBeforeAnimation_" + i, step.pauseTimeBeforeAnimation.ToString());
-			parameters.Add("distance_" + i, step.distance.ToString());
+			parameters.Add("animationSpeed_" + i, step.animationSpeed.ToString(CultureInfo.InvariantCulture));
+			parameters.Add("pauseTimeBeforeAnimation_" + i, step.pauseTimeBeforeAnimation.ToString(CultureInfo.InvariantCulture));
+			parameters.Add("distance_" + i, step.distance.ToString(CultureInfo.InvariantCulture));
 		}
 			
-		parameters.Add("triggerTransformLocalPositionX", triggerTranform.localPosition.x.ToString());
-		parameters.Add("triggerTransformLocalPositionY", triggerTranform.localPosition.y.ToString());
-		parameters.Add("triggerTransformLocalPositionZ", triggerTranform.localPosition.z.ToString());
+		parameters.Add("triggerTransformLocalPositionX", triggerTranform.localPosition.x.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("triggerTransformLocalPositionY", triggerTranform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("triggerTransformLocalPositionZ", triggerTranform.localPosition.z.ToString(CultureInfo.InvariantCulture));
 
-		parameters.Add("triggerTransformLocalEulerAnglesX", triggerTranform.localEulerAngles.x.ToString());
-		parameters.Add("triggerTransformLocalEulerAnglesY", triggerTranform.localEulerAngles.y.ToString());
-		parameters.Add("triggerTransformLocalEulerAnglesZ", triggerTranform.localEulerAngles.z.ToString());
+		parameters.Add("triggerTransformLocalEulerAnglesX", triggerTranform.localEulerAngles.x.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("triggerTransformLocalEulerAnglesY", triggerTranform.localEulerAngles.y.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("triggerTransformLocalEulerAnglesZ", triggerTranform.localEulerAngles.z.ToString(CultureInfo.InvariantCulture));
 
 		// Note : diploTransform child of triggerTransform
-		parameters.Add("diploTransformLocalPositionX", diploTransform.localPosition.x.ToString());
-		parameters.Add("diploTransformLocalPositionY", diploTransform.localPosition.y.ToString());
-		parameters.Add("diploTransformLocalPositionZ", diploTransform.localPosition.z.ToString());
+		parameters.Add("diploTransformLocalPositionX", diploTransform.localPosition.x.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("diploTransformLocalPositionY", diploTransform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("diploTransformLocalPositionZ", diploTransform.localPosition.z.ToString(CultureInfo.InvariantCulture));
 
-		parameters.Add("diploTransformLocalEulerAnglesX", diploTransform.localEulerAngles.x.ToString());
-		parameters.Add("diploTransformLocalEulerAnglesY", diploTransform.localEulerAngles.y.ToString());
-		parameters.Add("diploTransformLocalEulerAnglesZ", diploTransform.localEulerAngles.z.ToString());
+		parameters.Add("diploTransformLocalEulerAnglesX", diploTransform.localEulerAngles.x.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("diploTransformLocalEulerAnglesY", diploTransform.localEulerAngles.y.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("diploTransformLocalEulerAnglesZ", diploTransform.localEulerAngles.z.ToString(CultureInfo.InvariantCulture));
 
 		return parameters;
 	}

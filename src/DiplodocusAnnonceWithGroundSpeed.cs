@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class DiplodocusAnnonceWithGroundSpeed : PoolableObject
 {
@@ -99,7 +100,7 @@ public class DiplodocusAnnonceWithGroundSpeed : PoolableObject
 		/////////////////////////////
 		if (parameters.ContainsKey("annonceSpeed") == true)
 		{
-			annonceSpeed = float.Parse(parameters["annonceSpeed"]);
+			annonceSpeed = float.Parse(parameters["annonceSpeed"], CultureInfo.InvariantCulture);
 		}
 		else
 		{
@@ -112,9 +113,9 @@ public class DiplodocusAnnonceWithGroundSpeed : PoolableObject
 			parameters.ContainsKey("surviveTriggerTransformLocalPositionZ"))
 		{
 			surviveTrigger._transform.localPosition = new Vector3(	
-				float.Parse(parameters["surviveTriggerTransformLocalPositionX"]), 
-				float.Parse(parameters["surviveTriggerTransformLocalPositionY"]), 
-				float.Parse(parameters["surviveTriggerTransformLocalPositionZ"]));
+				float.Parse(parameters["surviveTriggerTransformLocalPositionX"], CultureInfo.InvariantCulture), 
+				float.Parse(parameters["surviveTriggerTransformLocalPositionY"], CultureInfo.InvariantCulture), 
+				float.Parse(parameters["surviveTriggerTransformLocalPositionZ"], CultureInfo.InvariantCulture));
 		}
 	}
 	
@@ -123,12 +124,12 @@ public class DiplodocusAnnonceWithGroundSpeed : PoolableObject
 		Dictionary<string, string> parameters = base.SaveParameters();
 		
 		/////////////////////////////
-		parameters.Add("annonceSpeed", annonceSpeed.ToString());
+		parameters.Add("annonceSpeed", annonceSpeed.ToString(CultureInfo.InvariantCulture));
 		
 		/////////////////////////////
-		parameters.Add("surviveTriggerTransformLocalPositionX", surviveTrigger._transform.localPosition.x.ToString());
-		parameters.Add("surviveTriggerTransformLocalPositionY", surviveTrigger._transform.localPosition.y.ToString());
-		parameters.Add("surviveTriggerTransformLocalPositionZ", surviveTrigger._transform.localPosition.z.ToString());
+		parameters.Add("surviveTriggerTransformLocalPositionX", surviveTrigger._transform.localPosition.x.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("surviveTriggerTransformLocalPositionY", surviveTrigger._transform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+		parameters.Add("surviveTriggerTransformLocalPositionZ", surviveTrigger._transform.localPosition.z.ToString(CultureInfo.InvariantCulture));
 
 		return parameters;
 	}

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class EventVariables: MonoBehaviour
 {
@@ -100,9 +101,9 @@ public class EventVariables: MonoBehaviour
 			foreach(KeyValuePair<string,Variable> kv in listSetups[indexSetup].dicoVariables)
 			{
 				writer.WriteStartElement(kv.Value.name);
-				writer.WriteAttributeString("min", kv.Value.min.ToString());  	
-				writer.WriteAttributeString("max", kv.Value.max.ToString());
-				writer.WriteAttributeString("value", kv.Value.value.ToString());
+				writer.WriteAttributeString("min", kv.Value.min.ToString(CultureInfo.InvariantCulture));  	
+				writer.WriteAttributeString("max", kv.Value.max.ToString(CultureInfo.InvariantCulture));
+				writer.WriteAttributeString("value", kv.Value.value.ToString(CultureInfo.InvariantCulture));
 				writer.WriteEndElement(); 	
 			}
 			
@@ -145,9 +146,9 @@ public class EventVariables: MonoBehaviour
 		foreach(XmlNode node in root.ChildNodes)
 		{
 			listSetups[indexSetup].dicoVariables.Add(node.Name, new Variable(node.Name,
-				float.Parse(node.Attributes["min"].Value),
-	            float.Parse(node.Attributes["max"].Value),
-				float.Parse(node.Attributes["value"].Value)));
+				float.Parse(node.Attributes["min"].Value, CultureInfo.InvariantCulture),
+	            float.Parse(node.Attributes["max"].Value, CultureInfo.InvariantCulture),
+				float.Parse(node.Attributes["value"].Value, CultureInfo.InvariantCulture)));
 		}
 		
 		

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class NonConfigurablePatternElementsGroup : PoolableObject
 {
@@ -43,7 +44,7 @@ public class NonConfigurablePatternElementsGroup : PoolableObject
 			{
 				if(parameters.ContainsKey("poolabledObjectID_" + i) && parameters.ContainsKey("localPositionX_" + i) && parameters.ContainsKey("localPositionY_" + i) && parameters.ContainsKey("localPositionZ_" + i))
 				{
-					Vector3 localPosition = new Vector3(float.Parse(parameters["localPositionX_" + i]), float.Parse(parameters["localPositionY_" + i]), float.Parse(parameters["localPositionZ_" + i]));
+					Vector3 localPosition = new Vector3(float.Parse(parameters["localPositionX_" + i], CultureInfo.InvariantCulture), float.Parse(parameters["localPositionY_" + i], CultureInfo.InvariantCulture), float.Parse(parameters["localPositionZ_" + i], CultureInfo.InvariantCulture));
 					
 					GameObject newInstance = GameObjectPoolManager.manager.CreateNewInstanceOf(parameters["poolabledObjectID_" + i], localPosition, Vector3.zero, Vector3.one, _transform);
 					if(parameters.ContainsKey("name_" + i))
@@ -90,9 +91,9 @@ public class NonConfigurablePatternElementsGroup : PoolableObject
 			else
 			{
 				parametersToSave.Add("name_" + i, poolableChild._gameObject.name);
-				parametersToSave.Add("localPositionX_" + i, poolableChild._transform.localPosition.x.ToString());
-				parametersToSave.Add("localPositionY_" + i, poolableChild._transform.localPosition.y.ToString());
-				parametersToSave.Add("localPositionZ_" + i, poolableChild._transform.localPosition.z.ToString());
+				parametersToSave.Add("localPositionX_" + i, poolableChild._transform.localPosition.x.ToString(CultureInfo.InvariantCulture));
+				parametersToSave.Add("localPositionY_" + i, poolableChild._transform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+				parametersToSave.Add("localPositionZ_" + i, poolableChild._transform.localPosition.z.ToString(CultureInfo.InvariantCulture));
 				parametersToSave.Add("poolabledObjectID_" + i, poolableChild.gameObjectIDForPool);
 			}
 		}

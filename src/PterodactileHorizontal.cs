@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public class PterodactileHorizontal : PoolableObject 
 {
@@ -108,9 +109,9 @@ public class PterodactileHorizontal : PoolableObject
     {
         System.Collections.Generic.Dictionary<string, string> returnedDictionnary = base.SaveParameters();
 
-        returnedDictionnary.Add("pterodactileTriggerTransformLocalPositionX", pterodactileTriggerTransform.localPosition.x.ToString());
-        returnedDictionnary.Add("pterodactileTriggerTransformLocalPositionY", pterodactileTriggerTransform.localPosition.y.ToString());
-        returnedDictionnary.Add("pterodactileTriggerTransformLocalPositionZ", pterodactileTriggerTransform.localPosition.z.ToString());
+        returnedDictionnary.Add("pterodactileTriggerTransformLocalPositionX", pterodactileTriggerTransform.localPosition.x.ToString(CultureInfo.InvariantCulture));
+        returnedDictionnary.Add("pterodactileTriggerTransformLocalPositionY", pterodactileTriggerTransform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+        returnedDictionnary.Add("pterodactileTriggerTransformLocalPositionZ", pterodactileTriggerTransform.localPosition.z.ToString(CultureInfo.InvariantCulture));
 
         return returnedDictionnary;
     }
@@ -121,7 +122,7 @@ public class PterodactileHorizontal : PoolableObject
 
         if (parameters.ContainsKey("pterodactileTriggerTransformLocalPositionX") && parameters.ContainsKey("pterodactileTriggerTransformLocalPositionY") && parameters.ContainsKey("pterodactileTriggerTransformLocalPositionZ"))
         {
-            pterodactileTriggerTransform.localPosition = new Vector3(float.Parse(parameters["pterodactileTriggerTransformLocalPositionX"]), float.Parse(parameters["pterodactileTriggerTransformLocalPositionY"]), float.Parse(parameters["pterodactileTriggerTransformLocalPositionZ"]));
+            pterodactileTriggerTransform.localPosition = new Vector3(float.Parse(parameters["pterodactileTriggerTransformLocalPositionX"], CultureInfo.InvariantCulture), float.Parse(parameters["pterodactileTriggerTransformLocalPositionY"], CultureInfo.InvariantCulture), float.Parse(parameters["pterodactileTriggerTransformLocalPositionZ"], CultureInfo.InvariantCulture));
         }
     }
 

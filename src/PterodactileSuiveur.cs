@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 public class PterodactileSuiveur : PoolableObject
@@ -197,9 +198,9 @@ public class PterodactileSuiveur : PoolableObject
 				    && parameters.ContainsKey("localPositionZ_" + i.ToString()))
 				{
 					Vector3 localPosition = new Vector3(
-						float.Parse(parameters["localPositionX_" + i.ToString()]),
-						float.Parse(parameters["localPositionY_" + i.ToString()]),
-						float.Parse(parameters["localPositionZ_" + i.ToString()]));
+						float.Parse(parameters["localPositionX_" + i.ToString()], CultureInfo.InvariantCulture),
+						float.Parse(parameters["localPositionY_" + i.ToString()], CultureInfo.InvariantCulture),
+						float.Parse(parameters["localPositionZ_" + i.ToString()], CultureInfo.InvariantCulture));
 					//
 					GameObject go = GameObjectPoolManager.manager.CreateNewInstanceOf("COLLIDER_DELEGATE", localPosition, _transform);
 					//
@@ -239,9 +240,9 @@ public class PterodactileSuiveur : PoolableObject
 			ColliderMessageDelegate pterodactileTrigger = pterodactileTriggers[i];
 			//
 			parameters.Add("name_" + i.ToString(), pterodactileTrigger.gameObject.name);
-			parameters.Add("localPositionX_" + i.ToString(), pterodactileTrigger.transform.localPosition.x.ToString());
-			parameters.Add("localPositionY_" + i.ToString(), pterodactileTrigger.transform.localPosition.y.ToString());
-			parameters.Add("localPositionZ_" + i.ToString(), pterodactileTrigger.transform.localPosition.z.ToString());
+			parameters.Add("localPositionX_" + i.ToString(), pterodactileTrigger.transform.localPosition.x.ToString(CultureInfo.InvariantCulture));
+			parameters.Add("localPositionY_" + i.ToString(), pterodactileTrigger.transform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+			parameters.Add("localPositionZ_" + i.ToString(), pterodactileTrigger.transform.localPosition.z.ToString(CultureInfo.InvariantCulture));
 		}
 		//
 		return parameters;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class TRex : PoolableObject
 {
@@ -228,7 +229,7 @@ public class TRex : PoolableObject
 
 		if (parameters.ContainsKey("speedPoursuiteRelativeToMax"))
 		{
-			speedPoursuiteRelativeToMax = float.Parse(parameters["speedPoursuiteRelativeToMax"]);
+			speedPoursuiteRelativeToMax = float.Parse(parameters["speedPoursuiteRelativeToMax"], CultureInfo.InvariantCulture);
 		}
 		else
 		{
@@ -246,15 +247,15 @@ public class TRex : PoolableObject
                                     && parameters.ContainsKey("triggerFinPoursuiteTranformLocalScaleY")
                                         && parameters.ContainsKey("triggerFinPoursuiteTranformLocalScaleZ"))
         {
-            triggerFinPoursuiteTranform.localPosition = new Vector3(float.Parse(parameters["triggerFinPoursuiteTranformLocalPositionX"]),
-                                                                        float.Parse(parameters["triggerFinPoursuiteTranformLocalPositionY"]),
-                                                                            float.Parse(parameters["triggerFinPoursuiteTranformLocalPositionZ"]));
-            triggerFinPoursuiteTranform.localEulerAngles = new Vector3(float.Parse(parameters["triggerFinPoursuiteTranformLocalEulerAnglesX"]),
-                                                                            float.Parse(parameters["triggerFinPoursuiteTranformLocalEulerAnglesY"]),
-                                                                                float.Parse(parameters["triggerFinPoursuiteTranformLocalEulerAnglesZ"]));
-            triggerFinPoursuiteTranform.localScale = new Vector3(float.Parse(parameters["triggerFinPoursuiteTranformLocalScaleX"]),
-                                                                    float.Parse(parameters["triggerFinPoursuiteTranformLocalScaleY"]),
-                                                                        float.Parse(parameters["triggerFinPoursuiteTranformLocalScaleZ"]));
+            triggerFinPoursuiteTranform.localPosition = new Vector3(float.Parse(parameters["triggerFinPoursuiteTranformLocalPositionX"], CultureInfo.InvariantCulture),
+                                                                        float.Parse(parameters["triggerFinPoursuiteTranformLocalPositionY"], CultureInfo.InvariantCulture),
+                                                                            float.Parse(parameters["triggerFinPoursuiteTranformLocalPositionZ"], CultureInfo.InvariantCulture));
+            triggerFinPoursuiteTranform.localEulerAngles = new Vector3(float.Parse(parameters["triggerFinPoursuiteTranformLocalEulerAnglesX"], CultureInfo.InvariantCulture),
+                                                                            float.Parse(parameters["triggerFinPoursuiteTranformLocalEulerAnglesY"], CultureInfo.InvariantCulture),
+                                                                                float.Parse(parameters["triggerFinPoursuiteTranformLocalEulerAnglesZ"], CultureInfo.InvariantCulture));
+            triggerFinPoursuiteTranform.localScale = new Vector3(float.Parse(parameters["triggerFinPoursuiteTranformLocalScaleX"], CultureInfo.InvariantCulture),
+                                                                    float.Parse(parameters["triggerFinPoursuiteTranformLocalScaleY"], CultureInfo.InvariantCulture),
+                                                                        float.Parse(parameters["triggerFinPoursuiteTranformLocalScaleZ"], CultureInfo.InvariantCulture));
         }
         else
         {
@@ -266,18 +267,18 @@ public class TRex : PoolableObject
 	{
 		Dictionary<string,string> result = base.SaveParameters();
 
-		result.Add("speedPoursuiteRelativeToMax",speedPoursuiteRelativeToMax.ToString());
+		result.Add("speedPoursuiteRelativeToMax",speedPoursuiteRelativeToMax.ToString(CultureInfo.InvariantCulture));
 
         //need to save triggerFinPoursuiteTranform
-        result.Add("triggerFinPoursuiteTranformLocalPositionX", triggerFinPoursuiteTranform.localPosition.x.ToString());
-        result.Add("triggerFinPoursuiteTranformLocalPositionY", triggerFinPoursuiteTranform.localPosition.y.ToString());
-        result.Add("triggerFinPoursuiteTranformLocalPositionZ", triggerFinPoursuiteTranform.localPosition.z.ToString());
-        result.Add("triggerFinPoursuiteTranformLocalEulerAnglesX", triggerFinPoursuiteTranform.localEulerAngles.x.ToString());
-        result.Add("triggerFinPoursuiteTranformLocalEulerAnglesY", triggerFinPoursuiteTranform.localEulerAngles.y.ToString());
-        result.Add("triggerFinPoursuiteTranformLocalEulerAnglesZ", triggerFinPoursuiteTranform.localEulerAngles.z.ToString());
-        result.Add("triggerFinPoursuiteTranformLocalScaleX", triggerFinPoursuiteTranform.localScale.x.ToString());
-        result.Add("triggerFinPoursuiteTranformLocalScaleY", triggerFinPoursuiteTranform.localScale.y.ToString());
-        result.Add("triggerFinPoursuiteTranformLocalScaleZ", triggerFinPoursuiteTranform.localScale.z.ToString());
+        result.Add("triggerFinPoursuiteTranformLocalPositionX", triggerFinPoursuiteTranform.localPosition.x.ToString(CultureInfo.InvariantCulture));
+        result.Add("triggerFinPoursuiteTranformLocalPositionY", triggerFinPoursuiteTranform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+        result.Add("triggerFinPoursuiteTranformLocalPositionZ", triggerFinPoursuiteTranform.localPosition.z.ToString(CultureInfo.InvariantCulture));
+        result.Add("triggerFinPoursuiteTranformLocalEulerAnglesX", triggerFinPoursuiteTranform.localEulerAngles.x.ToString(CultureInfo.InvariantCulture));
+        result.Add("triggerFinPoursuiteTranformLocalEulerAnglesY", triggerFinPoursuiteTranform.localEulerAngles.y.ToString(CultureInfo.InvariantCulture));
+        result.Add("triggerFinPoursuiteTranformLocalEulerAnglesZ", triggerFinPoursuiteTranform.localEulerAngles.z.ToString(CultureInfo.InvariantCulture));
+        result.Add("triggerFinPoursuiteTranformLocalScaleX", triggerFinPoursuiteTranform.localScale.x.ToString(CultureInfo.InvariantCulture));
+        result.Add("triggerFinPoursuiteTranformLocalScaleY", triggerFinPoursuiteTranform.localScale.y.ToString(CultureInfo.InvariantCulture));
+        result.Add("triggerFinPoursuiteTranformLocalScaleZ", triggerFinPoursuiteTranform.localScale.z.ToString(CultureInfo.InvariantCulture));
 
 		return result;
 	}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class TestEcrasementEtBlocage : PoolableObject {
 	public Transform triggerTranform;
@@ -39,7 +40,7 @@ public class TestEcrasementEtBlocage : PoolableObject {
 		base.LoadParameters (parameters);
 		
 		if(parameters.ContainsKey("speed"))
-			speed = float.Parse(parameters["speed"]);
+			speed = float.Parse(parameters["speed"], CultureInfo.InvariantCulture);
 		else
 			Debug.LogWarning("No Speed for component");
 		
@@ -55,21 +56,21 @@ public class TestEcrasementEtBlocage : PoolableObject {
 		)
 		{
 			triggerTranform.localPosition = new Vector3(
-				float.Parse(parameters["triggerTransformLocalPositionX"]),
-				float.Parse(parameters["triggerTransformLocalPositionY"]),
-				float.Parse(parameters["triggerTransformLocalPositionZ"])
+				float.Parse(parameters["triggerTransformLocalPositionX"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["triggerTransformLocalPositionY"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["triggerTransformLocalPositionZ"], CultureInfo.InvariantCulture)
 				);
 			
 			triggerTranform.localEulerAngles = new Vector3(
-				float.Parse(parameters["triggerTransformLocalEulerAnglesX"]),
-				float.Parse(parameters["triggerTransformLocalEulerAnglesY"]),
-				float.Parse(parameters["triggerTransformLocalEulerAnglesZ"])
+				float.Parse(parameters["triggerTransformLocalEulerAnglesX"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["triggerTransformLocalEulerAnglesY"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["triggerTransformLocalEulerAnglesZ"], CultureInfo.InvariantCulture)
 				);
 			
 			triggerTranform.localScale = new Vector3(
-				float.Parse(parameters["triggerTransformLocalScaleX"]),
-				float.Parse(parameters["triggerTransformLocalScaleY"]),
-				float.Parse(parameters["triggerTransformLocalScaleZ"])
+				float.Parse(parameters["triggerTransformLocalScaleX"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["triggerTransformLocalScaleY"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["triggerTransformLocalScaleZ"], CultureInfo.InvariantCulture)
 				);
 		}
 		
@@ -87,21 +88,21 @@ public class TestEcrasementEtBlocage : PoolableObject {
 		)
 		{
 			transformToMove.localPosition = new Vector3(
-				float.Parse(parameters["transformToMoveLocalPositionX"]),
-				float.Parse(parameters["transformToMoveLocalPositionY"]),
-				float.Parse(parameters["transformToMoveLocalPositionZ"])
+				float.Parse(parameters["transformToMoveLocalPositionX"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["transformToMoveLocalPositionY"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["transformToMoveLocalPositionZ"], CultureInfo.InvariantCulture)
 				);
 			
 			transformToMove.localEulerAngles = new Vector3(
-				float.Parse(parameters["transformToMoveLocalEulerAnglesX"]),
-				float.Parse(parameters["transformToMoveLocalEulerAnglesY"]),
-				float.Parse(parameters["transformToMoveLocalEulerAnglesZ"])
+				float.Parse(parameters["transformToMoveLocalEulerAnglesX"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["transformToMoveLocalEulerAnglesY"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["transformToMoveLocalEulerAnglesZ"], CultureInfo.InvariantCulture)
 				);
 			
 			transformToMove.localScale = new Vector3(
-				float.Parse(parameters["transformToMoveLocalScaleX"]),
-				float.Parse(parameters["transformToMoveLocalScaleY"]),
-				float.Parse(parameters["transformToMoveLocalScaleZ"])
+				float.Parse(parameters["transformToMoveLocalScaleX"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["transformToMoveLocalScaleY"], CultureInfo.InvariantCulture),
+				float.Parse(parameters["transformToMoveLocalScaleZ"], CultureInfo.InvariantCulture)
 				);
 			
 			originalLocalPositionOfTransformToMove = transformToMove.localPosition;
@@ -111,31 +112,31 @@ public class TestEcrasementEtBlocage : PoolableObject {
 	public override Dictionary<string, string> SaveParameters ()
 	{
 		Dictionary<string, string> componentSaveParameters = base.SaveParameters ();
-		componentSaveParameters.Add("speed", speed.ToString());
+		componentSaveParameters.Add("speed", speed.ToString(CultureInfo.InvariantCulture));
 		
-		componentSaveParameters.Add("triggerTransformLocalPositionX", triggerTranform.localPosition.x.ToString());
-		componentSaveParameters.Add("triggerTransformLocalPositionY", triggerTranform.localPosition.y.ToString());
-		componentSaveParameters.Add("triggerTransformLocalPositionZ", triggerTranform.localPosition.z.ToString());
+		componentSaveParameters.Add("triggerTransformLocalPositionX", triggerTranform.localPosition.x.ToString(CultureInfo.InvariantCulture));
+		componentSaveParameters.Add("triggerTransformLocalPositionY", triggerTranform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+		componentSaveParameters.Add("triggerTransformLocalPositionZ", triggerTranform.localPosition.z.ToString(CultureInfo.InvariantCulture));
 		
-		componentSaveParameters.Add("triggerTransformLocalEulerAnglesX", triggerTranform.localEulerAngles.x.ToString());
-		componentSaveParameters.Add("triggerTransformLocalEulerAnglesY", triggerTranform.localEulerAngles.y.ToString());
-		componentSaveParameters.Add("triggerTransformLocalEulerAnglesZ", triggerTranform.localEulerAngles.z.ToString());
+		componentSaveParameters.Add("triggerTransformLocalEulerAnglesX", triggerTranform.localEulerAngles.x.ToString(CultureInfo.InvariantCulture));
+		componentSaveParameters.Add("triggerTransformLocalEulerAnglesY", triggerTranform.localEulerAngles.y.ToString(CultureInfo.InvariantCulture));
+		componentSaveParameters.Add("triggerTransformLocalEulerAnglesZ", triggerTranform.localEulerAngles.z.ToString(CultureInfo.InvariantCulture));
 		
-		componentSaveParameters.Add("triggerTransformLocalScaleX", triggerTranform.localScale.x.ToString());
-		componentSaveParameters.Add("triggerTransformLocalScaleY", triggerTranform.localScale.y.ToString());
-		componentSaveParameters.Add("triggerTransformLocalScaleZ", triggerTranform.localScale.z.ToString());
+		componentSaveParameters.Add("triggerTransformLocalScaleX", triggerTranform.localScale.x.ToString(CultureInfo.InvariantCulture));
+		componentSaveParameters.Add("triggerTransformLocalScaleY", triggerTranform.localScale.y.ToString(CultureInfo.InvariantCulture));
+		componentSaveParameters.Add("triggerTransformLocalScaleZ", triggerTranform.localScale.z.ToString(CultureInfo.InvariantCulture));
 		
-		componentSaveParameters.Add("transformToMoveLocalPositionX", transformToMove.localPosition.x.ToString());
-		componentSaveParameters.Add("transformToMoveLocalPositionY", transformToMove.localPosition.y.ToString());
-		componentSaveParameters.Add("transformToMoveLocalPositionZ", transformToMove.localPosition.z.ToString());
+		componentSaveParameters.Add("transformToMoveLocalPositionX", transformToMove.localPosition.x.ToString(CultureInfo.InvariantCulture));
+		componentSaveParameters.Add("transformToMoveLocalPositionY", transformToMove.localPosition.y.ToString(CultureInfo.InvariantCulture));
+		componentSaveParameters.Add("transformToMoveLocalPositionZ", transformToMove.localPosition.z.ToString(CultureInfo.InvariantCulture));
 		
-		componentSaveParameters.Add("transformToMoveLocalEulerAnglesX", transformToMove.localEulerAngles.x.ToString());
-		componentSaveParameters.Add("transformToMoveLocalEulerAnglesY", transformToMove.localEulerAngles.y.ToString());
-		componentSaveParameters.Add("transformToMoveLocalEulerAnglesZ", transformToMove.localEulerAngles.z.ToString());
+		componentSaveParameters.Add("transformToMoveLocalEulerAnglesX", transformToMove.localEulerAngles.x.ToString(CultureInfo.InvariantCulture));
+		componentSaveParameters.Add("transformToMoveLocalEulerAnglesY", transformToMove.localEulerAngles.y.ToString(CultureInfo.InvariantCulture));
+		componentSaveParameters.Add("transformToMoveLocalEulerAnglesZ", transformToMove.localEulerAngles.z.ToString(CultureInfo.InvariantCulture));
 		
-		componentSaveParameters.Add("transformToMoveLocalScaleX", transformToMove.localScale.x.ToString());
-		componentSaveParameters.Add("transformToMoveLocalScaleY", transformToMove.localScale.y.ToString());
-		componentSaveParameters.Add("transformToMoveLocalScaleZ", transformToMove.localScale.z.ToString());
+		componentSaveParameters.Add("transformToMoveLocalScaleX", transformToMove.localScale.x.ToString(CultureInfo.InvariantCulture));
+		componentSaveParameters.Add("transformToMoveLocalScaleY", transformToMove.localScale.y.ToString(CultureInfo.InvariantCulture));
+		componentSaveParameters.Add("transformToMoveLocalScaleZ", transformToMove.localScale.z.ToString(CultureInfo.InvariantCulture));
 		
 		return componentSaveParameters;
 	}

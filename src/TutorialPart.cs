@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System;
 
 using TutorialID = TutorialManager.TutorialID;
+using System.Globalization;
 
 public class TutorialPart : PoolableObject
 {
@@ -59,7 +60,7 @@ public class TutorialPart : PoolableObject
         s = "triggerInfoTranform";
         if (parameters.ContainsKey(s + "LocalPositionX") && parameters.ContainsKey(s + "LocalPositionY") && parameters.ContainsKey(s + "LocalPositionZ"))
         {
-            triggerInfoTranform.localPosition =  new Vector3(float.Parse(parameters[s+"LocalPositionX"]), float.Parse(parameters[s+"LocalPositionY"]), float.Parse(parameters[s+"LocalPositionZ"]));
+            triggerInfoTranform.localPosition =  new Vector3(float.Parse(parameters[s+"LocalPositionX"], CultureInfo.InvariantCulture), float.Parse(parameters[s+"LocalPositionY"], CultureInfo.InvariantCulture), float.Parse(parameters[s+"LocalPositionZ"], CultureInfo.InvariantCulture));
         }
         else
         {
@@ -70,7 +71,7 @@ public class TutorialPart : PoolableObject
         s = "triggerSuccessTranform";
         if (parameters.ContainsKey(s + "LocalPositionX") && parameters.ContainsKey(s + "LocalPositionY") && parameters.ContainsKey(s + "LocalPositionZ"))
         {
-            triggerSuccessTranform.localPosition = new Vector3(float.Parse(parameters[s+"LocalPositionX"]), float.Parse(parameters[s+"LocalPositionY"]), float.Parse(parameters[s+"LocalPositionZ"]));
+            triggerSuccessTranform.localPosition = new Vector3(float.Parse(parameters[s+"LocalPositionX"], CultureInfo.InvariantCulture), float.Parse(parameters[s+"LocalPositionY"], CultureInfo.InvariantCulture), float.Parse(parameters[s+"LocalPositionZ"], CultureInfo.InvariantCulture));
         }
         else
         {
@@ -90,15 +91,15 @@ public class TutorialPart : PoolableObject
 
         //--Info trigger
         s = "triggerInfoTranform";
-        parameters.Add(s + "LocalPositionX", triggerInfoTranform.localPosition.x.ToString());
-        parameters.Add(s + "LocalPositionY", triggerInfoTranform.localPosition.y.ToString());
-        parameters.Add(s + "LocalPositionZ", triggerInfoTranform.localPosition.z.ToString());
+        parameters.Add(s + "LocalPositionX", triggerInfoTranform.localPosition.x.ToString(CultureInfo.InvariantCulture));
+        parameters.Add(s + "LocalPositionY", triggerInfoTranform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+        parameters.Add(s + "LocalPositionZ", triggerInfoTranform.localPosition.z.ToString(CultureInfo.InvariantCulture));
 
         //--Succes trigger
         s = "triggerSuccessTranform";
-        parameters.Add(s + "LocalPositionX", triggerSuccessTranform.localPosition.x.ToString());
-        parameters.Add(s + "LocalPositionY", triggerSuccessTranform.localPosition.y.ToString());
-        parameters.Add(s + "LocalPositionZ", triggerSuccessTranform.localPosition.z.ToString());
+        parameters.Add(s + "LocalPositionX", triggerSuccessTranform.localPosition.x.ToString(CultureInfo.InvariantCulture));
+        parameters.Add(s + "LocalPositionY", triggerSuccessTranform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+        parameters.Add(s + "LocalPositionZ", triggerSuccessTranform.localPosition.z.ToString(CultureInfo.InvariantCulture));
 
 
         return parameters;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -75,6 +76,46 @@ public class InfrastructureTests
 		Assert.Equal(120f, credits.highscoreDistance);
 		credits.highscoreDistance = 300f;
 		Assert.Equal(300f, credits.highscoreDistance);
+	}
+
+	// Setup files have dot decimals; a device with comma decimals reads them the same.
+	[Fact]
+	public void AChickenSetupReadsItsDotDecimalsUnderACommaDecimalCulture()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+		try
+		{
+			CharacterSetup.Setup setup = new CharacterSetup.Setup();
+			setup.LoadSetup("<SETUP name=\"dodo\"><gravity bodyPart=\"body\" value=\"9.5\"/></SETUP>",
+				"<SETUP name=\"base\"><gravity bodyPart=\"body\" value=\"20\"/></SETUP>");
+			Assert.Equal(9.5f, setup.dicoVariables["gravity"].value);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
+	public void AnEventSetupReadsItsDotDecimalDefaultFileUnderACommaDecimalCulture()
+	{
+		World.Fresh();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+		try
+		{
+			EventVariables setup = World.Add<EventVariables>();
+			setup.eventName = "RACE";
+			setup.nSetups = 1;
+			setup.setupXMLdefault = new TextAsset("RACE", "<EVENTVARIABLES name=\"RACE\"><speed min=\"0.5\" max=\"2\" value=\"1.5\"/></EVENTVARIABLES>");
+			setup.SendMessage("LoadSetupFromDefaultFile");
+			Assert.Equal(1.5f, setup.listSetups[0].dicoVariables["speed"].value);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	// The game works on a copy of its database, saved at the end of a game and when the app quits: what came after

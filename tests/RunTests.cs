@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -115,6 +116,53 @@ public class RunTests : IDisposable
 		Assert.False(first.activeSelf);
 		Assert.True(levels.patternInstances.Last().endPosition.x > game.chickenCamera._transform.position.x + levels.rightLimit);
 		Assert.Contains("text   DistanceValue: " + game.distanceReached.ToString("### ### ##0. m"), player.Show());
+	}
+
+	// The level data has dot decimals (0.5); a device with comma decimals loads its patterns all the same.
+	[Theory]
+	[InlineData("COINS")]
+	[InlineData("TRANSITION")]
+	[InlineData("COLLAPSE")]
+	[InlineData("DIPLO")]
+	[InlineData("TREX")]
+	public void APatternWithDecimalParametersLoadsUnderACommaDecimalCulture(string pattern)
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+		try
+		{
+			Player player = RunWorld.Run(pattern);
+			player.Seconds(1);
+			Assert.Equal(State.PLAYING, game.gameState);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	// The pterodactiles' trigger positions too.
+	[Fact]
+	public void ThePterodactilesReadTheirTriggerPositionsUnderACommaDecimalCulture()
+	{
+		RunWorld.Run("NEUTRAL");
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+		try
+		{
+			PterodactileHorizontal horizontal = GameObjectPoolManager.manager.CreateNewInstanceOf("PTERO_HORIZONTAL").GetComponent<PterodactileHorizontal>();
+			horizontal.LoadParameters(new Dictionary<string, string> { { "pterodactileTriggerTransformLocalPositionX", "2.5" },
+				{ "pterodactileTriggerTransformLocalPositionY", "1" }, { "pterodactileTriggerTransformLocalPositionZ", "0" } });
+			Assert.Equal(2.5f, horizontal.pterodactileTrigger.transform.localPosition.x);
+			PterodactileSuiveur suiveur = GameObjectPoolManager.manager.CreateNewInstanceOf("PTERO_SUIVEUR").GetComponent<PterodactileSuiveur>();
+			suiveur.LoadParameters(new Dictionary<string, string> { { "numberOfAttackTriggers", "1" },
+				{ "localPositionX_0", "2.5" }, { "localPositionY_0", "1" }, { "localPositionZ_0", "0" } });
+			Assert.Equal(2.5f, suiveur.pterodactileTriggers[0].transform.localPosition.x);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	// 2. Holding speeds the chicken up; a swipe up before the gap carries it over onto the ground beyond.
