@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class NonConfigurablePatternElementsWithRandomSpawnGroup : PoolableObject
 {
@@ -58,7 +59,7 @@ public class NonConfigurablePatternElementsWithRandomSpawnGroup : PoolableObject
 			
 			for(int i = 0; i < numberOfElements; i++)
 			{
-				probs[i] = parameters.ContainsKey("spawnWeight_" + i) ? float.Parse( parameters["spawnWeight_" + i] ) : 0;
+				probs[i] = parameters.ContainsKey("spawnWeight_" + i) ? float.Parse( parameters["spawnWeight_" + i], CultureInfo.InvariantCulture ) : 0;
 			}
 			SpawnElementFromParameters(ChooseElement(probs), parameters);
 		}
@@ -86,21 +87,21 @@ public class NonConfigurablePatternElementsWithRandomSpawnGroup : PoolableObject
 				continue;
 			}
 			
-			parametersToSave.Add("spawnWeight_" + i, spawnConfiguration.spawnWeight.ToString() );
+			parametersToSave.Add("spawnWeight_" + i, spawnConfiguration.spawnWeight.ToString(CultureInfo.InvariantCulture) );
 		
 			parametersToSave.Add("name_" + i, instance._gameObject.name);
 			parametersToSave.Add("poolabledObjectID_" + i, instance.gameObjectIDForPool);
-			parametersToSave.Add("localPositionX_" + i, instance._transform.localPosition.x.ToString());
-			parametersToSave.Add("localPositionY_" + i, instance._transform.localPosition.y.ToString());
-			parametersToSave.Add("localPositionZ_" + i, instance._transform.localPosition.z.ToString());
+			parametersToSave.Add("localPositionX_" + i, instance._transform.localPosition.x.ToString(CultureInfo.InvariantCulture));
+			parametersToSave.Add("localPositionY_" + i, instance._transform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+			parametersToSave.Add("localPositionZ_" + i, instance._transform.localPosition.z.ToString(CultureInfo.InvariantCulture));
 						
-			parametersToSave.Add("localEulerAnglesX_" + i, instance._transform.localEulerAngles.x.ToString());
-			parametersToSave.Add("localEulerAnglesY_" + i, instance._transform.localEulerAngles.y.ToString());
-			parametersToSave.Add("localEulerAnglesZ_" + i, instance._transform.localEulerAngles.z.ToString());
+			parametersToSave.Add("localEulerAnglesX_" + i, instance._transform.localEulerAngles.x.ToString(CultureInfo.InvariantCulture));
+			parametersToSave.Add("localEulerAnglesY_" + i, instance._transform.localEulerAngles.y.ToString(CultureInfo.InvariantCulture));
+			parametersToSave.Add("localEulerAnglesZ_" + i, instance._transform.localEulerAngles.z.ToString(CultureInfo.InvariantCulture));
 						
-			parametersToSave.Add("localScaleX_" + i, instance._transform.localScale.x.ToString());
-			parametersToSave.Add("localScaleY_" + i, instance._transform.localScale.y.ToString());
-			parametersToSave.Add("localScaleZ_" + i, instance._transform.localScale.z.ToString());
+			parametersToSave.Add("localScaleX_" + i, instance._transform.localScale.x.ToString(CultureInfo.InvariantCulture));
+			parametersToSave.Add("localScaleY_" + i, instance._transform.localScale.y.ToString(CultureInfo.InvariantCulture));
+			parametersToSave.Add("localScaleZ_" + i, instance._transform.localScale.z.ToString(CultureInfo.InvariantCulture));
 		}
 		
 		return parametersToSave;
@@ -134,18 +135,18 @@ public class NonConfigurablePatternElementsWithRandomSpawnGroup : PoolableObject
 	{
 		if(parameters.ContainsKey("poolabledObjectID_" + index) && parameters.ContainsKey("localPositionX_" + index) && parameters.ContainsKey("localPositionY_" + index) && parameters.ContainsKey("localPositionZ_" + index))
 		{
-			Vector3 localPosition = new Vector3(float.Parse(parameters["localPositionX_" + index]), float.Parse(parameters["localPositionY_" + index]), float.Parse(parameters["localPositionZ_" + index]));
+			Vector3 localPosition = new Vector3(float.Parse(parameters["localPositionX_" + index], CultureInfo.InvariantCulture), float.Parse(parameters["localPositionY_" + index], CultureInfo.InvariantCulture), float.Parse(parameters["localPositionZ_" + index], CultureInfo.InvariantCulture));
 			
 			Vector3 localEulerAngles = Vector3.zero;
 			if(parameters.ContainsKey("localEulerAnglesX_" + index) && parameters.ContainsKey("localEulerAnglesY_" + index) && parameters.ContainsKey("localEulerAnglesZ_" + index))
 			{
-				localEulerAngles = new Vector3(float.Parse(parameters["localEulerAnglesX_" + index]), float.Parse(parameters["localEulerAnglesY_" + index]), float.Parse(parameters["localEulerAnglesZ_" + index]));
+				localEulerAngles = new Vector3(float.Parse(parameters["localEulerAnglesX_" + index], CultureInfo.InvariantCulture), float.Parse(parameters["localEulerAnglesY_" + index], CultureInfo.InvariantCulture), float.Parse(parameters["localEulerAnglesZ_" + index], CultureInfo.InvariantCulture));
 			}
 			
 			Vector3 localScale = Vector3.one;
 			if(parameters.ContainsKey("localScaleX_" + index) && parameters.ContainsKey("localScaleY_" + index) && parameters.ContainsKey("localScaleZ_" + index))
 			{
-				localScale = new Vector3(float.Parse(parameters["localScaleX_" + index]), float.Parse(parameters["localScaleY_" + index]), float.Parse(parameters["localScaleZ_" + index]));
+				localScale = new Vector3(float.Parse(parameters["localScaleX_" + index], CultureInfo.InvariantCulture), float.Parse(parameters["localScaleY_" + index], CultureInfo.InvariantCulture), float.Parse(parameters["localScaleZ_" + index], CultureInfo.InvariantCulture));
 			}
 			
 			GameObject newInstance = GameObjectPoolManager.manager.CreateNewInstanceOf(parameters["poolabledObjectID_" + index], localPosition, localEulerAngles, localScale, _transform);
