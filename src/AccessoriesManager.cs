@@ -100,7 +100,7 @@ public class AccessoriesManager : MarketItemsManager
 
 	public	bool	IsPartOfConfig(Accessory accessory)
 	{
-		return strConfig.Contains(accessory.goName);
+		return strConfig.Split('|').Contains(accessory.goName);
 	}
 
 	public	void	ResetConfig()
@@ -126,7 +126,7 @@ public class AccessoriesManager : MarketItemsManager
 
 		foreach(Accessory acc in categoryAccessories)
 		{
-			strConfig = strConfig.Replace(acc.goName + "|", string.Empty).Replace("|" + acc.goName, string.Empty).Replace(acc.goName, string.Empty);
+			strConfig = string.Join("|", strConfig.Split('|').Where(s => s != acc.goName).ToArray());
 		}
 	}
 
@@ -172,7 +172,7 @@ public class AccessoriesManager : MarketItemsManager
 		{
 			if(!string.IsNullOrEmpty(s))
 			{
-				listAccessories.Add(GetAccessory(s.Split('_')[2]));
+				listAccessories.Add(accessories.Find(t => t.goName.Equals(s)));
 			}
 		}
 
@@ -222,8 +222,13 @@ public class AccessoriesManager : MarketItemsManager
 				string fileName = listOfAccessoryFileName[i];
 				WWW www = new WWW(CharacterGenerator.AssetbundleBaseURL + fileName);
 				yield return www;
+				// an accessory whose bundle does not come is left out
+				if (www.assetBundle == null)
+					continue;
 
 				GameObject accessoryGO = Instantiate(www.assetBundle.mainAsset) as GameObject;
+				www.assetBundle.Unload(false);
+				www.Dispose();
 				accessoryGO.transform.parent = transform;
 				accessoryGO.name = fileName.Replace("_ACCESSORY.txt", string.Empty);
 				if (setItemsNonDestructibleAtStart)

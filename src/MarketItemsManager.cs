@@ -77,8 +77,7 @@ public class MarketItemsManager : MonoBehaviour {
 			MarketItem maritem = GetMarketItem(itemName);
 			if (!maritem)
 				return false;
-			maritem.boughtQty--;
-			return maritem.boughtQty> 0;
+			return maritem.boughtQty-- > 0;
 		}
 
 		void Start()

@@ -50,9 +50,9 @@ public class MedalsManager : MonoBehaviour
 		Material res = new Material (refMat);
 
 		// Column is the index modulo the tiles across and row is the index divided by them.
-		// Example: with 4×4 tiles, index 5 gives column 1 (x 0.25) and row 1 (y 0.75 − 0.25 =
+		// Example: with 4×4 tiles, index 5 gives column 1 (x 0.25) and row 1 (y 1 − 0.25 − 0.25 =
 		// 0.5). Each call returns a new Material.
-		res.SetTextureOffset ("_MainTex", new Vector2 (indexMedal%(int)medalMapTileSize.x * (1f/medalMapTileSize.x),0.75f - Mathf.FloorToInt(indexMedal/medalMapTileSize.x) * (1f/medalMapTileSize.y)));
+		res.SetTextureOffset ("_MainTex", new Vector2 (indexMedal%(int)medalMapTileSize.x * (1f/medalMapTileSize.x),1f - 1f/medalMapTileSize.y - Mathf.FloorToInt(indexMedal/medalMapTileSize.x) * (1f/medalMapTileSize.y)));
 
 		return res;
 	}

@@ -273,7 +273,7 @@ public class Menu : MonoBehaviour
 		}
 
 		// if lower left back button on Windows 8 is requested
-		if (Input.GetKey(KeyCode.Escape))
+		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			if (homeMenuIsDisplayed)
 				Application.Quit();

@@ -48,14 +48,15 @@ public class MenuCamera : MonoBehaviour
 		if (currSetup != null && currSetup.name.Equals(setupName))
 			return;
 
-		currSetup = listCameraSetups.Find(s => s.name==setupName);
+		SetupCamera setup = listCameraSetups.Find(s => s.name==setupName);
 
 
-		if (currSetup == null)
+		if (setup == null)
 		{
 			Debug.LogWarning("No Camera Setup defined named " + setupName);
 			return;
 		}
+		currSetup = setup;
 
 		transform.position = currSetup.cameraPos;
 		transform.eulerAngles = currSetup.cameraEuler;

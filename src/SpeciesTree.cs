@@ -375,6 +375,7 @@ public class SpeciesTree : MonoBehaviour
 		{
 			GameObject.Destroy(link);
 		}
+		listLinks.Clear();
 		
 		foreach(SpeciesTreeNodeButton nodeButton in listSpeciesTreeButtons)
 		{
@@ -562,8 +563,17 @@ public class SpeciesTree : MonoBehaviour
 				
 		WWW www = new WWW(CharacterGenerator.AssetbundleBaseURL + speciesTreeAssetBundleName + ".txt");
 		yield return www;
+		// until the setup comes, it is asked for again as ManageAssetBundles asks for its probe
+		while (www.assetBundle == null)
+		{
+			yield return new WaitForSeconds(ManageAssetBundles.manager.retryDelay);
+			www = new WWW(CharacterGenerator.AssetbundleBaseURL + speciesTreeAssetBundleName + ".txt");
+			yield return www;
+		}
 		
 		GameObject speciesTreeSetupGO = GameObject.Instantiate(www.assetBundle.mainAsset) as GameObject;
+		www.assetBundle.Unload(false);
+		www.Dispose();
 		speciesTreeSetupGO.name = "SpeciesTreeSetup";
 		DontDestroyOnLoad(speciesTreeSetupGO);
 		speciesTreeSetupGO.transform.parent = transform;

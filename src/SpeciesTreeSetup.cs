@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 public class SpeciesTreeSetup : MonoBehaviour 
 {
@@ -125,7 +126,7 @@ public class SpeciesTreeSetup : MonoBehaviour
 			friendlyNameEN = attributes["friendlyNameEN"].Value;
 			descrFR = attributes["descrFR"].Value;
 			descrEN = attributes["descrEN"].Value;
-			phyPos = new Vector3(float.Parse(attributes["posX"].Value), float.Parse(attributes["posY"].Value), 0f);
+			phyPos = new Vector3(float.Parse(attributes["posX"].Value, CultureInfo.InvariantCulture), float.Parse(attributes["posY"].Value, CultureInfo.InvariantCulture), 0f);
 			cost = int.Parse(attributes["cost"].Value);
 		}
     } 

@@ -78,6 +78,7 @@ public class TakeChickenPhoto : MonoBehaviour {
 			FileStream cache = new FileStream(Application.persistentDataPath + "/" + pictureFileName, FileMode.Create);
 			cache.Write(pngBytes, 0, pngBytes.Length);
 			cache.Close();
+			Destroy(tempTexture2D);
 			
 			yield return new WaitForEndOfFrame();
 			

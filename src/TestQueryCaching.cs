@@ -71,6 +71,12 @@ public class TestQueryCaching : MonoBehaviour
 
 		InvokeRepeating("UpdateMyValue",1,1);
 	}
+
+	void OnDestroy()
+	{
+		if (db != null)
+			db.Close();
+	}
 	
 	
 

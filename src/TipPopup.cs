@@ -84,9 +84,12 @@ public class TipPopup : MonoBehaviour {
 		
 	}
 
+	private Material iconMaterial;
+
 	private void OnDestroy() {
 		if (TipsManager.manager)
 			TipsManager.manager.TipPopupHasBeenDestroyed( tip );
+		Destroy( iconMaterial );
 	}
 
 	// Use this for initialization
@@ -105,7 +108,7 @@ public class TipPopup : MonoBehaviour {
 		} else {
 			// sprIcone might be use before delegate loaded so reseting Uvs first
 			sprIcone.SetUVs( new Rect(0.0f, 0.0f, 1.0f, 1.0f));
-			Material iconMaterial = new Material( sprIcone.renderer.material );
+			iconMaterial = new Material( sprIcone.renderer.sharedMaterial );
 			iconMaterial.mainTexture = tip.icone;
 			sprIcone.renderer.material = iconMaterial;
 			sprTxtText.maxWidth = textMaxWidthIcon;

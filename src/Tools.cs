@@ -69,11 +69,11 @@ public class Tools {
 		int sign = (int) Mathf.Ceil( Mathf.Sign((float) integerValue) );
 		int absoluteValue = Mathf.Abs(integerValue);
 		
-		if ( integerValue % 1000000 == 0 ) {
+		if ( integerValue != 0 && integerValue % 1000000 == 0 ) {
 			return (sign * (absoluteValue / 1000000)).ToString() + "M";
 		}
 		else {
-			if ( integerValue % 1000 == 0 ) {
+			if ( integerValue != 0 && integerValue % 1000 == 0 ) {
 				return (sign * (absoluteValue / 1000)).ToString() + "k";
 			}
 			else {
@@ -86,11 +86,11 @@ public class Tools {
 		int sign = (int) Mathf.Sign(floatValue);
 		float absoluteValue = Mathf.Abs(floatValue);
 		
-		if ( Mathf.FloorToInt(floatValue) == floatValue && Mathf.FloorToInt(floatValue) % 1000000 == 0 ) {
+		if ( floatValue != 0 && Mathf.FloorToInt(floatValue) == floatValue && Mathf.FloorToInt(floatValue) % 1000000 == 0 ) {
 			return (sign * (absoluteValue / 1000000.0)).ToString() + "M";
 		}
 		else {
-			if ( Mathf.FloorToInt(floatValue) == floatValue && floatValue % 1000 == 0 ) {
+			if ( floatValue != 0 && Mathf.FloorToInt(floatValue) == floatValue && floatValue % 1000 == 0 ) {
 				return (sign * (absoluteValue / 1000.0)).ToString() + "k";
 			}
 			else {

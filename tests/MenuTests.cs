@@ -29,6 +29,25 @@ public class MenuTests
 		Assert.DoesNotContain("garlezoButton", shown);
 	}
 
+	// A bundle that does not come: the menu stands without that accessory, and the species tree waits for its setup.
+	[Fact]
+	public void AnAccessoryBundleThatDoesNotComeIsLeftOutAndTheSpeciesTreeWaitsForItsSetup()
+	{
+		Player player = Player.Boot(World.Fresh());
+		WWW download = new WWW(CharacterGenerator.AssetbundleBaseURL + "SpeciesTreeSetup.txt");
+		Assert.True(download.isDone);
+		Object setup = download.assetBundle.mainAsset;
+		AssetBundle.Serve("SpeciesTreeSetup.txt", null);
+		AssetBundle.Serve("HATS_CAP_ACCESSORY.txt", null);
+		World.Until(() => AccessoriesManager.manager && AccessoriesManager.manager.isReady, 20f);
+		Assert.Null(AccessoriesManager.manager.GetAccessory("CAP"));
+		Assert.NotNull(AccessoriesManager.manager.GetAccessory("TOPHAT"));
+		Assert.False(SpeciesTree.manager.isReady);
+		AssetBundle.Serve("SpeciesTreeSetup.txt", setup);
+		World.Until(() => Menu.manager && Menu.manager.playButtonGO.activeSelf, 20f);
+		Assert.True(SpeciesTree.manager.isReady);
+	}
+
 	[Fact]
 	public void BackFromTheMarketReturnsHomeAndEscapeAtHomeQuits()
 	{

@@ -31,6 +31,8 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return button == s_MouseButton && s_MouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == s_MouseButton && s_MouseDown; }
 		public static bool GetKey(KeyCode key) { return s_KeysDown.Contains(key); }
+		// a key is held for the one frame it is pressed in, so that frame is also its key-down
+		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
 		// host: the touch seen by the next frame
 		public static void SetTouch(Vector2 position, TouchPhase phase)
 		{

@@ -74,6 +74,8 @@ namespace UnityEngine
 		{
 			get { Result(); Object served = AssetBundle.Served(FileName(m_Url)); return m_Error == null && served != null ? new AssetBundle { mainAsset = served } : null; }
 		}
+		// nothing is held beyond this object here
+		public void Dispose() { }
 	}
 
 	public class UnityException : Exception { public UnityException(string message) : base(message) { } }
@@ -82,6 +84,8 @@ namespace UnityEngine
 	{
 		static Dictionary<string, Object> s_Served = new Dictionary<string, Object>();
 		public Object mainAsset { get; internal set; }
+		// the bundle holds no data of its own here: the objects instantiated from it stay, as with Unload(false)
+		public void Unload(bool unloadAllLoadedObjects) { }
 		public static void Serve(string fileName, Object mainAsset) { s_Served[fileName] = mainAsset; }
 		internal static Object Served(string fileName) { Object o; return s_Served.TryGetValue(fileName, out o) ? o : null; }
 		internal static void Reset() { s_Served.Clear(); }
