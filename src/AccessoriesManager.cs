@@ -222,9 +222,13 @@ public class AccessoriesManager : MarketItemsManager
 				string fileName = listOfAccessoryFileName[i];
 				WWW www = new WWW(CharacterGenerator.AssetbundleBaseURL + fileName);
 				yield return www;
-				// an accessory whose bundle does not come is left out
-				if (www.assetBundle == null)
-					continue;
+				// until the bundle comes, it is asked for again as ManageAssetBundles asks for its probe
+				while (www.assetBundle == null)
+				{
+					yield return new WaitForSeconds(ManageAssetBundles.manager.retryDelay);
+					www = new WWW(CharacterGenerator.AssetbundleBaseURL + fileName);
+					yield return www;
+				}
 
 				GameObject accessoryGO = Instantiate(www.assetBundle.mainAsset) as GameObject;
 				www.assetBundle.Unload(false);

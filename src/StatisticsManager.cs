@@ -360,11 +360,6 @@ public class StatisticsManager : MonoBehaviour
                     IncreaseStatisticsEffective(code, value);
                     break;
                 }
-                case "RESET_GAME":
-                {
-                    SQLiteDBManager.manager.QUERY(queryUpdateResetStatsTypeGame, true);
-                    break;
-                }
             }
             listStats.RemoveAt(0);
         }
@@ -517,7 +512,7 @@ public class StatisticsManager : MonoBehaviour
             return;
         IncreaseStatistics("STAT_N_GAMES_STARTED_GLOBAL", 1);
 		IncreaseStatistics("STAT_N_GAMES_STARTED_TEMP", 1);
-        listStats.Add(new object[]{ "RESET_GAME", string.Empty, 0f});
+        SQLiteDBManager.manager.QUERY(queryUpdateResetStatsTypeGame, true);
     }
 
     public void GameHasBeenEnded()

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using UnityEngine;
 using Xunit;
 
@@ -96,6 +99,24 @@ public class MenuScreensTests
 		Assert.Empty(AccessoriesManager.manager.GetConfigAccessories());
 	}
 
+	// Clearing the hats takes out the whole hat entry, though another hat's name starts like the worn one's.
+	[Fact]
+	public void ClearingACategoryLeavesTheOtherEntriesWhole()
+	{
+		World.Fresh();
+		AccessoriesManager manager = World.Add<AccessoriesManager>();
+		foreach (string name in new[] { "CAP", "CAPTAIN" })
+		{
+			Accessory hat = World.Add<Accessory>();
+			hat.category = "HATS";
+			hat.name = name;
+			manager.items.Add(hat);
+		}
+		manager.strConfig = "ACCESSORY_GLASSES_SUNGLASSES|ACCESSORY_HATS_CAPTAIN";
+		manager.RemoveCategoryFromConfig("HATS");
+		Assert.Equal("ACCESSORY_GLASSES_SUNGLASSES", manager.strConfig);
+	}
+
 	[Fact]
 	public void ACustomChickenIsSavedWithItsPhotoChosenAgainAfterARestartAndErased()
 	{
@@ -119,6 +140,20 @@ public class MenuScreensTests
 		Assert.Empty(CharacterCustomization.manager.savedConfigs);
 		Assert.False(File.Exists(photo));
 		Assert.DoesNotContain("button custom_1", player.Show());
+	}
+
+	// The tree's positions read the same on a device in French, whose decimal separator is a comma.
+	[Fact]
+	public void ASpeciesPositionWithDecimalsIsReadOnAFrenchDevice()
+	{
+		XmlDocument xml = new XmlDocument();
+		xml.LoadXml("<SPECIES name=\"dodo\" id=\"1\" parents=\"0\" friendlyNameEN=\"Dodo\" friendlyNameFR=\"Dodo\" descrEN=\"\" descrFR=\"\" posX=\"-3.5\" posY=\"4.25\" cost=\"10\"/>");
+		SpeciesTreeSetup.Species species = new SpeciesTreeSetup.Species { parents = new List<int>() };
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+		try { species.InitWithXMLAttributesCollection(xml.DocumentElement.Attributes); }
+		finally { CultureInfo.CurrentCulture = culture; }
+		Assert.Equal(new Vector3(-3.5f, 4.25f, 0f), species.phyPos);
 	}
 
 	[Fact]

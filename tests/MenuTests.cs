@@ -29,23 +29,24 @@ public class MenuTests
 		Assert.DoesNotContain("garlezoButton", shown);
 	}
 
-	// A bundle that does not come: the menu stands without that accessory, and the species tree waits for its setup.
+	// Bundles that do not come at first (an accessory, the species tree's setup) are asked for again until they do.
 	[Fact]
-	public void AnAccessoryBundleThatDoesNotComeIsLeftOutAndTheSpeciesTreeWaitsForItsSetup()
+	public void BundlesThatDoNotComeAtFirstAreAskedForAgainUntilTheyDo()
 	{
 		Player player = Player.Boot(World.Fresh());
-		WWW download = new WWW(CharacterGenerator.AssetbundleBaseURL + "SpeciesTreeSetup.txt");
-		Assert.True(download.isDone);
-		Object setup = download.assetBundle.mainAsset;
-		AssetBundle.Serve("SpeciesTreeSetup.txt", null);
-		AssetBundle.Serve("HATS_CAP_ACCESSORY.txt", null);
-		World.Until(() => AccessoriesManager.manager && AccessoriesManager.manager.isReady, 20f);
-		Assert.Null(AccessoriesManager.manager.GetAccessory("CAP"));
-		Assert.NotNull(AccessoriesManager.manager.GetAccessory("TOPHAT"));
+		Object[] bundles = new[] { "SpeciesTreeSetup.txt", "HATS_CAP_ACCESSORY.txt" }.Select(name => {
+			WWW download = new WWW(CharacterGenerator.AssetbundleBaseURL + name);
+			Assert.True(download.isDone);
+			Object bundle = download.assetBundle.mainAsset;
+			AssetBundle.Serve(name, null);
+			return bundle; }).ToArray();
+		player.Seconds(15);
+		Assert.False(AccessoriesManager.manager.isReady);
 		Assert.False(SpeciesTree.manager.isReady);
-		AssetBundle.Serve("SpeciesTreeSetup.txt", setup);
+		AssetBundle.Serve("SpeciesTreeSetup.txt", bundles[0]);
+		AssetBundle.Serve("HATS_CAP_ACCESSORY.txt", bundles[1]);
 		World.Until(() => Menu.manager && Menu.manager.playButtonGO.activeSelf, 20f);
-		Assert.True(SpeciesTree.manager.isReady);
+		Assert.NotNull(AccessoriesManager.manager.GetAccessory("CAP"));
 	}
 
 	[Fact]
@@ -60,6 +61,22 @@ public class MenuTests
 		Assert.Contains("button playButton", player.Show());
 		player.Key("Escape");
 		Assert.True(Engine.quitRequested);
+	}
+
+	// Escape held down for a few frames goes back one screen, not on out of the app.
+	[Fact]
+	public void EscapeHeldDownInTheMarketGoesBackHomeOnly()
+	{
+		Player player = World.Home(World.Fresh());
+		player.Press("marketButton");
+		player.Key("Escape");
+		for (int i = 0; i < 3; i++)
+		{
+			Input.HoldKey(KeyCode.Escape);
+			player.Frames(1);
+		}
+		Assert.True(Menu.manager.homeMenuIsDisplayed);
+		Assert.False(Engine.quitRequested);
 	}
 
 	// A screen opened from another stacks on it: back returns to the first, home to the home menu.
