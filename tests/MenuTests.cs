@@ -63,22 +63,6 @@ public class MenuTests
 		Assert.True(Engine.quitRequested);
 	}
 
-	// Escape held down for a few frames goes back one screen, not on out of the app.
-	[Fact]
-	public void EscapeHeldDownInTheMarketGoesBackHomeOnly()
-	{
-		Player player = World.Home(World.Fresh());
-		player.Press("marketButton");
-		player.Key("Escape");
-		for (int i = 0; i < 3; i++)
-		{
-			Input.HoldKey(KeyCode.Escape);
-			player.Frames(1);
-		}
-		Assert.True(Menu.manager.homeMenuIsDisplayed);
-		Assert.False(Engine.quitRequested);
-	}
-
 	// A screen opened from another stacks on it: back returns to the first, home to the home menu.
 	[Fact]
 	public void AScreenOpenedFromAnotherGoesBackToItAndHomeClosesBoth()

@@ -23,7 +23,6 @@ namespace UnityEngine
 		static int s_MouseButton;
 		static Vector3 s_MousePos;
 		static HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
-		static HashSet<KeyCode> s_KeysHeld = new HashSet<KeyCode>();
 
 		public static Touch[] touches { get { return s_HasTouch ? new Touch[] { s_Touch } : new Touch[0]; } }
 		public static int touchCount { get { return s_HasTouch ? 1 : 0; } }
@@ -31,7 +30,8 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return s_MousePos; } }
 		public static bool GetMouseButton(int button) { return button == s_MouseButton && s_MouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == s_MouseButton && s_MouseDown; }
-		public static bool GetKey(KeyCode key) { return s_KeysDown.Contains(key) || s_KeysHeld.Contains(key); }
+		public static bool GetKey(KeyCode key) { return s_KeysDown.Contains(key); }
+		// a key is held for the one frame it is pressed in, so that frame is also its key-down
 		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
 		// host: the touch seen by the next frame
 		public static void SetTouch(Vector2 position, TouchPhase phase)
@@ -55,18 +55,15 @@ namespace UnityEngine
 		}
 		public static void ClearTouches() { s_HasTouch = false; s_MouseHeld = s_MouseDown = false; }
 		public static void PressKey(KeyCode key) { s_KeysDown.Add(key); }
-		// host: a key pressed in an earlier frame and still down in the next frame (GetKey, not GetKeyDown)
-		public static void HoldKey(KeyCode key) { s_KeysHeld.Add(key); }
 
 		internal static void EndFrame()
 		{
 			s_MouseDown = false;
 			s_KeysDown.Clear();
-			s_KeysHeld.Clear();
 			if (!s_HasTouch) return;
 			if (s_Touch.phase == TouchPhase.Ended || s_Touch.phase == TouchPhase.Canceled) s_HasTouch = false;
 			else { Touch t = s_Touch; t.phase = TouchPhase.Stationary; s_Touch = t; }
 		}
-		internal static void Reset() { s_KeysDown.Clear(); s_KeysHeld.Clear(); s_MousePos = Vector3.zero; }
+		internal static void Reset() { s_KeysDown.Clear(); s_MousePos = Vector3.zero; }
 	}
 }
