@@ -19,7 +19,7 @@ public class KillOnTouch : MonoBehaviour
 		{
 			if (__collider == null)
 			{
-				__collider = base.collider;
+				__collider = collider;
 			}
 			return __collider;
 		}
@@ -54,10 +54,10 @@ public class KillOnTouch : MonoBehaviour
 		{
 			return;
 		}
-		Destructible componentIn = Destructible.GetComponentIn(other.gameObject);
-		if (componentIn != null)
+		Destructible destructible = Destructible.GetComponentIn(other.gameObject);
+		if (destructible != null)
 		{
-			componentIn.SimulateDestruction();
+			destructible.SimulateDestruction();
 		}
 		else
 		{
