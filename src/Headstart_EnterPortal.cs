@@ -84,11 +84,11 @@ public class Headstart_EnterPortal : PoolableObject
 		enterPortalTransform.localScale = Vector3.one;
 		hidingChickenTransform.localScale = enterPortalTransform.localScale;
 		enterPortalTransform.localScale = Vector3.one * 0.001f;
-		Hashtable hashtable = new Hashtable();
-		hashtable.Add("scale", Vector3.one);
-		hashtable.Add("easetype", iTween.EaseType.linear);
-		hashtable.Add("time", timeOpenEnterPortal);
-		iTween.ScaleTo(enterPortalTransform.gameObject, hashtable);
+		Hashtable itweenHash = new Hashtable();
+		itweenHash.Add("scale", Vector3.one);
+		itweenHash.Add("easetype", iTween.EaseType.linear);
+		itweenHash.Add("time", timeOpenEnterPortal);
+		iTween.ScaleTo(enterPortalTransform.gameObject, itweenHash);
 	}
 
 	public override void Desactivate()
@@ -113,7 +113,7 @@ public class Headstart_EnterPortal : PoolableObject
 
 	public void OnEnterPortalTriggerEnter(Collider other)
 	{
-		if (!(other == GameManager.manager.chickenTriggerCollider))
+		if (other != GameManager.manager.chickenTriggerCollider)
 		{
 			return;
 		}
@@ -122,13 +122,13 @@ public class Headstart_EnterPortal : PoolableObject
 			enterPortalTriggered = true;
 			hidingChickenGraphicalOnlyObject.Show();
 			AskEnableCameraWithoutChicken();
-			Hashtable hashtable = new Hashtable();
-			hashtable.Add("scale", Vector3.one * scaleOpenEnterPortal);
-			hashtable.Add("easetype", iTween.EaseType.linear);
-			hashtable.Add("time", timeOpenEnterPortal);
-			iTween.ScaleTo(enterPortalTransform.gameObject, hashtable);
-			hashtable["scale"] = new Vector3(1f, 1f * scaleOpenEnterPortal, 1f * scaleOpenEnterPortal);
-			iTween.ScaleTo(hidingChickenTransform.gameObject, hashtable);
+			Hashtable itweenHash = new Hashtable();
+			itweenHash.Add("scale", Vector3.one * scaleOpenEnterPortal);
+			itweenHash.Add("easetype", iTween.EaseType.linear);
+			itweenHash.Add("time", timeOpenEnterPortal);
+			iTween.ScaleTo(enterPortalTransform.gameObject, itweenHash);
+			itweenHash["scale"] = new Vector3(1f, 1f * scaleOpenEnterPortal, 1f * scaleOpenEnterPortal);
+			iTween.ScaleTo(hidingChickenTransform.gameObject, itweenHash);
 		}
 	}
 
@@ -136,11 +136,11 @@ public class Headstart_EnterPortal : PoolableObject
 	{
 		if (other == GameManager.manager.chickenTriggerCollider && enterPortalTriggered)
 		{
-			Hashtable hashtable = new Hashtable();
-			hashtable.Add("scale", Vector3.one * 0.001f);
-			hashtable.Add("easetype", iTween.EaseType.linear);
-			hashtable.Add("time", timeCloseEnterPortal);
-			iTween.ScaleTo(enterPortalTransform.gameObject, hashtable);
+			Hashtable itweenHash = new Hashtable();
+			itweenHash.Add("scale", Vector3.one * 0.001f);
+			itweenHash.Add("easetype", iTween.EaseType.linear);
+			itweenHash.Add("time", timeCloseEnterPortal);
+			iTween.ScaleTo(enterPortalTransform.gameObject, itweenHash);
 		}
 	}
 
