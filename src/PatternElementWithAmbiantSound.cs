@@ -10,7 +10,7 @@ public abstract class PatternElementWithAmbiantSound : PoolableObject
 	{
 		base.Init (__gameObjectReferencedName);
 		if(OptionsManager.manager != null)
-			OptionsManager.manager.onSoundsStatusHasChanged += OnMusicStatusHasChanged;
+			OptionsManager.manager.onSoundsStatusHasChanged += OnSoundsStatusHasChanged;
 	}
 	
 	public override void Activate ()
@@ -32,10 +32,10 @@ public abstract class PatternElementWithAmbiantSound : PoolableObject
 	public void OnDestroy()
 	{
 		if(OptionsManager.manager != null)
-			OptionsManager.manager.onSoundsStatusHasChanged -= OnMusicStatusHasChanged;
+			OptionsManager.manager.onSoundsStatusHasChanged -= OnSoundsStatusHasChanged;
 	}
 	
-	protected void OnMusicStatusHasChanged(bool newState)
+	protected void OnSoundsStatusHasChanged(bool newState)
 	{
 		if(newState && gameObject.activeInHierarchy)
 		{
