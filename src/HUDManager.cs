@@ -317,12 +317,12 @@ public class HUDManager : MonoBehaviour {
 			Debug.LogWarning( "Can't find any Animation Component in endGameScreen_poulet_Instance" );
 		}
 		else {
-			ChickenAnimationManager_AnimationEventRelay cameraEventRelay = endGameScreen_poulet_AnimationComponent.gameObject.GetComponent<ChickenAnimationManager_AnimationEventRelay>();
-			if( cameraEventRelay == null ) {
-				cameraEventRelay = endGameScreen_poulet_AnimationComponent.gameObject.AddComponent<ChickenAnimationManager_AnimationEventRelay>();
+			ChickenAnimationManager_AnimationEventRelay chickenEventRelay = endGameScreen_poulet_AnimationComponent.gameObject.GetComponent<ChickenAnimationManager_AnimationEventRelay>();
+			if( chickenEventRelay == null ) {
+				chickenEventRelay = endGameScreen_poulet_AnimationComponent.gameObject.AddComponent<ChickenAnimationManager_AnimationEventRelay>();
 			}
 			
-			cameraEventRelay.onShout += PlaySound_Shout;
+			chickenEventRelay.onShout += PlaySound_Shout;
 			
 			for( int i=0; i<eventsOnIdleChickenAnimation.Count; i++ ) {
 			
@@ -352,9 +352,9 @@ public class HUDManager : MonoBehaviour {
 			return;
 		}
 		
-		ChickenAnimationManager_AnimationEventRelay cameraEventRelay = endGameScreen_poulet_AnimationComponent.gameObject.GetComponent<ChickenAnimationManager_AnimationEventRelay>();
-		if( cameraEventRelay != null ) {
-			cameraEventRelay.onShout -= PlaySound_Shout;
+		ChickenAnimationManager_AnimationEventRelay chickenEventRelay = endGameScreen_poulet_AnimationComponent.gameObject.GetComponent<ChickenAnimationManager_AnimationEventRelay>();
+		if( chickenEventRelay != null ) {
+			chickenEventRelay.onShout -= PlaySound_Shout;
 		}
 	}
 	
