@@ -125,10 +125,10 @@ public class FailleShooterFixeWithFixedTime : PoolableObject
 		failleTriggered = false;
 		ligntning_01_triggered = false;
 		ligntning_02_triggered = false;
-		float num = timeBetweenAnnonce * multipleOfNormalSpeedUsedForDistance * ChickenParameters.manager.horizontalNormalSpeed;
-		ligntning_02_TriggerTransform.localPosition = -Vector3.right * num;
-		ligntning_01_TriggerTransform.localPosition = -Vector3.right * num * 2f;
-		failleTriggerTransform.localPosition = -Vector3.right * (num * fractionOfTimeBetweenAnnonceBeforeFailleTimer);
+		float annonceDistance = timeBetweenAnnonce * multipleOfNormalSpeedUsedForDistance * ChickenParameters.manager.horizontalNormalSpeed;
+		ligntning_02_TriggerTransform.localPosition = -Vector3.right * annonceDistance;
+		ligntning_01_TriggerTransform.localPosition = -Vector3.right * annonceDistance * 2f;
+		failleTriggerTransform.localPosition = -Vector3.right * (annonceDistance * fractionOfTimeBetweenAnnonceBeforeFailleTimer);
 	}
 
 	public override void Desactivate()
@@ -150,12 +150,12 @@ public class FailleShooterFixeWithFixedTime : PoolableObject
 	{
 		failleGameObject.SetActive(true);
 		failleTransform.localScale = Vector3.one * 0.01f;
-		Hashtable hashtable = new Hashtable();
-		hashtable.Add("name", "scaleUp" + failleGameObject.GetInstanceID());
-		hashtable.Add("scale", Vector3.one);
-		hashtable.Add("easetype", iTween.EaseType.linear);
-		hashtable.Add("time", timeBetweenAnnonce * fractionOfTimeBetweenAnnonceBeforeFailleTimer);
-		iTween.ScaleTo(failleGameObject, hashtable);
+		Hashtable itweenHash = new Hashtable();
+		itweenHash.Add("name", "scaleUp" + failleGameObject.GetInstanceID());
+		itweenHash.Add("scale", Vector3.one);
+		itweenHash.Add("easetype", iTween.EaseType.linear);
+		itweenHash.Add("time", timeBetweenAnnonce * fractionOfTimeBetweenAnnonceBeforeFailleTimer);
+		iTween.ScaleTo(failleGameObject, itweenHash);
 		Invoke("StartIncommingMovement", timeBetweenAnnonce * fractionOfTimeBetweenAnnonceBeforeFailleTimer);
 	}
 
@@ -182,12 +182,12 @@ public class FailleShooterFixeWithFixedTime : PoolableObject
 
 	private void StartFailleAnimationReverse()
 	{
-		Hashtable hashtable = new Hashtable();
-		hashtable.Add("name", "scaleDown" + failleGameObject.GetInstanceID());
-		hashtable.Add("scale", Vector3.one * 0.01f);
-		hashtable.Add("easetype", iTween.EaseType.linear);
-		hashtable.Add("time", timeBetweenAnnonce * fractionOfTimeBetweenAnnonceBeforeFailleTimer);
-		iTween.ScaleTo(failleGameObject, hashtable);
+		Hashtable itweenHash = new Hashtable();
+		itweenHash.Add("name", "scaleDown" + failleGameObject.GetInstanceID());
+		itweenHash.Add("scale", Vector3.one * 0.01f);
+		itweenHash.Add("easetype", iTween.EaseType.linear);
+		itweenHash.Add("time", timeBetweenAnnonce * fractionOfTimeBetweenAnnonceBeforeFailleTimer);
+		iTween.ScaleTo(failleGameObject, itweenHash);
 	}
 
 	private void OnFailleTriggerEnter(Collider other)

@@ -29,7 +29,7 @@ public class FailleShooterFixeWithFixedTimeAnnonce : MonoBehaviour
 	private void Awake()
 	{
 		manager = this;
-		_transform = base.transform;
+		_transform = transform;
 		haloVariationPulsation = haloVariationFrequency * 2f * Mathf.PI;
 	}
 
@@ -50,9 +50,9 @@ public class FailleShooterFixeWithFixedTimeAnnonce : MonoBehaviour
 	{
 		if (targetWithFixedTime != null)
 		{
-			Vector3 vector = GameManager.manager.chickenCamera._camera.WorldToViewportPoint(lastCallerWithFixedTime.failleTransform.position);
-			vector.x = Mathf.Min(vector.x, 1f);
-			_transform.position = GameManager.manager.chickenCamera._camera.ViewportToWorldPoint(vector);
+			Vector3 positionInViewport = GameManager.manager.chickenCamera._camera.WorldToViewportPoint(lastCallerWithFixedTime.failleTransform.position);
+			positionInViewport.x = Mathf.Min(positionInViewport.x, 1f);
+			_transform.position = GameManager.manager.chickenCamera._camera.ViewportToWorldPoint(positionInViewport);
 		}
 	}
 

@@ -84,8 +84,7 @@ public class FailleSuivantScrolling : PoolableObject
 
 	public override Dictionary<string, string> SaveParameters()
 	{
-		Dictionary<string, string> result = base.SaveParameters();
-		return result;
+		return base.SaveParameters();
 	}
 
 	private void StartFailleAnimation()
@@ -96,12 +95,12 @@ public class FailleSuivantScrolling : PoolableObject
 		failleTransform.parent = GameManager.manager.chickenCamera._transform;
 		failleTransform.localPosition = localPosition;
 		failleTransform.localScale = Vector3.one * 0.01f;
-		Hashtable hashtable = new Hashtable();
-		hashtable.Add("name", "scaleUp" + failleGameObject.GetInstanceID());
-		hashtable.Add("scale", Vector3.one);
-		hashtable.Add("easetype", iTween.EaseType.linear);
-		hashtable.Add("time", 1f / failleAnimationSpeed);
-		iTween.ScaleTo(failleGameObject, hashtable);
+		Hashtable itweenHash = new Hashtable();
+		itweenHash.Add("name", "scaleUp" + failleGameObject.GetInstanceID());
+		itweenHash.Add("scale", Vector3.one);
+		itweenHash.Add("easetype", iTween.EaseType.linear);
+		itweenHash.Add("time", 1f / failleAnimationSpeed);
+		iTween.ScaleTo(failleGameObject, itweenHash);
 		Invoke("StartIncommingMovement", incommingDelay);
 	}
 
