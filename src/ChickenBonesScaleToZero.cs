@@ -21,19 +21,19 @@ public class ChickenBonesScaleToZero : MonoBehaviour {
 		}
 		localScales.Clear ();
 		bones.Clear ();
-		foreach(string i in bonesNames) {
-			Transform child = Tools.FindChildRecursive (transform, i);
+		foreach(string boneName in bonesNames) {
+			Transform child = Tools.FindChildRecursive (transform, boneName);
 			if(!bones.Contains(child)) {
 				bones.Add (child);
 				localScales.Add (child, child.localScale);
 			}
 			
-			List<Transform> p = new List<Transform>();
-			Tools.FindAllChildrenRecursive (child, ref p);
-			foreach(Transform pp in p) {
-				if(!bones.Contains(pp)) {
-					bones.Add(pp);
-					localScales.Add (pp, pp.localScale);
+			List<Transform> descendants = new List<Transform>();
+			Tools.FindAllChildrenRecursive (child, ref descendants);
+			foreach(Transform descendant in descendants) {
+				if(!bones.Contains(descendant)) {
+					bones.Add(descendant);
+					localScales.Add (descendant, descendant.localScale);
 				}
 			}
 		}

@@ -102,9 +102,9 @@ public class Collectible : PoolableObject
 	
 	protected void Animation_Activate ()
 	{
-		float e = _transform.position.x / distanceInfluenceOnDephasage;
-		animationOscillationAbscisse = e;
-		animationRotationAbscisse = e;
+		float startAbscisse = _transform.position.x / distanceInfluenceOnDephasage;
+		animationOscillationAbscisse = startAbscisse;
+		animationRotationAbscisse = startAbscisse;
 		GameManager.manager.onUpdate += ManualUpdate;
 	}
 	

@@ -62,8 +62,8 @@ public class EggCrackCinematics : MonoBehaviour
 		AccessoriesManager.manager.RemoveAllAccessories();
 
 		{
-			var scale = ChickenGFX.manager.character.GetComponent<ChickenBonesScaleToZero>();
-			Destroy(scale);
+			var bonesScaleToZero = ChickenGFX.manager.character.GetComponent<ChickenBonesScaleToZero>();
+			Destroy(bonesScaleToZero);
 		}
 		
 		ProfManager.manager.PlayEggSideAnim();

@@ -76,16 +76,16 @@ public class EnvironmentManager : MonoBehaviour
 	{
 		get
 		{
-			var lvl = LevelPatternManager.manager.currentLevelConfig.environmentName;
-			if(_currentEnvironmentConfigName!=lvl)
+			var environmentName = LevelPatternManager.manager.currentLevelConfig.environmentName;
+			if(_currentEnvironmentConfigName!=environmentName)
 			{
-				_currentEnvironmentConfigName = lvl;
+				_currentEnvironmentConfigName = environmentName;
 				_currentEnvironmentConfig = environmentConfigs.Where(envConfig => envConfig.name == _currentEnvironmentConfigName ).FirstOrDefault();;
 			}
 			
 			if(_currentEnvironmentConfig == null)
 			{
-				Debug.LogError("Cannot find any env conf with name : "+lvl);
+				Debug.LogError("Cannot find any env conf with name : "+environmentName);
 				Debug.Break();
 			}
 			
