@@ -35,7 +35,7 @@ public class EventVariables: MonoBehaviour
 	
 	internal void Awake()
 	{
-		if ( !(bool)manager )
+		if ( !manager )
 		{
 			manager = this;
 		}		
