@@ -165,7 +165,7 @@ public class TutorialManager : MonoBehaviour
 		if (step != null)
 		{
 			step.hasBeenPassed = true;
-			tutorialCompleted = tutorialSteps.Where (tuto => !tuto.hasBeenPassed).Count() <= 0;;
+			tutorialCompleted = tutorialSteps.Where (tuto => !tuto.hasBeenPassed).Count() <= 0;
 		}
 		else
 		{
