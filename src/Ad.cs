@@ -147,12 +147,12 @@ public abstract class Ad : MonoBehaviour {
 			// dictionary, so nothing is drawn for it.
 			if( prevAdInfo.hasPix || prevAdInfo.hasText )
 			{
-				Rect r2 = currAdInfo.GetPartialRect( 1 - currAdInfo.timerForDisplay );
+				Rect prevRect = currAdInfo.GetPartialRect( 1 - currAdInfo.timerForDisplay );
 				if( prevAdInfo.hasPix )
 				{
-					GUI.DrawTexture( r2, prevAdInfo.pixAD );		
+					GUI.DrawTexture( prevRect, prevAdInfo.pixAD );		
 					// An empty button over the texture catches clicks on the picture.
-					if( GUI.Button( r2, new GUIContent( string.Empty ), guistyleButtonPIX ) )
+					if( GUI.Button( prevRect, new GUIContent( string.Empty ), guistyleButtonPIX ) )
 					{
 						FlurryCustomManager.manager.LogAdClicked( placeID.ToString(), prevAdInfo.adClickUrl );
 						prevAdInfo.OpenURL();
@@ -160,7 +160,7 @@ public abstract class Ad : MonoBehaviour {
 				}
 				else if( prevAdInfo.hasText )
 				{
-					if( GUI.Button( r2, new GUIContent( prevAdInfo.adText.ToUpper() ), guistyleButtonTEXT ) )
+					if( GUI.Button( prevRect, new GUIContent( prevAdInfo.adText.ToUpper() ), guistyleButtonTEXT ) )
 					{
 						FlurryCustomManager.manager.LogAdClicked( placeID.ToString(), prevAdInfo.adClickUrl );
 						prevAdInfo.OpenURL();
@@ -564,10 +564,10 @@ public abstract class Ad : MonoBehaviour {
 		{
 			// Shrinks pixRect about its centre. For a 400x200 rect at (300,150) with part 0.5, dw
 			// = 200 and dh = 100, giving a 200x100 rect at (400,200).
-			float cpt = Mathf.Clamp01( part );
+			float clampedPart = Mathf.Clamp01( part );
 			Rect rr = pixRect;
-			float dw = ( 1 - cpt ) * pixRect.width;
-			float dh = ( 1 - cpt ) * pixRect.height;
+			float dw = ( 1 - clampedPart ) * pixRect.width;
+			float dh = ( 1 - clampedPart ) * pixRect.height;
 			rr.x = pixRect.x + dw / 2;
 			rr.width = pixRect.width - dw;
 			rr.y = pixRect.y + dh / 2;
