@@ -40,17 +40,17 @@ public class ManageClicksOnPub : MonoBehaviour
     {
 		if (touchCollider)
 		{
-			PubDisplayPanel pp = touchCollider.GetComponent<PubDisplayPanel>();
-			if (pp) {
-				Ad ad = PubMaterialsManager.manager.GetPubMaterial(pp.pubMaterialName).ad;
+			PubDisplayPanel displayPanel = touchCollider.GetComponent<PubDisplayPanel>();
+			if (displayPanel) {
+				Ad ad = PubMaterialsManager.manager.GetPubMaterial(displayPanel.pubMaterialName).ad;
                 
                 if (ad != null)
                 {
-                    string urlED = ad.currAdInfo.adClickUrl;
+                    string clickUrl = ad.currAdInfo.adClickUrl;
 
-					if (!string.IsNullOrEmpty(urlED))
+					if (!string.IsNullOrEmpty(clickUrl))
                     {
-                    	Application.OpenURL(urlED);
+                    	Application.OpenURL(clickUrl);
 					}
                     else
                     {
