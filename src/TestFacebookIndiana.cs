@@ -17,17 +17,17 @@ public class TestFacebookIndiana : MonoBehaviour {
 		indianaLogs = new List<string>(LOG_LIST_SIZE);
 		Application.RegisterLogCallback(DebugCustomLog);
 		
-		me = (result) =>
+		logGraphRequestResult = (result) =>
 		{
 			Prime31.Utils.logObject(result);
 		};
-		FacebookManager.graphRequestCompletedEvent += me;
+		FacebookManager.graphRequestCompletedEvent += logGraphRequestResult;
 	}
 	
 	void OnDestroy()
 	{
 		Application.RegisterLogCallback(null);
-		FacebookManager.graphRequestCompletedEvent -= me;
+		FacebookManager.graphRequestCompletedEvent -= logGraphRequestResult;
 	}
 	
 	public void DebugCustomLog(string log, string stack, LogType logType)
@@ -78,5 +78,5 @@ public class TestFacebookIndiana : MonoBehaviour {
 	
 	#endregion
 	
-	private static System.Action<object> me;
+	private static System.Action<object> logGraphRequestResult;
 }
