@@ -63,11 +63,11 @@ public class FacebookPopup : MonoBehaviour {
     #region facebook callbacks
     
     bool reauthorizeWithPublishPermissions_HAS_BEEN_ALREADY_ASKED = false;
-    bool publishPermissionsHasveBeenGranted = false;
+    bool publishPermissionsHaveBeenGranted = false;
     
     void facebookLogin() {
         step = STEP.logged;
-        publishPermissionsHasveBeenGranted = false;
+        publishPermissionsHaveBeenGranted = false;
 
         ArrayList permissionsAr = null;
         if (permissionsAr != null && permissionsAr.Count > 0) {
@@ -75,11 +75,11 @@ public class FacebookPopup : MonoBehaviour {
             foreach (object obj in permissionsAr)
                 permissionsStr += obj + ";";
             if (permissionsStr.Contains("publish_actions") && permissionsStr.Contains("publish_stream")) {
-                publishPermissionsHasveBeenGranted = true;
+                publishPermissionsHaveBeenGranted = true;
             }
         }
         
-        if (publishPermissionsHasveBeenGranted) {
+        if (publishPermissionsHaveBeenGranted) {
             DisplayNewMessage("FACEBOOK_CONNECTED", 2f, false);
             Debug.Log("Facebook logged in and permissions granted");
         } else if (reauthorizeWithPublishPermissions_HAS_BEEN_ALREADY_ASKED) {
