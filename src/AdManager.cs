@@ -320,8 +320,8 @@ public class AdManager : MonoBehaviour
         string currentCachePath = Application.temporaryCachePath;
         
         DirectoryInfo d = new DirectoryInfo ( currentCachePath );
-        FileInfo[] Files = d.GetFiles();
-        foreach (FileInfo file in Files) {
+        FileInfo[] files = d.GetFiles();
+        foreach (FileInfo file in files) {
 
             string key = fileNameWithoutExtensionFromOriginalFullPath( file.FullName );
             if ( PlayerPrefs.HasKey( key ) ) {
