@@ -80,7 +80,7 @@ public class EnvironmentManager : MonoBehaviour
 			if(_currentEnvironmentConfigName!=environmentName)
 			{
 				_currentEnvironmentConfigName = environmentName;
-				_currentEnvironmentConfig = environmentConfigs.Where(envConfig => envConfig.name == _currentEnvironmentConfigName ).FirstOrDefault();;
+				_currentEnvironmentConfig = environmentConfigs.Where(envConfig => envConfig.name == _currentEnvironmentConfigName ).FirstOrDefault();
 			}
 			
 			if(_currentEnvironmentConfig == null)
