@@ -30,43 +30,43 @@ public class SpriteTextStretchManager : MonoBehaviour
 
 	public void Init()
 	{
-		float num = float.NegativeInfinity;
-		float num2 = 0f;
-		List<SpriteTextStretch> list = new List<SpriteTextStretch>();
-		List<float> list2 = new List<float>();
-		List<float> list3 = new List<float>();
+		float maxScale = float.NegativeInfinity;
+		float totalWidth = 0f;
+		List<SpriteTextStretch> letters = new List<SpriteTextStretch>();
+		List<float> widths = new List<float>();
+		List<float> spacings = new List<float>();
 		for (int i = 0; i < text.Length; i++)
 		{
-			string text = this.text.Substring(i, 1);
-			GameObject gameObject = Object.Instantiate(characterGOPrefab) as GameObject;
-			gameObject.layer = LayerMask.NameToLayer(layerName);
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localEulerAngles = Vector3.zero;
-			gameObject.transform.localPosition = Vector3.zero;
-			SpriteTextStretch component = gameObject.GetComponent<SpriteTextStretch>();
-			component.Text = text;
-			component.SetColor(color);
-			float num3 = Mathf.Lerp(startSize, endSize, (float)i / (float)Mathf.Max(1, this.text.Length - 1));
-			gameObject.transform.localScale = Vector3.one * num3;
-			float num4 = component.GetWidth(text) * num3;
-			list2.Add(num4);
-			float num5 = 0f;
-			list3.Add(num5);
-			num2 += num4 + num5;
-			num = Mathf.Max(num, num3);
-			list.Add(component);
+			string letterText = this.text.Substring(i, 1);
+			GameObject letterGO = Object.Instantiate(characterGOPrefab) as GameObject;
+			letterGO.layer = LayerMask.NameToLayer(layerName);
+			letterGO.transform.parent = base.transform;
+			letterGO.transform.localEulerAngles = Vector3.zero;
+			letterGO.transform.localPosition = Vector3.zero;
+			SpriteTextStretch letter = letterGO.GetComponent<SpriteTextStretch>();
+			letter.Text = letterText;
+			letter.SetColor(color);
+			float scale = Mathf.Lerp(startSize, endSize, (float)i / Mathf.Max(1, this.text.Length - 1));
+			letterGO.transform.localScale = Vector3.one * scale;
+			float width = letter.GetWidth(letterText) * scale;
+			widths.Add(width);
+			float spacing = 0f;
+			spacings.Add(spacing);
+			totalWidth += width + spacing;
+			maxScale = Mathf.Max(maxScale, scale);
+			letters.Add(letter);
 		}
-		float num6 = (0f - num2) / 2f;
-		for (int j = 0; j < list.Count; j++)
+		float x = (0f - totalWidth) / 2f;
+		for (int j = 0; j < letters.Count; j++)
 		{
-			SpriteTextStretch spriteTextStretch = list[j];
-			num6 += list2[j] / 2f;
-			spriteTextStretch.transform.localPosition = new Vector3(num6, 0f, 0f);
-			num6 += list2[j] / 2f + list3[j];
+			SpriteTextStretch letter = letters[j];
+			x += widths[j] / 2f;
+			letter.transform.localPosition = new Vector3(x, 0f, 0f);
+			x += widths[j] / 2f + spacings[j];
 		}
-		if (maxWidth > 0f && num2 > maxWidth)
+		if (maxWidth > 0f && totalWidth > maxWidth)
 		{
-			base.transform.localScale = Vector3.one * (maxWidth / num2);
+			base.transform.localScale = Vector3.one * (maxWidth / totalWidth);
 		}
 	}
 
