@@ -246,30 +246,22 @@ public class SpeciesTree : MonoBehaviour
 	
     private SpeciesTreeNode GetNode(int id)
     {
-		SpeciesTreeNode item = (from baseNode in listSpeciesTreeNode where baseNode.species.id.Equals(id) select baseNode).FirstOrDefault();
-		
-		return item;
+		return (from baseNode in listSpeciesTreeNode where baseNode.species.id.Equals(id) select baseNode).FirstOrDefault();
     }
 	
 	public SpeciesTreeNode GetNode(string name)
 	{
-		SpeciesTreeNode item = (from baseNode in listSpeciesTreeNode where baseNode.species.name.Equals(name) select baseNode).FirstOrDefault();
-		
-		return item;
+		return (from baseNode in listSpeciesTreeNode where baseNode.species.name.Equals(name) select baseNode).FirstOrDefault();
 	}
 	
 	public SpeciesTreeNodeButton GetNodeButtonFromName(string name)
 	{
-		SpeciesTreeNodeButton item = (from baseNode in listSpeciesTreeButtons where baseNode.button.name.Equals(name) select baseNode).FirstOrDefault();
-		
-		return item;
+		return (from baseNode in listSpeciesTreeButtons where baseNode.button.name.Equals(name) select baseNode).FirstOrDefault();
 	}
 	
 	public SpeciesTreeNodeButton GetNodeButtonFromCustomConfig(string customConfig)
 	{
-		SpeciesTreeNodeButton item = (from baseNode in listSpeciesTreeButtons where baseNode.customConfig.Equals(customConfig) select baseNode).FirstOrDefault();
-		
-		return item;
+		return (from baseNode in listSpeciesTreeButtons where baseNode.customConfig.Equals(customConfig) select baseNode).FirstOrDefault();
 	}
 	
 	public bool IsNodeSelected(string name)
@@ -332,21 +324,21 @@ public class SpeciesTree : MonoBehaviour
 			GameObject.Destroy(prevIcone.gameObject);			
 		}
 		
-		GameObject t;
+		GameObject icone;
 		if(IsNodeUnlocked(species.id))
 		{			
-			t = GameObject.Instantiate(species.iconePrefab) as GameObject;
+			icone = GameObject.Instantiate(species.iconePrefab) as GameObject;
 		}
 		else
 		{
-			t = GameObject.Instantiate(species.iconeBlackPrefab) as GameObject;
+			icone = GameObject.Instantiate(species.iconeBlackPrefab) as GameObject;
 		}	
 		
-		t.name = "iconeGFX";
-		t.transform.parent = Tools.FindChildRecursive(nodeButton.button.transform, "icone");
-		t.transform.localPosition = Vector3.zero;			
-		t.transform.localScale = speciesIconeSize * Vector3.one;
-		t.layer = LayerMask.NameToLayer("guiSpeciesTree");
+		icone.name = "iconeGFX";
+		icone.transform.parent = Tools.FindChildRecursive(nodeButton.button.transform, "icone");
+		icone.transform.localPosition = Vector3.zero;			
+		icone.transform.localScale = speciesIconeSize * Vector3.one;
+		icone.layer = LayerMask.NameToLayer("guiSpeciesTree");
 	}
 	
 	public void EraseSpeciesTreeNodeButtonANDCost(SpeciesTreeSetup.Species species)
@@ -462,11 +454,11 @@ public class SpeciesTree : MonoBehaviour
 			
 			GameObject.DestroyImmediate(go.GetComponent<UIListItemContainer>());
 			
-			CustomConfigListItem container_script = go.GetComponent<CustomConfigListItem>();
-			container_script.script = MenuSpeciesTree.manager;
-			container_script.method = "NodeButtonHasBeenClicked";
-			container_script.strConfig = listCustom[i].strConfigWOSeqNumber;		
-			container_script.pictureFilePath = Application.persistentDataPath + "/CUSTOM_CONFIG_" + listCustom[i].seqNumber +".png";
+			CustomConfigListItem customConfigListItem = go.GetComponent<CustomConfigListItem>();
+			customConfigListItem.script = MenuSpeciesTree.manager;
+			customConfigListItem.method = "NodeButtonHasBeenClicked";
+			customConfigListItem.strConfig = listCustom[i].strConfigWOSeqNumber;		
+			customConfigListItem.pictureFilePath = Application.persistentDataPath + "/CUSTOM_CONFIG_" + listCustom[i].seqNumber +".png";
 			UIButton button = go.GetComponentInChildren<UIButton>();
 			button.name = "custom_"+i;
 			listSpeciesTreeButtons.Add(new SpeciesTreeNodeButton(button, listCustom[i].strConfigWOSeqNumber));
@@ -479,7 +471,7 @@ public class SpeciesTree : MonoBehaviour
 			minPos = Vector3.Min(minPos, go.transform.position);
 		}
 		
-		Vector3 _treePosOffset = treePosOffset + (listCustom.Count > 0 ? addTreePosOffsetIfCustoms : Vector3.zero);
+		Vector3 treeOffset = treePosOffset + (listCustom.Count > 0 ? addTreePosOffsetIfCustoms : Vector3.zero);
 		
 		// Instantiate buttons at good position
 		foreach(SpeciesTreeNode node in listSpeciesTreeNode)
@@ -489,7 +481,7 @@ public class SpeciesTree : MonoBehaviour
 			listSpeciesTreeButtons.Add(new SpeciesTreeNodeButton(go.GetComponent<UIButton>()));
 				
 			go.transform.parent = rootGo.transform;
-			go.transform.position = new Vector3(node.species.phyPos.x, node.species.phyPos.y, node.species.phyPos.z) + _treePosOffset;									
+			go.transform.position = new Vector3(node.species.phyPos.x, node.species.phyPos.y, node.species.phyPos.z) + treeOffset;									
 			
 			maxPos = Vector3.Max(maxPos, go.transform.position);
 			minPos = Vector3.Min(minPos, go.transform.position);
@@ -511,9 +503,9 @@ public class SpeciesTree : MonoBehaviour
 				chromoLabel.Text = node.species.cost.ToString();
 			}
 			
-			SpeciesTreeNodeButtonProxy container_script = go.GetComponent<SpeciesTreeNodeButtonProxy>();
-			container_script.method = "NodeButtonHasBeenClicked";
-			container_script.script = MenuSpeciesTree.manager;
+			SpeciesTreeNodeButtonProxy nodeButtonProxy = go.GetComponent<SpeciesTreeNodeButtonProxy>();
+			nodeButtonProxy.method = "NodeButtonHasBeenClicked";
+			nodeButtonProxy.script = MenuSpeciesTree.manager;
 		}
 		
 		InstantiateTreeLinks();
