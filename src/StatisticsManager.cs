@@ -225,8 +225,7 @@ public class StatisticsManager : MonoBehaviour
         }
         qrSelStat.BindAt(statCode, 1);
         qrSelStat.Step();
-        float prefValue = (float)qrSelStat.GetDouble("value");
-        return prefValue;
+        return (float)qrSelStat.GetDouble("value");
     }
 
     public bool StatisticsExists(string statCode)
@@ -449,23 +448,23 @@ public class StatisticsManager : MonoBehaviour
     //EVENTS
     public void CoinsHaveBeenCollected(int value)
     {
-        IncreaseStatistics("STAT_N_COINS_COLLECTED_GLOBAL", (float)value);
-        IncreaseStatistics("STAT_N_COINS_COLLECTED_GAME", (float)value);
-        IncreaseStatistics("STAT_N_COINS_COLLECTED_TEMP", (float)value);
+        IncreaseStatistics("STAT_N_COINS_COLLECTED_GLOBAL", value);
+        IncreaseStatistics("STAT_N_COINS_COLLECTED_GAME", value);
+        IncreaseStatistics("STAT_N_COINS_COLLECTED_TEMP", value);
     }
 
     public void DistanceHasBeenRun(float value)
     {
-        IncreaseStatistics("STAT_DIST_RUN_GLOBAL",(float)value);
-        IncreaseStatistics("STAT_DIST_RUN_GAME", (float)value);
-		IncreaseStatistics("STAT_DIST_RUN_TEMP", (float)value);
+        IncreaseStatistics("STAT_DIST_RUN_GLOBAL",value);
+        IncreaseStatistics("STAT_DIST_RUN_GAME", value);
+		IncreaseStatistics("STAT_DIST_RUN_TEMP", value);
     }
 
 	public void DistanceWithAcceleration(float value)
 	{
-		IncreaseStatistics("STAT_DIST_ACCELERATE_GLOBAL",(float)value);
-		IncreaseStatistics("STAT_DIST_ACCELERATE_GAME", (float)value);
-		IncreaseStatistics("STAT_DIST_ACCELERATE_TEMP", (float)value);
+		IncreaseStatistics("STAT_DIST_ACCELERATE_GLOBAL",value);
+		IncreaseStatistics("STAT_DIST_ACCELERATE_GAME", value);
+		IncreaseStatistics("STAT_DIST_ACCELERATE_TEMP", value);
 		
 	}
 	
@@ -473,37 +472,37 @@ public class StatisticsManager : MonoBehaviour
 
     public void DistanceHasBeenSlided(float value)
     {
-		IncreaseStatistics("STAT_DIST_SLIDE_GLOBAL",(float)value);
-        IncreaseStatistics("STAT_DIST_SLIDE_GAME", (float)value);
-        IncreaseStatistics("STAT_DIST_SLIDE_TEMP", (float)value);
+		IncreaseStatistics("STAT_DIST_SLIDE_GLOBAL",value);
+        IncreaseStatistics("STAT_DIST_SLIDE_GAME", value);
+        IncreaseStatistics("STAT_DIST_SLIDE_TEMP", value);
     }
 
     public void DistanceHasBeenFlight(float value)
     {
-        IncreaseStatistics("STAT_DIST_FLY_GLOBAL", (float)value);
-		IncreaseStatistics("STAT_DIST_FLY_GAME", (float)value);
-        IncreaseStatistics("STAT_DIST_FLY_TEMP", (float)value);
+        IncreaseStatistics("STAT_DIST_FLY_GLOBAL", value);
+		IncreaseStatistics("STAT_DIST_FLY_GAME", value);
+        IncreaseStatistics("STAT_DIST_FLY_TEMP", value);
     }
 
 	public void DistanceInMud(float value)
 	{
-		IncreaseStatistics("STAT_DIST_RUN_IN_MUD_GLOBAL", (float)value);
-		IncreaseStatistics("STAT_DIST_RUN_IN_MUD_GAME", (float)value);
-		IncreaseStatistics("STAT_DIST_RUN_IN_MUD_TEMP", (float)value);
+		IncreaseStatistics("STAT_DIST_RUN_IN_MUD_GLOBAL", value);
+		IncreaseStatistics("STAT_DIST_RUN_IN_MUD_GAME", value);
+		IncreaseStatistics("STAT_DIST_RUN_IN_MUD_TEMP", value);
 	}
 
 	public void DistanceHasBeenFlightWithGlider(float value)
 	{
-		IncreaseStatistics("STAT_DIST_FLYGLIDER_GLOBAL", (float)value);
-		IncreaseStatistics("STAT_DIST_FLYGLIDER_GAME", (float)value);
-		IncreaseStatistics("STAT_DIST_FLYGLIDER_TEMP", (float)value);
+		IncreaseStatistics("STAT_DIST_FLYGLIDER_GLOBAL", value);
+		IncreaseStatistics("STAT_DIST_FLYGLIDER_GAME", value);
+		IncreaseStatistics("STAT_DIST_FLYGLIDER_TEMP", value);
 	}
 
     public void TimeHasBeenSpentRunning(float value)
     {
-		IncreaseStatistics("STAT_TIME_PLAYED_GLOBAL", (float)value);
-		IncreaseStatistics("STAT_TIME_PLAYED_GAME", (float)value);
-		IncreaseStatistics("STAT_TIME_PLAYED_TEMP", (float)value);
+		IncreaseStatistics("STAT_TIME_PLAYED_GLOBAL", value);
+		IncreaseStatistics("STAT_TIME_PLAYED_GAME", value);
+		IncreaseStatistics("STAT_TIME_PLAYED_TEMP", value);
     }
 
     public void GameHasBeenStarted()
@@ -529,9 +528,9 @@ public class StatisticsManager : MonoBehaviour
 
     public void ChicksNowInFamily(int numberOfChicksInFamily)
     {
-        SetStatistics("STAT_N_CHICKS_INFAMILY_GLOBAL",(float)numberOfChicksInFamily);
-		SetStatistics("STAT_N_CHICKS_INFAMILY_GAME",(float)numberOfChicksInFamily);
-		SetStatistics("STAT_N_CHICKS_INFAMILY_TEMP",(float)numberOfChicksInFamily);
+        SetStatistics("STAT_N_CHICKS_INFAMILY_GLOBAL",numberOfChicksInFamily);
+		SetStatistics("STAT_N_CHICKS_INFAMILY_GAME",numberOfChicksInFamily);
+		SetStatistics("STAT_N_CHICKS_INFAMILY_TEMP",numberOfChicksInFamily);
     }
 
 	
