@@ -41,7 +41,7 @@ public class MarketList : MonoBehaviour {
 		for (int i=0; i<scrollList.Count; i++)
 		{
 			IUIListObject itemScrollList = scrollList.GetItem (i);
-			MarketListItem marketListItem = ((IUIObject) itemScrollList).gameObject.GetComponent<MarketListItem>();
+			MarketListItem marketListItem = itemScrollList.gameObject.GetComponent<MarketListItem>();
 			if (marketListItem)
 			{
 				marketListItem.ResetMarketListItem(GetButtonAction(marketListItem.marketItem),
@@ -141,7 +141,7 @@ public class MarketList : MonoBehaviour {
 			// The icon material is copied before its texture is set, so other rows that use the
 			// same prefab keep their own icons.
 			Material m = new Material(icone.GetComponent<MeshRenderer>().material);
-			m.mainTexture = marketItem.iconePix as Texture;
+			m.mainTexture = marketItem.iconePix;
 			icone.GetComponent<MeshRenderer>().material = m;
 		}
 		
@@ -252,7 +252,7 @@ public class MarketList : MonoBehaviour {
 			for (int i=0; i<scrollList.Count; i++)
 			{
 				IUIListObject itemScrollList = scrollList.GetItem (i);
-				MarketListItem marketListItem = ((IUIObject) itemScrollList).gameObject.GetComponentInChildren<MarketListItem>();
+				MarketListItem marketListItem = itemScrollList.gameObject.GetComponentInChildren<MarketListItem>();
 				
 				if (marketListItem)
 				{

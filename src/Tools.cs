@@ -66,7 +66,7 @@ public class Tools {
 	}
 
 	public static string ConvertIntToShortNumberWithLetter(int integerValue) {
-		int sign = (int) Mathf.Ceil( Mathf.Sign((float) integerValue) );
+		int sign = (int) Mathf.Ceil( Mathf.Sign(integerValue) );
 		int absoluteValue = Mathf.Abs(integerValue);
 		
 		if ( integerValue != 0 && integerValue % 1000000 == 0 ) {
@@ -101,16 +101,16 @@ public class Tools {
 
 	public static GameObject GenerateSphereGO(Vector3 position, float scale, Color color ) {
 
-		GameObject GO = (GameObject) GameObject.CreatePrimitive(PrimitiveType.Sphere);
-		GO.transform.position = position;
-		GO.transform.localScale = scale * Vector3.one;
-		if ( !color.Equals(GO.renderer.material.color) ) {
-			Material colorMaterial = new Material(GO.renderer.material);
+		GameObject sphereGO = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+		sphereGO.transform.position = position;
+		sphereGO.transform.localScale = scale * Vector3.one;
+		if ( !color.Equals(sphereGO.renderer.material.color) ) {
+			Material colorMaterial = new Material(sphereGO.renderer.material);
 			colorMaterial.color = color;
-			GO.renderer.material = colorMaterial;
+			sphereGO.renderer.material = colorMaterial;
 		}
 
-		return GO;
+		return sphereGO;
 	}
 	
 
