@@ -5,8 +5,6 @@ public class MissionsPaperBlock : MonoBehaviour {
 	public SpriteText sprTxtExperimentsSet; // top of paper displays current mission set number too
 	public SpriteText sprTxtExperiments;
 
-    static System.Collections.Generic.Dictionary<string, int> oz;
-
     public System.Collections.Generic.List<GameObject> listMissionsGO = new System.Collections.Generic.List<GameObject>();
 
 	// Use this for initialization
