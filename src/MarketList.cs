@@ -208,9 +208,9 @@ public class MarketList : MonoBehaviour {
 			for (int i=0;i<listMarketItems.Count;i++)
 			{
 
-				GameObject gameObject = InstantiateListItem (listMarketItems[i], MarketListItem.STATE.notselected, scrollList.Count);
-				gameObject.SetActive(activateItems);
-				scrollList.AddItem(gameObject);
+				GameObject itemGO = InstantiateListItem (listMarketItems[i], MarketListItem.STATE.notselected, scrollList.Count);
+				itemGO.SetActive(activateItems);
+				scrollList.AddItem(itemGO);
 				
 			}
 			
