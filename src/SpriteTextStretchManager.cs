@@ -56,7 +56,7 @@ public class SpriteTextStretchManager : MonoBehaviour
 			maxScale = Mathf.Max(maxScale, scale);
 			letters.Add(letter);
 		}
-		float x = (0f - totalWidth) / 2f;
+		float x = -totalWidth / 2f;
 		for (int j = 0; j < letters.Count; j++)
 		{
 			SpriteTextStretch letter = letters[j];
